@@ -1,0 +1,67 @@
+/**
+ * 实现设备相关的操作.
+ */
+using System.Runtime.InteropServices;
+
+public class DeviceUtils {
+	//Returns true if this device is http/https able. 
+	[DllImportAttribute("__Internal", EntryPoint = "RRIosUtil_isNetworkAvailable")]
+	private static extern bool RRIosUtil_isNetworkAvailable();
+	
+	public static string GetImei() {
+		string res = PlatformCallManager.CallObject.Call<string>("unityGetImei");
+		return res;
+	}
+	
+	public static string GetAndroidId() {
+		string res = PlatformCallManager.CallObject.Call<string>("unityGetAndroidId");		
+		return res;
+	}
+	
+	public static string GetSerialNumber() {
+		string res = PlatformCallManager.CallObject.Call<string>("unityGetSerialNumber");		
+		return res;
+	}
+
+	public static string GetModel() {
+		string res = PlatformCallManager.CallObject.Call<string>("unityGetModel");		
+		return res;
+	}
+
+	public static void GetPhotoFormPicker(string objectName, string methodName) {		
+		PlatformCallManager.CallObject.Call("unityLoadPhoto", objectName, methodName);
+	}
+	
+	public static void GetPhotoFromCamera(string objectName, string methodName) {		
+		PlatformCallManager.CallObject.Call("unityTakePhoto", objectName, methodName);
+	}
+
+	public static void Logout() {		
+		PlatformCallManager.CallObject.Call("unityLogout");
+	}
+	
+	public static void Login() {		
+		PlatformCallManager.CallObject.Call("unitySetLoginStatus");
+	}
+
+	public  static bool IsNetworkAvailable()
+	{
+		return PlatformCallManager.CallObject.Call<bool>("isNetworkAvailable");
+	}
+
+	public  static int getProvidersName()
+	{
+		return PlatformCallManager.CallObject.Call<int>("getProvidersName");
+
+	}
+	public  static  string getVersions()
+	{
+		string versionCode = PlatformCallManager.CallObject.Call<string>("getVersionName");
+		return versionCode;
+	}
+
+    public  static float getDeviceDensity()
+    {
+        return 1;
+    }
+}

@@ -1,0 +1,4 @@
+public interface IDataSetObserver
+{
+	void onChange();
+}

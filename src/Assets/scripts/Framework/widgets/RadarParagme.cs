@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RadarParagme {
+    public int index;
+    public Vector3 coordinate;
+}
