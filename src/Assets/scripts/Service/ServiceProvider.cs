@@ -806,7 +806,7 @@ public class ServiceProvider
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("access_token", token);
         parameters.Add("userId", uid);
-        return HttpManager.Get("https://api.fentevan.com", "/v2/user/get", parameters, response);
+        return HttpManager.Get(System.Environment.GetEnvironmentVariable("MEMEDA_FENTEVAN_HOST") ?? "https://api.fentevan.com", "/v2/user/get", parameters, response);
     }
 
     public static IEnumerator getSinaUserInfo(string uid, string token, OnReceiveJson response)
@@ -814,7 +814,7 @@ public class ServiceProvider
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("access_token", token);
         parameters.Add("uid", uid);
-        return HttpManager.Get("https://api.weibo.com", "/2/users/show.json", parameters, response);
+        return HttpManager.Get(System.Environment.GetEnvironmentVariable("MEMEDA_SINA_HOST") ?? "https://api.weibo.com", "/2/users/show.json", parameters, response);
     }
 
 
