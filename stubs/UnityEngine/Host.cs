@@ -1,0 +1,56 @@
+// Stands in for the Unity engine's host side: what the player and the scene do around the scripts.
+// The start (example/) and the tests drive the game through it: one Frame call runs one frame.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        // exceptions the scripts threw inside messages, coroutines and callbacks (Unity logs them and goes on)
+        public static readonly List<Exception> Errors = new List<Exception>();
+
+        // Debug.Log and Debug.LogWarning are not printed while Quiet is set
+        public static bool Quiet;
+
+        // Application.Quit was called
+        public static bool QuitRequested { get; internal set; }
+
+        // runs one frame of deltaTime seconds on the virtual clock, once the WWW requests in flight are answered
+        public static void Frame(float deltaTime) { Engine.Frame(deltaTime); }
+
+        public static void Reset()
+        {
+            Engine.Reset();
+            PlayerPrefs.DeleteAll();
+            Resources.registered.Clear();
+            Input.Clear();
+            QuitRequested = false;
+            AndroidDevice.Reset();
+            lock (Errors) Errors.Clear();
+        }
+
+        // the key is down during the next frame
+        public static void PressKey(KeyCode key) { Input.pendingKeys.Add(key); }
+
+        // a touch seen during the next frame
+        public static void Touch(TouchPhase phase, Vector2 position)
+        {
+            Input.pendingTouches.Add(new Touch { fingerId = Input.pendingTouches.Count, phase = phase, position = position });
+        }
+
+        // the application goes to the background (true) or comes back (false): OnApplicationPause to every live script
+        public static void Pause(bool paused) { Engine.SendToAll("OnApplicationPause", paused); }
+
+        // a placeholder prefab asset carrying these components; no messages run on it
+        public static GameObject CreatePrefab(string name, params Type[] components)
+        {
+            GameObject prefab = Engine.NewPlaceholder(name, null);
+            foreach (Type t in components) prefab.AddComponent(t);
+            return prefab;
+        }
+
+        // what Resources.Load(path) returns
+        public static void RegisterResource(string path, Object asset) { Resources.registered[path] = asset; }
+    }
+}
