@@ -16,7 +16,7 @@ namespace UnityEngine
         public int height { get { return h; } }
     }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+    public enum TextureFormat { ARGB32 = 5 }
 
     public sealed class Texture2D : Texture
     {
@@ -113,9 +113,6 @@ namespace UnityEngine
     public sealed class Material : Object
     {
         internal Material() { }
-
-        public Color color { get; set; }
-        public Texture mainTexture { get; set; }
     }
 
     public sealed class PhysicMaterial : Object { }
@@ -124,8 +121,6 @@ namespace UnityEngine
     {
         internal AudioClip() { }
     }
-
-    public sealed class Font : Object { }
 
     public sealed class AnimationCurve { }
 
@@ -149,28 +144,16 @@ namespace UnityEngine
         public Animator() { speed = 1; }
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
         public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters.Remove(name); }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0; }
     }
 
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
         public bool isPlaying { get; private set; }
-        public bool loop { get; set; }
-        public bool mute { get; set; }
-        public float volume { get; set; }
-
-        public AudioSource() { volume = 1; }
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
     }
 
     public sealed class Camera : Behaviour
@@ -185,15 +168,11 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
     }
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; }
         public Material material { get; set; }
-
-        public Renderer() { enabled = true; }
     }
 
     public sealed class MeshRenderer : Renderer { }
@@ -203,7 +182,6 @@ namespace UnityEngine
         readonly Dictionary<int, Vector3> positions = new Dictionary<int, Vector3>();
 
         public void SetWidth(float start, float end) { }
-        public void SetVertexCount(int count) { }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
     }
 

@@ -212,7 +212,7 @@ namespace UnityEngine
             else Sleep(mb);
         }
 
-        // the object and its descendants; with activeOnly false, children that are inactive themselves are left out
+        // the object and its descendants; unless all, children that are inactive themselves (and theirs) are left out
         internal static List<GameObject> Subtree(GameObject root, bool all)
         {
             List<GameObject> list = new List<GameObject>();
@@ -271,12 +271,16 @@ namespace UnityEngine
             go.tr = r;
         }
 
-        internal static List<Component> Collect(GameObject go, Type type, bool children, bool includeInactive, bool firstOnly)
+        // on a placeholder, a missing component is made on the object itself, and a list of them
+        // (GetComponentsInChildren) is made up to DefaultArrayLength with blank children, inactive ones counted
+        internal static List<Component> Collect(GameObject go, Type type, bool includeInactive, bool firstOnly)
         {
+            bool make = go.placeholder && !go.destroyed && CanCreate(type);
             List<Component> list = new List<Component>();
-            if (children) CollectIn(go, type, includeInactive, firstOnly, list);
-            else foreach (Component c in go.components) if (type.IsInstanceOfType(c)) list.Add(c);
-            if (list.Count == 0 && go.placeholder && !go.destroyed && CanCreate(type)) list.Add(go.AddComponent(type));
+            CollectIn(go, type, includeInactive || make && !firstOnly, firstOnly, list);
+            if (make && list.Count == 0) list.Add(go.AddComponent(type));
+            while (make && !firstOnly && list.Count < DefaultArrayLength)
+                list.Add(NewPlaceholder(type.Name + list.Count, go.tr).AddComponent(type));
             return list;
         }
 
@@ -290,13 +294,6 @@ namespace UnityEngine
                 CollectIn(t.go, type, includeInactive, firstOnly, list);
                 if (firstOnly && list.Count > 0) return;
             }
-        }
-
-        internal static T[] ToArray<T>(List<Component> list)
-        {
-            T[] a = new T[list.Count];
-            for (int i = 0; i < a.Length; i++) a[i] = (T)(object)list[i];
-            return a;
         }
 
         // a path of child names; a placeholder makes the children it lacks

@@ -42,17 +42,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
 
-        public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, parent); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object clone = Engine.Clone(original, null);
-            GameObject go = clone as GameObject ?? (clone is Component ? ((Component)clone).gameObject : null);
-            if (go != null) { go.transform.position = position; go.transform.rotation = rotation; }
-            return clone;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
@@ -75,14 +64,7 @@ namespace UnityEngine
         internal bool asset;         // a prefab asset: outside the scene, no messages
         string tagName = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false, false) { }
-
-        public GameObject(string name, params Type[] components) : this(name, false, false)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool placeholder, bool asset)
         {
@@ -102,8 +84,6 @@ namespace UnityEngine
         public int layer { get; set; }
 
         public string tag { get { return tagName; } set { tagName = value; } }
-
-        public bool CompareTag(string tag) { return tagName == tag; }
 
         public bool activeSelf { get { return activeSelfFlag; } }
 
@@ -142,33 +122,19 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public Component GetComponent(string type)
+        public T GetComponentInChildren<T>()
         {
-            foreach (Component c in components) if (c.GetType().Name == type) return c;
-            return null;
-        }
-
-        public T[] GetComponents<T>() { return Engine.ToArray<T>(Engine.Collect(this, typeof(T), false, true, false)); }
-
-        public Component[] GetComponents(Type type) { return Engine.Collect(this, type, false, true, false).ToArray(); }
-
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            List<Component> found = Engine.Collect(this, typeof(T), true, includeInactive, true);
+            List<Component> found = Engine.Collect(this, typeof(T), false, true);
             return found.Count > 0 ? (T)(object)found[0] : default(T);
         }
 
-        public Component GetComponentInChildren(Type type)
+        public T[] GetComponentsInChildren<T>()
         {
-            List<Component> found = Engine.Collect(this, type, true, false, true);
-            return found.Count > 0 ? found[0] : null;
+            List<Component> found = Engine.Collect(this, typeof(T), false, false);
+            T[] a = new T[found.Count];
+            for (int i = 0; i < a.Length; i++) a[i] = (T)(object)found[i];
+            return a;
         }
-
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.ToArray<T>(Engine.Collect(this, typeof(T), true, includeInactive, false)); }
 
         public T GetComponentInParent<T>()
         {
@@ -180,72 +146,38 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
+        public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive)
+        public void SendMessage(string methodName, object value)
         {
-            List<T> list = new List<T>();
-            for (Transform t = tr; t != null; t = t.parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                foreach (Component c in t.gameObject.components) if (c is T) list.Add((T)(object)c);
-            }
-            return list.ToArray();
+            if (!Engine.SendTo(this, methodName, value)) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null); }
 
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!Engine.SendTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+        public void SendMessageUpwards(string methodName, object value)
         {
             bool received = false;
             for (Transform t = tr; t != null; t = t.parent) received |= Engine.SendTo(t.gameObject, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        public void BroadcastMessage(string methodName, object parameter)
         {
             bool received = false;
             foreach (GameObject go in Engine.Subtree(this, false)) received |= Engine.SendTo(go, methodName, parameter);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+            if (!received) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name) { return Engine.FindInScene(name); }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
+        public static GameObject FindWithTag(string tag)
         {
             foreach (GameObject go in Engine.sceneObjects)
                 if (!go.destroyed && go.activeInHierarchy && go.tag == tag) return go;
             return null;
         }
     }
-
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
     public class Component : Object
     {
@@ -257,53 +189,24 @@ namespace UnityEngine
 
         public string tag { get { return go.tag; } set { go.tag = value; } }
 
-        public bool CompareTag(string tag) { return go.CompareTag(tag); }
-
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-
-        public Component GetComponent(string type) { return go.GetComponent(type); }
-
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-
-        public Component[] GetComponents(Type type) { return go.GetComponents(type); }
 
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 
-        public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-
-        public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
-
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-
-        public T[] GetComponentsInParent<T>() { return go.GetComponentsInParent<T>(); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return go.GetComponentsInParent<T>(includeInactive); }
 
         public void SendMessage(string methodName) { go.SendMessage(methodName); }
 
         public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-
         public void SendMessageUpwards(string methodName) { go.SendMessageUpwards(methodName); }
 
         public void SendMessageUpwards(string methodName, object value) { go.SendMessageUpwards(methodName, value); }
 
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { go.SendMessageUpwards(methodName, value, options); }
-
-        public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
-
         public void BroadcastMessage(string methodName, object parameter) { go.BroadcastMessage(methodName, parameter); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { go.BroadcastMessage(methodName, parameter, options); }
     }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform parentTr;
@@ -336,27 +239,6 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
-        public int GetSiblingIndex() { return parentTr == null ? 0 : parentTr.children.IndexOf(this); }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTr == null) return;
-            parentTr.children.Remove(this);
-            parentTr.children.Insert(Math.Max(0, Math.Min(index, parentTr.children.Count)), this);
-        }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parentTr) if (t == parent) return true;
-            return false;
-        }
-
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
-
         public Transform Find(string name) { return Engine.FindChild(this, name, go.placeholder); }
 
         [Obsolete("FindChild has been deprecated. Use Find instead (UnityUpgradable) -> Find([mscorlib] System.String)", false)]
@@ -385,12 +267,6 @@ namespace UnityEngine
             }
         }
 
-        public Quaternion rotation
-        {
-            get { return parentTr == null ? localRot : parentTr.rotation * localRot; }
-            set { localRot = value; }
-        }
-
         internal virtual void CopyFrom(Transform source)
         {
             localPos = source.localPos; localRot = source.localRot; localScl = source.localScl;
@@ -400,21 +276,16 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         Vector2 size = new Vector2(100, 100);
-        Vector2 anchorMinV = new Vector2(0.5f, 0.5f), anchorMaxV = new Vector2(0.5f, 0.5f), pivotV = new Vector2(0.5f, 0.5f);
+        static readonly Vector2 pivotV = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchoredPosition
+        // the anchored position is kept in localPosition
+        Vector2 anchoredPosition
         {
             get { return new Vector2(localPos.x, localPos.y); }
             set { localPos = new Vector3(value.x, value.y, localPos.z); }
         }
 
         public Vector2 sizeDelta { get { return size; } set { size = value; } }
-
-        public Vector2 anchorMin { get { return anchorMinV; } set { anchorMinV = value; } }
-
-        public Vector2 anchorMax { get { return anchorMaxV; } set { anchorMaxV = value; } }
-
-        public Vector2 pivot { get { return pivotV; } set { pivotV = value; } }
 
         public Vector2 offsetMin
         {
@@ -440,8 +311,7 @@ namespace UnityEngine
         {
             base.CopyFrom(source);
             RectTransform r = source as RectTransform;
-            if (r == null) return;
-            size = r.size; anchorMinV = r.anchorMinV; anchorMaxV = r.anchorMaxV; pivotV = r.pivotV;
+            if (r != null) size = r.size;
         }
     }
 
@@ -517,13 +387,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
@@ -534,9 +398,4 @@ namespace UnityEngine
         public AddComponentMenu(string menuName) { }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public RequireComponent(Type requiredComponent) { }
-    }
 }

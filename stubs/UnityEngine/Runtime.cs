@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float deltaTime { get { return Engine.deltaTime; } }
         public static float timeSinceLevelLoad { get { return (float)Engine.time; } }
         public static float realtimeSinceStartup { get { return (float)Engine.time; } }
-        public static int frameCount { get { return Engine.frame; } }
     }
 
     public enum KeyCode { None = 0, Escape = 27 }
@@ -46,15 +45,9 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 
-        public static bool GetKeyUp(KeyCode key) { return keys.Contains(key); }
-
-        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-
         public static int touchCount { get { return frameTouches.Length; } }
 
         public static Touch[] touches { get { return (Touch[])frameTouches.Clone(); } }
-
-        public static Touch GetTouch(int index) { return frameTouches[index]; }
 
         public static Vector3 mousePosition
         {
@@ -62,15 +55,13 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
     public static class Application
     {
         static string dataPath;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-
-        public static bool isEditor { get { return false; } }
 
         public static int targetFrameRate { get; set; }
 
@@ -88,7 +79,12 @@ namespace UnityEngine
             }
         }
 
-        public static void Quit() { Debug.Log("Application.Quit"); Host.QuitRequested = true; }
+        public static void Quit()
+        {
+            Debug.Log("Application.Quit");
+            Host.QuitRequested = true;
+            Engine.SendToAll("OnApplicationQuit", null);
+        }
 
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
 
@@ -157,7 +153,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { Print("Warning: ", message, false); }
         public static void LogError(object message) { Print("Error: ", message, true); }
         public static void LogError(object message, Object context) { Print("Error: ", message, true); }
-        public static void LogException(Exception exception) { Engine.LogException(exception); }
         public static void Break() { }
     }
 
@@ -200,7 +195,6 @@ namespace UnityEngine
 
         public static float Range(float min, float max) { lock (random) return min + (float)random.NextDouble() * (max - min); }
 
-        public static float value { get { lock (random) return (float)random.NextDouble(); } }
     }
 }
 

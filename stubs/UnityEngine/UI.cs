@@ -61,10 +61,7 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current { get; set; }
-    }
+    public class EventSystem : UIBehaviour { }
 }
 
 namespace UnityEngine.UI
@@ -88,8 +85,6 @@ namespace UnityEngine.UI
 
         public virtual string text { get { return content; } set { content = value ?? ""; } }
 
-        public Font font { get; set; }
-        public int fontSize { get; set; }
     }
 
     public class Image : MaskableGraphic
@@ -98,7 +93,7 @@ namespace UnityEngine.UI
 
         public Sprite sprite { get; set; }
         public Sprite overrideSprite { get; set; }
-        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
+        public float fillAmount { get { return fill; } set { fill = Math.Max(0, Math.Min(1, value)); } }
 
         public override void SetNativeSize()
         {
@@ -132,7 +127,6 @@ namespace UnityEngine.UI
 
         public Image image { get { return targetGraphic as Image; } set { target = value; } }
 
-        public virtual bool IsInteractable() { return canInteract; }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -145,7 +139,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable()) Engine.Guard(clicked.Invoke);
+            if (IsActive() && interactable) Engine.Guard(clicked.Invoke);
         }
     }
 
@@ -165,7 +159,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable()) Engine.Guard(() => isOn = !isOn);
+            if (IsActive() && interactable) Engine.Guard(() => isOn = !isOn);
         }
     }
 
@@ -195,16 +189,12 @@ namespace UnityEngine.UI
         float current;
         SliderEvent changed = new SliderEvent();
 
-        public float minValue { get; set; }
-        public float maxValue { get; set; }
         public SliderEvent onValueChanged { get { return changed; } set { changed = value; } }
-
-        public Slider() { maxValue = 1; }
 
         public float value
         {
             get { return current; }
-            set { float v = Mathf.Clamp(value, minValue, maxValue); if (current == v) return; current = v; changed.Invoke(v); }
+            set { if (current == value) return; current = value; changed.Invoke(value); }
         }
     }
 
@@ -215,7 +205,6 @@ namespace UnityEngine.UI
         Vector2 position = new Vector2(0, 1);
         ScrollRectEvent changed = new ScrollRectEvent();
 
-        public RectTransform content { get; set; }
         public bool horizontal { get; set; }
         public bool vertical { get; set; }
         public ScrollRectEvent onValueChanged { get { return changed; } set { changed = value; } }

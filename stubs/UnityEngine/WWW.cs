@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         readonly string address;
         volatile bool done;
@@ -46,6 +46,7 @@ namespace UnityEngine
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(address);
             request.Proxy = null;
+            request.ServicePoint.ConnectionLimit = 32;
             request.Timeout = 10000;
             request.Method = body == null ? "GET" : "POST";
             if (body != null)
@@ -79,11 +80,7 @@ namespace UnityEngine
             }
         }
 
-        public string url { get { return address; } }
-
         public bool isDone { get { return done; } }
-
-        public float progress { get { return done ? 1 : 0; } }
 
         public string error { get { return done ? failure : null; } }
 
@@ -103,7 +100,6 @@ namespace UnityEngine
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
 
-        public void Dispose() { }
     }
 
     public sealed class WWWForm
