@@ -42,7 +42,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
 
-
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
         public static void Destroy(Object obj, float t) { if (obj) Engine.DestroyLater(obj, t); }
@@ -51,8 +50,8 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target) { }
 
-        // a blank copy of an asset (textures, sprites, clips...)
-        internal virtual Object CloneAsset() { Object o = (Object)MemberwiseClone(); return o; }
+        // a copy of an asset (textures, sprites, clips...)
+        internal Object CloneAsset() { return (Object)MemberwiseClone(); }
     }
 
     public sealed class GameObject : Object
@@ -207,6 +206,7 @@ namespace UnityEngine
 
         public void BroadcastMessage(string methodName, object parameter) { go.BroadcastMessage(methodName, parameter); }
     }
+
     public class Transform : Component, IEnumerable
     {
         internal Transform parentTr;
@@ -250,7 +250,7 @@ namespace UnityEngine
 
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return parentTr == null ? localScl : Vector3.Scale(parentTr.lossyScale, localScl); }
         }
@@ -334,12 +334,9 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            object r = Engine.CallMethod(this, methodName, value, value != null);
-            IEnumerator routine = r as IEnumerator;
+            IEnumerator routine = Engine.CallMethod(this, methodName, null, false) as IEnumerator;
             if (routine == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return Engine.StartCoroutine(this, routine, methodName);
         }
@@ -397,5 +394,4 @@ namespace UnityEngine
     {
         public AddComponentMenu(string menuName) { }
     }
-
 }
