@@ -73,7 +73,7 @@ public class ShopListAdapter : BaseAdapter
 
 		if (itemObject == null) {
 			itemObject = new FentevanGameObject();
-			itemObject.setGameObject(Instantiate(ShopItemObject) as GameObject);
+			itemObject.setGameObject(GameObject.Instantiate(ShopItemObject) as GameObject);
 			holder = new ShopListHolder(itemObject.getGameObject (),shopType);
 			itemObject.setTag(holder);
 		} else {

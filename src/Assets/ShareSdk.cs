@@ -7,6 +7,7 @@ namespace com.fentevan {
 		FENTEVAN = 7,
 		FENTEVAN_SSO = 100,
 		SINA_WEIBO = 1,
+		SINA = SINA_WEIBO,
 		SINA_WEIBO_SSO = 200,
 		QQ = 24,
 		QZONE = 6,
@@ -17,6 +18,7 @@ namespace com.fentevan {
 
 	public enum FentevanState {
 		SUCCESS = 1,
+		SUCCEED = SUCCESS,
 		FAIL = 2,
 		CANCEL = 3
 	}

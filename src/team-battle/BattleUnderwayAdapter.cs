@@ -82,7 +82,7 @@ public class BattleUnderwayAdapter : BaseAdapter {
 		BattleUnderwayData battleData = (BattleUnderwayData)(this.BattleDataList[index]);
 		if(itemObject == null) {
 			itemObject = new FentevanGameObject();
-			itemObject.setGameObject(Instantiate(BattleItemPrefab) as GameObject);
+			itemObject.setGameObject(GameObject.Instantiate(BattleItemPrefab) as GameObject);
 			holder = new BattleItemHolder(itemObject.getGameObject());
 			itemObject.setTag(holder);
 		}else {

@@ -112,7 +112,7 @@ public class InviteFriendsAdapter : BaseAdapter
         if (itemObject == null)
         {
             itemObject = new FentevanGameObject();
-            itemObject.setGameObject(Instantiate(FriendPrefab) as GameObject);
+            itemObject.setGameObject(GameObject.Instantiate(FriendPrefab) as GameObject);
 
             holder = new ChallengeFriendHolder(itemObject.getGameObject());
             itemObject.setTag(holder);

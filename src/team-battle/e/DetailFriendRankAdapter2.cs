@@ -43,7 +43,7 @@ public class DetailFriendRankAdapter : BaseAdapter {
 		
 		if(itemObject == null) {
 			itemObject = new FentevanGameObject();
-			itemObject.setGameObject(Instantiate(BattleItemPrefab) as GameObject);
+			itemObject.setGameObject(GameObject.Instantiate(BattleItemPrefab) as GameObject);
 
 			holder = new FriendRankHolder(itemObject.getGameObject());
 			itemObject.setTag(holder);

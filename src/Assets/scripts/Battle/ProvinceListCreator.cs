@@ -47,7 +47,7 @@ public class ProvinceListCreator : MonoBehaviour
             itemTransform.offsetMax = new Vector2(childBottom, childTop);
             itemTransform.localScale = new Vector3(1, 1, 1);
 			//set click listener
-			OnClickListner.get(item).onClick = delegate(GameObject gameObject){
+			OnClickListner.get(item).onClick = delegate(){
 				controllerObject.SendMessageUpwards("setPlayerProvince",string.Format("{0}|{1}", provinceName, (string)mProvinceNameMap[provinceName]));
 			} ;
            

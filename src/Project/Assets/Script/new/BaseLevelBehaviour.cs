@@ -42,7 +42,7 @@ public class BaseLevelBehaviour : MonoBehaviour
         mReturnIntent = GetResult();
     }
 
-    protected void Update()
+    protected virtual void Update()
     {
         if (Input.GetKeyDown(KeyCode.Escape) && this.gameObject.activeSelf == true)
         {
