@@ -943,6 +943,9 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
 
                 mPushController.InitUmengPush();
                 mPushController.InitFentevanPush();
+                if (mSsoController != null) {
+                    mSsoController.StartHeart();
+                }
 
 
                 if (isStartEnable) {

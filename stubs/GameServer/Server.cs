@@ -1,7 +1,8 @@
 // Stand-in for MeMeDa 2's game server, which is not rebuilt: a plain program on 127.0.0.1 that answers
 // every memeda2-api/... path ServiceProvider calls (GET with para=<json>, and the POSTs) from the
 // in-memory State, the picture upload of AsyncImageDownload.UpLoadImage, and the two sign-in user-info
-// calls (Fentevan /v2/user/get, Weibo /2/users/show.json) as a plain stand-in for those services.
+// calls (Fentevan /v2/user/get, Weibo /2/users/show.json) as a plain stand-in for those services, and the
+// long connection (LongConnection.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,11 +65,13 @@ public partial class MemedaServer
         });
         loop.IsBackground = true;
         loop.Start();
+        StartLongConnection();
     }
 
     public void Stop()
     {
         if (listener != null) { listener.Close(); listener = null; }
+        StopLongConnection();
     }
 
     // A route answers -1 when it needs the caller and none is found, unless it is anonymous.
