@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using View;
 using LitJson;
 using UnityEngine.UI;
 using System;

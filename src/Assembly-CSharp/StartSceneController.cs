@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
-using ConstValue;
 
 public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Threading;
-using Pelmeto;
 using LitJson;
 
 public class PowerController : MonoBehaviour

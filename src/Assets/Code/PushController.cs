@@ -11,7 +11,7 @@ public class PushController : MonoBehaviour {
 	public void InitUmengPush(){
 		UmengPush umengPushManager = UmengPush.GetInstance ();
 		umengPushManager.StartPush();
-		umengPushManager.AddAlias (Pelmeto.Variables.UserInfo.userId);
+		umengPushManager.AddAlias (Variables.UserInfo.userId);
 	}
 
 	public void InitFentevanPush(){

@@ -2,8 +2,6 @@ using System.Timers;
 using System.IO;
 using UnityEngine;
 using LitJson;
-using Pelmeto;
-using Pelmeto.Internal;
 
 public class SsoController : BaseLevelBehaviour
 {

@@ -1,5 +1,4 @@
 using LitJson;
-using FileUtil;
 
 public interface OnScrollListener
 {

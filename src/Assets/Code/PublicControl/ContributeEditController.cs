@@ -2,11 +2,8 @@ using System;
 using System.Collections;
 using System.IO;
 using UnityEngine;
-using UnityEngine.UI.Extensions;
 using UnityEngine.UI;
 using LitJson;
-using Pelmeto.Internal;
-using Pelmeto;
 
 public class ContributeEditController : BaseLevelBehaviour
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using Pelmeto;
-using Pelmeto.Internal;
 using LitJson;
 
 public class ContributeItemsAdapter : BaseAdapter {

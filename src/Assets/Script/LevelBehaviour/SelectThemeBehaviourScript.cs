@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
 using LitJson;
-using UnityEngine.Networking;
 
 
 public class SelectThemeBehaviourScript : BaseLevelBehaviour {
