@@ -123,7 +123,7 @@ public class AccountLoginController : BaseLevelBehaviour {
 
 	void AuthResultHandler(cn.sharesdk.unity3d.ResponseState state, cn.sharesdk.unity3d.PlatformType type, System.Collections.Hashtable error)
 	{
-     	if (state == cn.sharesdk.unity3d.ResponseState.SUCCESS)
+     	if (state == cn.sharesdk.unity3d.ResponseState.Success)
      	{
 	        GetUserAccountInfo(type);
      	}
@@ -137,9 +137,9 @@ public class AccountLoginController : BaseLevelBehaviour {
 	{
      	Debug.Log("getCredentialForTokenHandler state: " + state + ";with error:" + error);
      
-     	if(type == cn.sharesdk.unity3d.PlatformType.FENTEVAN){
+     	if(type == cn.sharesdk.unity3d.PlatformType.Fentevan){
      		LightDataRefrence.SaveFentevanToken(credential["token"].ToString());
-		}else if(type == cn.sharesdk.unity3d.PlatformType.SINA_WEIBO){
+		}else if(type == cn.sharesdk.unity3d.PlatformType.SinaWeibo){
      		LightDataRefrence.SaveWeiboToken(credential["token"].ToString());
      	}
 	}
@@ -154,13 +154,13 @@ public class AccountLoginController : BaseLevelBehaviour {
 
 	void GetUserInfoResultHandler(cn.sharesdk.unity3d.ResponseState state, cn.sharesdk.unity3d.PlatformType type, System.Collections.Hashtable user, System.Collections.Hashtable error)
 	{
-     	if (state == cn.sharesdk.unity3d.ResponseState.SUCCESS)
+     	if (state == cn.sharesdk.unity3d.ResponseState.Success)
      	{
          	string login_name;
          	string id;
          	string login_headurl = string.Empty;
          	switch(type){
-         		case cn.sharesdk.unity3d.PlatformType.FENTEVAN:
+         		case cn.sharesdk.unity3d.PlatformType.Fentevan:
                  	login_name = user["name"] as string;
 					id = user["id"].ToString();
                  	System.Collections.ArrayList avatarArray = user["avatar"] as System.Collections.ArrayList;
@@ -173,7 +173,7 @@ public class AccountLoginController : BaseLevelBehaviour {
                 	}
                  	CurrentLoginType = 1;
                  	break;
-             	case cn.sharesdk.unity3d.PlatformType.SINA_WEIBO:
+             	case cn.sharesdk.unity3d.PlatformType.SinaWeibo:
                  	login_name = user["name"] as string;
                  	id = user["idstr"] as string;
                  	login_headurl = user["profile_image_url"] as string;

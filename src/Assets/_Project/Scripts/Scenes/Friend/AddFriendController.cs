@@ -339,7 +339,7 @@ public class AddFriendController : BaseLevelBehaviour
                     this.requestFlatformFrienList(token, 2);
                 }
             }
-            else if (type == PlatformType.FenteVan)
+            else if (type == PlatformType.Fentevan)
             {
                 LightDataRefrence.SaveFentevanToken(token);
                 if (needBind)
