@@ -1,7 +1,8 @@
 // Stands in for the Android device and the game's Java side (com.unity3d.player.UnityPlayer's activity,
 // com.fentevan.memeda2.*), reached through Unity's AndroidJavaClass/AndroidJavaObject/AndroidJavaProxy.
-// The network is up, toasts are printed, a photo pick answers with a blank picture, sign-in answers an
-// authorised test user, sharing succeeds, and billing answers unpaid: only a test's own PayPendingOrder pays.
+// The network is up, toasts are printed, the address book holds two contacts, a photo pick answers with
+// a blank picture, sign-in answers an authorised test user, sharing succeeds, and billing answers unpaid:
+// only a test's own PayPendingOrder pays.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +18,9 @@ namespace UnityEngine
         public const string VersionName = "2.0.0";
 
         public static bool NetworkAvailable = true;
+
+        // the address book that unityGetContacts answers, as the JSON text the game parses
+        public const string Contacts = "[{\"name\":\"张三\",\"phone\":\"13800000001\"},{\"name\":\"李四\",\"phone\":\"13800000002\"}]";
 
         // the texts shown in toasts
         public static readonly List<string> Toasts = new List<string>();
@@ -79,6 +83,7 @@ namespace UnityEngine
                 case "unityGetSerialNumber": return "MEMEDA0001";
                 case "unityGetChallengeInfo": return "";
                 case "getFromId": return "1000000";
+                case "unityGetContacts": return Contacts;
                 case "unityLoadPhoto":
                 case "unityTakePhoto":
                     string file = "photo" + (++photos) + ".png";

@@ -6,10 +6,10 @@ using LitJson;
 
 public class HttpManager
 {
-    private static string WLAN_HOST { get { return Environment.GetEnvironmentVariable("MEMEDA_API_HOST") ?? "http://api.example/"; } }
+    internal static string WLAN_HOST { get { return Environment.GetEnvironmentVariable("MEMEDA_API_HOST") ?? "http://api.example/"; } }
 
     private static string HOST = "http://" + PublicDataType.TestIpAddress + ":" + PublicDataType.TestIpPort + "/";
-    private static string QA_HOST { get { return Environment.GetEnvironmentVariable("MEMEDA_API_HOST") ?? "http://" + PublicDataType.TestIpAddress + ":" + PublicDataType.TestIpPort + "/"; } }
+    internal static string QA_HOST { get { return Environment.GetEnvironmentVariable("MEMEDA_API_HOST") ?? "http://" + PublicDataType.TestIpAddress + ":" + PublicDataType.TestIpPort + "/"; } }
     public static IEnumerator Get(string path, Dictionary<string, string> requestParams, OnReceiveJson response)
     {
         string host = PublicDataType.isDebugMode ? QA_HOST : WLAN_HOST;

@@ -1,0 +1,8 @@
+/// <summary>
+/// 请求中的user_type。手机账号为3，它的token（通讯录）是JSON文本，按JSON发送
+/// </summary>
+public enum UserType
+{
+    OAUTH_2_0 = 3,
+    TENCENT_POST_METHODPHONE = 3
+}
