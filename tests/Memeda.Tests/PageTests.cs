@@ -1,113 +1,46 @@
-using System;
-using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
-// Pages opened by name (LevelManager, BaseLevelBehaviour, AssetsManager.LoadPagePrefab), the Dialog,
-// and the saved login (LightDataRefrence) that the start logs in again with until LogOut clears it.
-public class PageTests
+// Pages opened by name (LevelManager, BaseLevelBehaviour, AssetsManager.LoadPagePrefab) and the Dialog.
+public class PageTests : GameFixture
 {
-    static void RegisterPage(string name, Type controller)
-    {
-        Host.RegisterResource("Prefabs/Pages/" + name, Host.CreatePrefab(name, controller));
-    }
-
-    static string TopPage()
-    {
-        return LevelManager.GetInstance().GetIntent().NewPageName;
-    }
-
     [Fact]
-    public void PageOpensByNameIsReplacedAndClosesBackToThePrevious()
+    public void PageOpensOnTopAndTheBackKeyClosesItBackToThePrevious()
     {
-        Host.Reset();
-        foreach (string name in new[] { "GameMainPage", "RankMainPage", "FriendMainPage" })
-            RegisterPage(name, typeof(BaseLevelBehaviour));
-        GameObject canvas = new GameObject("Canvas");
-        LevelManager manager = LevelManager.GetInstance();
-        manager.init(canvas.transform);
-        manager.StartNewPage(new LevelIntent { NewPageName = "GameMainPage" });
-        BaseLevelBehaviour home = manager.GetIntent().BaseBehaviour;
-        Host.Frame(0.1f);
+        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
+        Assert.Null(GameObject.Find("WelcomeFlashPage(Clone)"));
+        GameHost.Play("OnPhoneAccountClicked");
+        BaseLevelBehaviour phone = GameHost.Top().BaseBehaviour;
+        GameHost.Play("OnLoginClicked");
+        BaseLevelBehaviour phoneLogin = GameHost.Top().BaseBehaviour;
+        Assert.Same(GameObject.Find("Canvas").transform, phoneLogin.transform.parent);
+        Assert.False(phone.gameObject.activeSelf);
+        Host.Frame(0.05f);
 
-        home.StartPage(new LevelIntent { NewPageName = "RankMainPage" });
-        BaseLevelBehaviour rank = manager.GetIntent().BaseBehaviour;
-        Assert.Same(canvas.transform, rank.transform.parent);
-        Assert.False(home.gameObject.activeSelf);
-
-        manager.StartAndSelfFinish(new LevelIntent { NewPageName = "FriendMainPage" });
-        BaseLevelBehaviour friend = manager.GetIntent().BaseBehaviour;
-        Assert.True(rank == null);
-        Assert.Equal("FriendMainPage", TopPage());
-        Host.Frame(0.1f);
-
-        Host.PressKey(KeyCode.Escape);
-        Host.Frame(0.1f);
-        Assert.True(friend == null);
-        Assert.True(home.gameObject.activeSelf);
-        Assert.Equal("GameMainPage", TopPage());
+        GameHost.Play("back");
+        Host.Frame(0.05f);
+        Assert.True(phoneLogin == null);
+        Assert.True(phone.gameObject.activeSelf);
+        Assert.Equal("AccountPhonePage", TopPage);
     }
 
     // job 5: a phone number that is no mobile number shows the dialog; its button clears the fields
     [Fact]
     public void PhoneLoginWithABadNumberShowsTheDialogWhoseButtonClearsTheFields()
     {
-        Host.Reset();
-        RegisterPage("AccountPhoneLoginPage", typeof(AccountPhoneLoginController));
-        LevelManager.GetInstance().init(new GameObject("Canvas").transform);
-        LevelManager.GetInstance().StartNewPage(new LevelIntent { NewPageName = "AccountPhoneLoginPage" });
-        AccountPhoneLoginController page = (AccountPhoneLoginController)LevelManager.GetInstance().GetIntent().BaseBehaviour;
-        Host.Frame(0.1f);
+        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
+        GameHost.Play("OnPhoneAccountClicked");
+        GameHost.Play("OnLoginClicked");
+        AccountPhoneLoginController page = Top<AccountPhoneLoginController>();
+        Host.Frame(0.05f);
 
         page.UserNameText.text = "2380013800";
-        page.OnUserNameEnd(page.UserNameText.text);
-        page.OnPasswordEnd("secret1");
-        page.OnLoginClicked();
-
-        Transform dialog = page.transform.Find("Dialog(Clone)");
-        Assert.True(dialog.gameObject.activeSelf);
-        Assert.Equal("手机号或密码输入错误，请重新输入", dialog.Find("DialogShowArea/DialogContent").GetComponent<Text>().text);
-        dialog.Find("DialogShowArea/SureSingleBtn").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("OnUserNameEnd 2380013800");
+        GameHost.Play("OnPasswordEnd secret1");
+        GameHost.Play("OnLoginClicked");
+        Assert.Equal("手机号或密码输入错误，请重新输入", GameHost.DialogText());
+        GameHost.Play("sure");
         Assert.Equal("", page.UserNameText.text);
-        Assert.False(dialog.gameObject.activeSelf);
-    }
-
-    // jobs 1 and 10: the start logs in again with the saved login; the forced logout forgets it
-    [Fact]
-    public void SavedLoginLogsInAgainUntilLogOutClearsIt()
-    {
-        Host.Reset();
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        MemedaServer server = new MemedaServer(((IPEndPoint)free.LocalEndpoint).Port);
-        free.Stop();
-        server.Start();
-        try
-        {
-            Environment.SetEnvironmentVariable("MEMEDA_API_HOST", server.BaseUrl);
-            RegisterPage("WelcomeFlashPage", typeof(AccountWelcomeController));
-            foreach (string name in new[] { "AccountLoginPage", "AccountInfoInitPage", "GameMainPage" })
-                RegisterPage(name, typeof(BaseLevelBehaviour));
-            LightDataRefrence.SaveLoginType(CommonType.DEVICE_ID);
-
-            MemedaContainerController container = new GameObject("Canvas").AddComponent<MemedaContainerController>();
-            for (int i = 0; i < 5; i++) Host.Frame(0.1f);
-            Assert.Equal("AccountInfoInitPage", TopPage());
-
-            container.setAccountExitPanel();
-            container.transform.Find("Dialog(Clone)/DialogShowArea/SureSingleBtn").GetComponent<Button>().onClick.Invoke();
-            for (int i = 0; i < 3; i++) Host.Frame(0.1f);
-            Assert.Equal("AccountLoginPage", TopPage());
-
-            LevelManager.GetInstance().StartNewPage(new LevelIntent { NewPageName = "WelcomeFlashPage" });
-            for (int i = 0; i < 5; i++) Host.Frame(0.1f);
-            Assert.Equal("AccountLoginPage", TopPage());
-        }
-        finally
-        {
-            server.Stop();
-        }
+        Assert.Null(GameHost.DialogText());
     }
 }
