@@ -78,7 +78,7 @@ public static class GameHost
         Page("TeamResultGuider", typeof(teamResultGuider));
         Page("TeamBattleDetailGuider", typeof(teamDetailGuider));
 
-        new GameObject("Main Camera").AddComponent<Camera>();
+        new GameObject("Main Camera").AddComponent<Camera>();   // the scene's camera, which pages find by name
         GameObject canvas = (GameObject)UnityEngine.Object.Instantiate(Host.CreatePrefab("Canvas", typeof(Canvas),
             typeof(AudioController), typeof(PowerController), typeof(AdvertController), typeof(PushController),
             typeof(SsoController), typeof(MemedaContainerController)));
@@ -106,7 +106,7 @@ public static class GameHost
         return dialog == null ? null : dialog.transform.Find("DialogShowArea/DialogContent").GetComponent<Text>().text;
     }
 
-    // a line of the player's input, as the next frame sees it: "back" (the back key), "sure" or "cancel" (the
+    // a line of the player's input: "back" (the back key, down during the next frame), "sure" or "cancel" (the
     // showing dialog's buttons), "<Handler> [argument]" (the top page's button or field wired to that handler)
     public static void Play(string line)
     {
