@@ -36,7 +36,17 @@ public static class GameHost
         }, typeof(StartSceneController));
         Page("gameCampaionPage", typeof(GameCampaionController));
         Page("gameCampaionDeatailPage", typeof(GameCampaionDetailController));
-        Page("ItemBagPage", typeof(ItemPageController));
+        Page("ItemBagPage", p =>
+        {
+            ItemPageController bag = p.GetComponent<ItemPageController>();
+            bag.attention.SetActive(false);
+            Size(bag.ItemScrollRect, 660, 1000);
+            // a card of the bag, whose parts ItemHolder tells by their tags; the rest of its uses shows while it is in use
+            bag.ItemPrefab = Size(Host.CreatePrefab("ItemPrefab"), 200, 240);
+            foreach (string tag in new[] { "HavingCount", "RestCount", "MyItemName", "MyItemImage", "MyItemNameTime", "MyItemNameAmount", "MyItemNameTmp" })
+                bag.ItemPrefab.transform.Find(tag).gameObject.tag = tag;
+            bag.ItemPrefab.transform.Find("RestCount").gameObject.SetActive(false);
+        }, typeof(ItemPageController));
         Page("ErrorNotePage", typeof(errorQuestionController));
         Page("RankMainPage", typeof(RankMainController));
         Page("RegionRankPage", typeof(AreaRankDetailController));
@@ -49,9 +59,9 @@ public static class GameHost
         Page("FriendMainPage", typeof(FriendController));
         Page("AddFriendPage", typeof(AddFriendController));
         Page("FriendsPlatformChoosePage", typeof(FriendPlatformChooseController));
-        Page("GoldShopPage", typeof(ShopController));
-        Page("PowerShopPage", typeof(ShopController));
-        Page("ToolShopPage", typeof(ShopController));
+        Page("GoldShopPage", p => ShopPage(p, true), typeof(ShopController));
+        Page("PowerShopPage", p => ShopPage(p, false), typeof(ShopController));
+        Page("ToolShopPage", p => ShopPage(p, false), typeof(ShopController));
         Page("TeamBattleExportChallengePage", typeof(ExpertChallengeController));
         Page("TeamBattleMatchPage", typeof(BattleMatchController));
         Page("TeamBattleAnswerPage", typeof(TeamBattleQuestionController));
@@ -94,6 +104,31 @@ public static class GameHost
         GameObject prefab = Host.CreatePrefab(name, scripts);
         if (setup != null) setup(prefab);
         Host.RegisterResource("Prefabs/Pages/" + name, prefab);
+    }
+
+    // a shop page: its panels hidden; its list of rows, in the gold shop under the header of the VIP cards
+    static void ShopPage(GameObject p, bool vipHeader)
+    {
+        ShopController shop = p.GetComponent<ShopController>();
+        foreach (GameObject panel in new[] { shop.ensureToBuyStrengthPnl, shop.ensureToBuyGoldPnl, shop.ensureToBuyVipPnl,
+            shop.ensureToBuyToolPnl, shop.successGoToBag, shop.payRmbPnl, shop.lackOfGoldPnl })
+            panel.SetActive(false);
+        shop.ItemPrefab = Size(Host.CreatePrefab("ShopItem"), 640, 120);
+        shop.goldItemPrefab = Size(Host.CreatePrefab("GoldShopItem"), 640, 120);
+        ListView list = Size(p.transform.Find("ShopListView").gameObject, 640, 1000).AddComponent<ListView>();
+        list.ListviewFooterPrefab = null;
+        list.ListviewHeaderPrefab = null;
+        if (!vipHeader) return;
+        list.ListviewHeaderPrefab = Size(Host.CreatePrefab("ShopVipHeader", typeof(ShopVipController)), 640, 300);
+        ShopVipController vip = list.ListviewHeaderPrefab.GetComponent<ShopVipController>();
+        foreach (GameObject mark in new[] { vip.monthVipLimit, vip.quaterVipLimit, vip.yearVipLimit, vip.monthGotton, vip.quaterGotton, vip.yearGotton })
+            mark.SetActive(false);
+    }
+
+    static GameObject Size(GameObject go, float width, float height)
+    {
+        ((RectTransform)go.transform).sizeDelta = new Vector2(width, height);
+        return go;
     }
 
     // the page on top (its NewPageName, its controller BaseBehaviour), null before the first frame

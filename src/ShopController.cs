@@ -235,7 +235,7 @@ public class ShopController : BaseLevelBehaviour
 		return itemDataList;
 	}
 	public void Reload() {
-		StartCoroutine (ServiceProvider.GetStrengthStoreList (onResponse));
+		StartCoroutine (shopType == 1 ? ServiceProvider.GetGoldStoreList (onResponse) : ServiceProvider.GetStrengthStoreList (onResponse));
 	}
 
 	public void EnsureToBuy(System.Object sender, ShopListAdapter.ShopItemTiggerArgs args)
@@ -466,7 +466,7 @@ public class ShopController : BaseLevelBehaviour
 						int count = 1;
 						string name = toolType.text+toolTime.text;
 						long product_id = long.Parse(args[0]);
-						int addPhaseValue = product_id == 14 || product_id == 15 || product_id == 16 ? 3 : 5;
+						int addPhaseValue = product_id == 13 || product_id == 14 || product_id == 15 ? 3 : 5;
 						int itemStatus = 0;
 						int itemTimes = 0;
 						if(result.Keys.Contains("status")){

@@ -117,6 +117,7 @@ public class ShopListAdapter : BaseAdapter
 		holder.price.text = data.priceNum.ToString();
 
 
+		holder.priceButton.onClick.RemoveAllListeners();
 		holder.priceButton.onClick.AddListener(
 						 delegate() {
 							ShopItemTiggerArgs eventArgs = new ShopItemTiggerArgs();
