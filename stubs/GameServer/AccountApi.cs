@@ -8,6 +8,9 @@ public partial class MemedaServer
 {
     static readonly string[] SensitiveWords = { "傻逼", "操你", "fuck" };
 
+    // the SMS gateway fails: check/resetPWD answers -1
+    public bool SmsDown;
+
     void AddAccountApi()
     {
         Route("user/userLogin", UserLogin, true);
@@ -72,6 +75,8 @@ public partial class MemedaServer
         var p = State.Players.Values.FirstOrDefault(x => x.Phone == r.Str("phone"));
         if (p == null)
             return Err(1, "手机号不存在");
+        if (SmsDown)
+            return Err(-1, "信息发送失败");
         Console.WriteLine("[sms] " + p.Phone + ": 您的么么答2密码是 " + p.Password);
         return Ok();
     }
