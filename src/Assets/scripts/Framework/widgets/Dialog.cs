@@ -56,6 +56,7 @@ public class Dialog{
 	{
 		DialogObject.transform.SetParent(behaviour.gameObject.transform);
 		SetDialogPosition();
+		parentBehaviour = behaviour;
 		parentBehaviour.sethaveDialog(true);
 		DialogObject.SetActive(false);
 	}
