@@ -71,6 +71,7 @@ public class AccountRegisterConfirmController : BaseLevelBehaviour {
 
     public void PasswordInputEnd(string password) {
         if (password.Length < 6) {
+            Password = null;
             ShowPasswordTwoShort_P();
             return;
         }//end if
@@ -80,6 +81,7 @@ public class AccountRegisterConfirmController : BaseLevelBehaviour {
 
     public void PasswordConfirmInputEnd(string password) {
         if (password.Length < 6) {
+            PasswordConfirm = null;
             ShowPasswordTwoShort_PC();
             return;
         }//end if
