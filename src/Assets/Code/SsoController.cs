@@ -16,6 +16,7 @@ public class SsoController : BaseLevelBehaviour
 
 	void Start()
 	{
+		base.Start ();
 		mBehaviour = this;
 	}
 

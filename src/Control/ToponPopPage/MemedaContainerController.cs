@@ -36,6 +36,7 @@ public class MemedaContainerController : BaseLevelBehaviour {
     }//end void
 
     void Start() {
+        base.Start();
         mAppMonoBehaviour = this;
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         initContainer(transform);
