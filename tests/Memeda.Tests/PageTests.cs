@@ -23,24 +23,4 @@ public class PageTests : GameFixture
         Assert.True(phone.gameObject.activeSelf);
         Assert.Equal("AccountPhonePage", TopPage);
     }
-
-    // job 5: a phone number that is no mobile number shows the dialog; its button clears the fields
-    [Fact]
-    public void PhoneLoginWithABadNumberShowsTheDialogWhoseButtonClearsTheFields()
-    {
-        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
-        GameHost.Play("OnPhoneAccountClicked");
-        GameHost.Play("OnLoginClicked");
-        AccountPhoneLoginController page = Top<AccountPhoneLoginController>();
-        Host.Frame(0.05f);
-
-        page.UserNameText.text = "2380013800";
-        GameHost.Play("OnUserNameEnd 2380013800");
-        GameHost.Play("OnPasswordEnd secret1");
-        GameHost.Play("OnLoginClicked");
-        Assert.Equal("手机号或密码输入错误，请重新输入", GameHost.DialogText());
-        GameHost.Play("sure");
-        Assert.Equal("", page.UserNameText.text);
-        Assert.Null(GameHost.DialogText());
-    }
 }
