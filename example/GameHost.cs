@@ -2,6 +2,7 @@
 // canvas with the components the scripts find in their parents, and the page prefabs, each a placeholder
 // carrying the scripts its prefab carried, under the path AssetsManager.LoadPagePrefab loads.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -48,8 +49,33 @@ public static class GameHost
             bag.ItemPrefab.transform.Find("RestCount").gameObject.SetActive(false);
         }, typeof(ItemPageController));
         Page("ErrorNotePage", typeof(errorQuestionController));
-        Page("RankMainPage", typeof(RankMainController));
-        Page("RegionRankPage", typeof(AreaRankDetailController));
+        Page("RankMainPage", p =>
+        {
+            // the friend, country and province tabs: each a list with its week header (the country's with the segments),
+            // the friend list's footer; only the friend tab shows at first, and no panel over it
+            RankMainController rank = p.GetComponent<RankMainController>();
+            GameObject notice = Host.CreatePrefab("TimeNotice", typeof(TimeNoticeController));
+            RankList(rank.RankFriendPage.AddComponent<ListView>(), notice, Host.CreatePrefab("RankFooter", typeof(RankFooterController)));
+            GameObject row = RankRow("RankItem");
+            rank.RankFriendPage.AddComponent<RankFriendController>().ItemPrefab = row;
+            RankList(rank.RankCountryPage.AddComponent<ListView>(), Host.CreatePrefab("TimeSegment", typeof(TimeSegmentController)), null);
+            RankCountryController country = rank.RankCountryPage.AddComponent<RankCountryController>();
+            country.ItemPrefab = row;
+            country.NoDataAttention.SetActive(false);
+            RankList(rank.RankAreaPage.AddComponent<ListView>(), notice, null);
+            rank.RankAreaPage.AddComponent<RankAreaController>().ItemPrefab = RankRow("AreaRankItem", "ListOrder", "AreaFlag", "EntryButton", "InfoArea");
+            p.transform.Find("RankTab").gameObject.AddComponent<RankTabController>().MainControllerObject = p;
+            foreach (GameObject hidden in new[] { rank.RankCountryPage, rank.RankAreaPage, rank.ProgressBar, rank.ReloadPanel, rank.Introduciton })
+                hidden.SetActive(false);
+        }, typeof(RankMainController));
+        Page("RegionRankPage", p =>
+        {
+            AreaRankDetailController region = p.GetComponent<AreaRankDetailController>();
+            RankList(region.AreaListView, Host.CreatePrefab("TimeNotice", typeof(TimeNoticeController)), null);
+            region.ItemPrefab = RankRow("RankItem");
+            region.ProgressBar.SetActive(false);
+            region.reloadObject.SetActive(false);
+        }, typeof(AreaRankDetailController));
         Page("PersonalCenterPage", typeof(PlayerCenterController));
         Page("PersonalCenterEditPage", typeof(PlayerEditController));
         Page("HighLadderMatchPage", typeof(MatchSceneFromChallengeController));
@@ -88,6 +114,11 @@ public static class GameHost
         Page("TeamResultGuider", typeof(teamResultGuider));
         Page("TeamBattleDetailGuider", typeof(teamDetailGuider));
 
+        // the share dialog; the clip its hide trigger plays ends by dismissing it
+        GameObject share = Host.CreatePrefab("ShareDialog", typeof(Animator), typeof(ShareDialog));
+        Host.AnimationEvent(share.GetComponent<Animator>(), "triHideShareDialog", "onShareDialogDissmissed");
+        Host.RegisterResource("Prefabs/Controls/ShareDialog", share);
+
         new GameObject("Main Camera").AddComponent<Camera>();   // the scene's camera, which pages find by name
         GameObject canvas = (GameObject)UnityEngine.Object.Instantiate(Host.CreatePrefab("Canvas", typeof(Canvas),
             typeof(AudioController), typeof(PowerController), typeof(AdvertController), typeof(PushController),
@@ -104,6 +135,23 @@ public static class GameHost
         GameObject prefab = Host.CreatePrefab(name, scripts);
         if (setup != null) setup(prefab);
         Host.RegisterResource("Prefabs/Pages/" + name, prefab);
+    }
+
+    // a rank list (ListView), sized as the prefab was: rows of 120 under a header of 120, 1120 high
+    static void RankList(ListView list, GameObject header, GameObject footer)
+    {
+        Size(list.gameObject, 720, 1120);
+        list.ListviewHeaderPrefab = Size(header, 720, 120);
+        list.ListviewFooterPrefab = footer == null ? null : Size(footer, 720, 120);
+    }
+
+    // a rank row prefab: the parts the adapters tell by their tags
+    static GameObject RankRow(string name, params string[] tags)
+    {
+        GameObject row = Size(Host.CreatePrefab(name), 720, 120);
+        foreach (string tag in tags.Length > 0 ? tags : new[] { "ListOrder", "HeadImage", "RankAreaShort", "InfoArea" })
+            row.transform.Find(tag).gameObject.tag = tag;
+        return row;
     }
 
     // a shop page: its panels hidden; its list of rows, in the gold shop under the header of the VIP cards
@@ -156,12 +204,22 @@ public static class GameHost
         }
         else if (Top() != null)
         {
-            // the argument as the handler takes it (a toggle's bool, a field's text...)
+            // the script with the handler: the page's, else one on a part of the page (a tab, a list header) or on the
+            // share dialog over it; the argument as the handler takes it (a toggle's bool, a field's text...)
             BaseLevelBehaviour page = Top().BaseBehaviour;
-            MethodInfo handler = Array.Find(page.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic),
-                m => m.Name == words[0] && m.GetParameters().Length == 1);
+            GameObject share = GameObject.Find("ShareDialog(Clone)");
+            List<MonoBehaviour> scripts = new List<MonoBehaviour>(page.GetComponentsInChildren<MonoBehaviour>());
+            if (share != null) scripts.AddRange(share.GetComponentsInChildren<MonoBehaviour>());
+            MonoBehaviour target = scripts.Find(b => Handlers(b, words[0]).Length > 0) ?? page;
+            MethodInfo handler = Array.Find(Handlers(target, words[0]), m => m.GetParameters().Length == 1);
             object argument = words.Length < 2 ? null : handler == null ? words[1] : Convert.ChangeType(words[1], handler.GetParameters()[0].ParameterType);
-            page.SendMessage(words[0], argument);
+            target.SendMessage(words[0], argument);
         }
+    }
+
+    static MethodInfo[] Handlers(MonoBehaviour script, string name)
+    {
+        return Array.FindAll(script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic),
+            m => m.Name == name && m.GetParameters().Length <= 1);
     }
 }

@@ -111,7 +111,6 @@ public class AreaRankDetailController : BaseLevelBehaviour {
 
     private void OnDisable()
     {
-        HeadNoticeController.WeekTimeChange -= OnTimeChanged;
         StopAllCoroutines();
         if (IsInvoking ("GetNetWorkStatusByTimeSpan"))
         {

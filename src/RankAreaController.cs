@@ -68,7 +68,6 @@ public class RankAreaController : MonoBehaviour {
     }
     private void OnDisable()
     {
-        HeadNoticeController.WeekTimeChange -= OnTimeChanged;
         StopAllCoroutines();
         if (IsInvoking ("GetNetWorkStatusByTimeSpan"))
         {

@@ -1,5 +1,5 @@
 // Server stand-in, ranks (region/getrank), computed from the users and robots of the State:
-// rank_type 0 friends (best match score of the week), 1 country by segment (rank_id 1..5 = S..D),
+// rank_type 0 friends and the player (best match score of the week), 1 country by segment (rank_id 1..5 = S..D),
 // 2 the 34 regions (their players' rank scores added), 3 one region (region_id); time_type 0 this week, -1 last week.
 using System;
 using System.Collections.Generic;
@@ -21,7 +21,9 @@ public partial class MemedaServer
         switch (type)
         {
             case 0:
-                var friends = r.Me.Friends.Select(State.Find).Where(p => p != null).Concat(new[] { r.Me });
+                // with no friends nobody is ranked (the game then shows the player's own row)
+                var friends = r.Me.Friends.Select(State.Find).Where(p => p != null).ToList();
+                if (friends.Count > 0) friends.Add(r.Me);
                 Func<Player, double> best = p => (last ? p.LastWeek : p.ThisWeek).MaxScore;
                 int dow = (int)DateTime.Now.DayOfWeek;
                 return Ok(new { timeType = time, weekDay = dow == 0 ? 1 : 8 - dow, result = RankRows(friends, best) });

@@ -143,8 +143,18 @@ namespace UnityEngine
 
         public Animator() { speed = 1; }
 
+        // the animation event at the end of the clip a trigger plays: the method it calls on the object's scripts
+        // (the prefab's animator controller holds them; the host names them with Host.AnimationEvent)
+        internal readonly Dictionary<string, string> clipEndEvents = new Dictionary<string, string>();
+
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public void SetTrigger(string name) { parameters[name] = true; }
+
+        public void SetTrigger(string name)
+        {
+            parameters[name] = true;
+            string method;
+            if (clipEndEvents.TryGetValue(name, out method)) Engine.Queue(() => { if (this) gameObject.SendMessage(method); });
+        }
     }
 
     public sealed class AudioSource : Behaviour

@@ -50,6 +50,9 @@ namespace UnityEngine
             return prefab;
         }
 
+        // the clip that the trigger plays on this (prefab's) animator ends with an animation event calling the method
+        public static void AnimationEvent(Animator animator, string trigger, string method) { animator.clipEndEvents[trigger] = method; }
+
         // what Resources.Load(path) returns
         public static void RegisterResource(string path, Object asset) { Resources.registered[path] = asset; }
     }

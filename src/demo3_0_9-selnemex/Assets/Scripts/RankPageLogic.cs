@@ -239,11 +239,11 @@ public class RankCountryController : BaseLevelBehaviour
 
         if (timeCode == -1)
         {
-            LastWeekRankDatas.Add(segmentCode, RankList);
+            LastWeekRankDatas[segmentCode] = RankList;
         }
         else if (timeCode == 0)
         {
-            ThisWeekRankDatas.Add(segmentCode, RankList);
+            ThisWeekRankDatas[segmentCode] = RankList;
             if (segmentCode == mDefaultSegmentCode)
             {
                  for (int i = 0; i < RankList.Count; i++)
@@ -683,7 +683,7 @@ public class RankListAdapter : BaseAdapter
             if (CurrentDataType.CurrentType == 0)
             {
                 holder.HighestScore.text = "<color=#fca22a>最高分：" + data.PlayerScore.ToString() + "</color>";
-                RankFriendController.mFriendRank = data.PlayerScore;
+                RankFriendController.mFriendRank = data.PlayerRank;
             }
             else if (CurrentDataType.CurrentType == 1)
             {

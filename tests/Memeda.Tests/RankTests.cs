@@ -1,0 +1,104 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// jobs 40-42: the rank lists (RankMainPage), one province's ranking (RegionRankPage) and the share dialog;
+// the week and segment switching of the rank headers
+public class RankTests : GameFixture
+{
+    // a new player: guest login, the profile (picture, name, province 湖北省, sex), then the rank page from home
+    RankMainController OpenRanks()
+    {
+        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
+        GameHost.Play("OnGuestLoginSure");
+        Assert.True(RunUntil(() => TopPage == "AccountInfoInitPage", 5));
+        GameHost.Play("ChoosePictureFromAlbum");
+        RunUntil(() => false, 0.5f);
+        GameHost.Play("NameEditEnd 小王");
+        GameHost.Play("setPlayerProvince 湖北省|鄂");
+        GameHost.Play("setPlayerMen True");
+        GameHost.Play("onEditFinish");
+        Assert.True(RunUntil(() => TopPage == "GameMainPage" && Variables.UserInfo.userId == LightDataRefrence.GetUserId(), 5));
+        GameHost.Play("onShowRankList");
+        RankMainController rank = Top<RankMainController>();
+        Assert.True(RunUntil(() => Rows(rank.RankFriendPage).Length > 0, 2));
+        Host.Frame(0.05f);   // the friend list is asked for twice (OnEnable, Start): the second reply
+        return rank;
+    }
+
+    // the rows a rank list shows, top down, as "order name" (the own row in the highlight colour)
+    static string[] Rows(GameObject list)
+    {
+        return list.GetComponent<ListView>().ListviewContent.transform.Cast<Transform>()
+            .Where(t => t.Cast<Transform>().Any(c => c.tag == "ListOrder"))
+            .OrderBy(t => -((RectTransform)t).offsetMax.y)
+            .Select(t => Text(t, "ListOrder") + " " + Text(t, "InfoArea")).ToArray();
+    }
+
+    static string Text(Transform row, string tag) { return row.Cast<Transform>().First(c => c.tag == tag).GetComponentInChildren<Text>().text; }
+
+    static Transform Row(GameObject list, string name)
+    {
+        return list.GetComponent<ListView>().ListviewContent.transform.Cast<Transform>().First(t => t.Cast<Transform>().Any(c => c.tag == "InfoArea" && c.GetComponentInChildren<Text>().text == name));
+    }
+
+    static string Shared() { return AndroidDevice.Calls.Last(c => c.StartsWith("share(")); }
+
+    const string Me = "<color=#fca22a>小王</color>";
+
+    // job 40
+    [Fact]
+    public void RankMainPageShowsTheFriendCountryAndProvinceRanksAndSharesTheOwnRank()
+    {
+        RankMainController rank = OpenRanks();
+        int dow = (int)DateTime.Now.DayOfWeek;
+        Assert.Contains("<color=#FCA228>" + (dow == 0 ? 1 : 8 - dow) + "</color>", rank.RankFriendPage.GetComponentInChildren<TimeNoticeController>().RestTime.text);
+        Assert.Equal(new[] { "<color=#fca22a>1</color> " + Me }, Rows(rank.RankFriendPage));
+        GameHost.Play("OnBtnShareClicked");
+        GameHost.Play("shareByQQ");
+        Assert.Contains("我在《么么答2》好友排行中排名1，", Shared());
+
+        lock (Server.State)
+        {
+            Server.State.Find(Variables.UserInfo.userId).Friends.UnionWith(new long[] { 1003, 1006 });
+            Server.State.Find(1003).ThisWeek.MaxScore = 90;
+            Server.State.Find(1006).ThisWeek.MaxScore = 30;
+            Server.State.Find(1006).LastRankScore = 3000;
+        }
+        GameHost.Play("onCountryTabChoose True");
+        Assert.True(RunUntil(() => Rows(rank.RankCountryPage).Length == 3, 1));
+        Assert.Equal(new[] { "1 糖糖", "2 小鱼儿", "<color=#fca22a>3</color> " + Me }, Rows(rank.RankCountryPage));
+        GameHost.Play("onSTrigger True");
+        Assert.True(RunUntil(() => Rows(rank.RankCountryPage).SequenceEqual(new[] { "1 知识帝" }), 1));
+        GameHost.Play("onTimeBtnClick");
+        Host.Frame(0.05f);
+        GameHost.Play("onDTrigger True");
+        Assert.Equal("2 小鱼儿", Rows(rank.RankCountryPage)[1]);   // kept: shown at once
+        GameHost.Play("OnBtnShareClicked");
+        GameHost.Play("shareByQQ");
+        Assert.Contains("全国排行中排名3，", Shared());
+
+        GameHost.Play("onFriendTabChoose True");
+        Assert.True(RunUntil(() => Rows(rank.RankFriendPage).Length == 3, 1));
+        Assert.Equal(new[] { "1 学霸老王", "2 小鱼儿", "<color=#fca22a>3</color> " + Me }, Rows(rank.RankFriendPage));
+        Row(rank.RankFriendPage, "学霸老王").Find("HeadImage").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("PersonalCenterPage", TopPage);
+        Assert.Equal(1003L, GameHost.Top().GetParams("user_id_show"));
+        GameHost.Play("back");
+        Assert.True(RunUntil(() => TopPage == "RankMainPage", 1));
+
+        GameHost.Play("onAreaTabChoose True");
+        Assert.True(RunUntil(() => Rows(rank.RankAreaPage).Length > 0, 1));
+        Assert.Equal("6 湖北省", Rows(rank.RankAreaPage)[5]);
+        GameHost.Play("OnBtnShareClicked");
+        GameHost.Play("shareByQQ");
+        Assert.Contains("湖北省平均智商在全国排名第6，", Shared());
+        GameHost.Play("onFriendTabChoose True");
+        GameHost.Play("onAreaTabChoose True");
+        Assert.Equal("6 湖北省", Rows(rank.RankAreaPage)[5]);
+        GameHost.Play("onTimeBtnClick");   // the province list's week switch, after switching tabs
+        Assert.True(RunUntil(() => Rows(rank.RankAreaPage)[0] == "1 湖北省", 1));
+    }
+}
