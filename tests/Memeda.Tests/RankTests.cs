@@ -101,4 +101,104 @@ public class RankTests : GameFixture
         GameHost.Play("onTimeBtnClick");   // the province list's week switch, after switching tabs
         Assert.True(RunUntil(() => Rows(rank.RankAreaPage)[0] == "1 湖北省", 1));
     }
+
+    // job 41
+    [Fact]
+    public void RegionRankPageShowsOneProvinceThisAndLastWeekAndReloadsAfterAFailedLoad()
+    {
+        RankMainController rank = OpenRanks();
+        lock (Server.State)
+        {
+            Server.State.Find(1006).LastRankScore = 0;
+            Server.State.Find(Variables.UserInfo.userId).LastRankScore = 50;
+        }
+        GameHost.Play("onAreaTabChoose True");
+        Assert.True(RunUntil(() => Rows(rank.RankAreaPage).Length > 0, 1));
+        AndroidDevice.NetworkAvailable = false;
+        Row(rank.RankAreaPage, "湖北省").Find("EntryButton").GetComponent<Button>().onClick.Invoke();
+        AreaRankDetailController region = Top<AreaRankDetailController>();
+        GameObject list = region.AreaListView.gameObject;
+        Host.Frame(0.05f);
+        Assert.Equal("湖北省", region.RegionNameText.text);
+        Assert.True(region.reloadObject.activeSelf);
+        Assert.Empty(Rows(list));
+
+        AndroidDevice.NetworkAvailable = true;
+        GameHost.Play("Reload");
+        Assert.True(RunUntil(() => Rows(list).Length == 2, 1));
+        Assert.False(region.reloadObject.activeSelf);
+        Assert.Equal(new[] { "1 小鱼儿", "<color=#fca22a>2</color> " + Me }, Rows(list));
+        GameHost.Play("onTimeBtnClick");
+        Assert.True(RunUntil(() => Rows(list)[0] == "<color=#fca22a>1</color> " + Me, 1));
+
+        Row(list, "小鱼儿").Find("HeadImage").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("PersonalCenterPage", TopPage);
+        Assert.Equal(1006L, GameHost.Top().GetParams("user_id_show"));
+        GameHost.Play("back");
+        Assert.True(RunUntil(() => TopPage == "RegionRankPage", 1));
+        GameHost.Play("onTimeBtnClick");   // the week switch, after the page was hidden
+        Assert.Equal("1 小鱼儿", Rows(list)[0]);
+    }
+
+    // job 42
+    [Fact]
+    public void ShareDialogSharesToEachPlatformAndToAPhoneAndTheBackKeyClosesIt()
+    {
+        OpenRanks();
+        foreach (string button in new[] { "shareByFentevan 7", "shareBySinaWeibo 1", "shareByWechatTimeline 23", "shareByWechatFriend 22", "shareByQQ 24", "shareByQZone 6" })
+        {
+            GameHost.Play("OnBtnShareClicked");
+            GameHost.Play(button.Split(' ')[0]);
+            Assert.Contains("\"platform\":" + button.Split(' ')[1] + ",", Shared());
+            Assert.Contains("我在《么么答2》好友排行中排名1，快来看看你能排多少名！http://share.example", Shared());
+            Assert.Equal("分享成功", AndroidDevice.Toasts.Last());
+            Assert.True(RunUntil(() => GameObject.Find("ShareDialog(Clone)") == null, 1));
+        }
+
+        int shares = AndroidDevice.Calls.Count(c => c.StartsWith("share(")), toasts = AndroidDevice.Toasts.Count;
+        GameHost.Play("OnBtnShareClicked");
+        GameHost.Play("shareByMobile");
+        Assert.True(RunUntil(() => AndroidDevice.Toasts.Count > toasts, 1));
+        Assert.Equal("分享成功", AndroidDevice.Toasts.Last());
+        Assert.Equal(shares, AndroidDevice.Calls.Count(c => c.StartsWith("share(")));
+        Assert.True(RunUntil(() => GameObject.Find("ShareDialog(Clone)") == null, 1));
+
+        GameHost.Play("OnBtnShareClicked");
+        GameHost.Play("back");
+        Assert.True(RunUntil(() => GameObject.Find("ShareDialog(Clone)") == null, 1));
+        Assert.Equal("RankMainPage", TopPage);
+        GameHost.Play("back");
+        Assert.True(RunUntil(() => TopPage == "GameMainPage", 1));
+    }
+
+    // the country header keeps each segment's week; a list asked for again before its reply came (switching
+    // segments quickly) is shown once both replies are in, for this week and for last week
+    [Fact]
+    public void TheCountryHeaderKeepsEachSegmentsWeekAndShowsAListAskedForTwice()
+    {
+        RankMainController rank = OpenRanks();
+        lock (Server.State) Server.State.Find(1005).LastRankScore = 1000;   // last week nobody was in S
+        GameHost.Play("onCountryTabChoose True");
+        Assert.True(RunUntil(() => Rows(rank.RankCountryPage).Length == 3, 1));
+        GameObject noData = rank.RankCountryPage.GetComponent<RankCountryController>().NoDataAttention;
+        Text restTime = rank.RankCountryPage.GetComponentInChildren<TimeSegmentController>().RestTime;
+
+        GameHost.Play("onSTrigger True");
+        GameHost.Play("onDTrigger True");
+        GameHost.Play("onSTrigger True");
+        Assert.True(RunUntil(() => Rows(rank.RankCountryPage).SequenceEqual(new[] { "1 知识帝" }), 1));
+        GameHost.Play("onTimeBtnClick");
+        GameHost.Play("onDTrigger True");
+        GameHost.Play("onSTrigger True");
+        Assert.True(RunUntil(() => noData.activeSelf && Rows(rank.RankCountryPage).Length == 0, 1));
+        Assert.Contains("剩余时间：0天", restTime.text);
+
+        GameHost.Play("onDTrigger True");
+        Assert.DoesNotContain("0天", restTime.text);
+        Assert.False(noData.activeSelf);
+        Assert.Equal(3, Rows(rank.RankCountryPage).Length);
+        GameHost.Play("onSTrigger True");
+        Assert.Contains("剩余时间：0天", restTime.text);
+        Assert.True(noData.activeSelf);
+    }
 }
