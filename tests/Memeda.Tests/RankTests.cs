@@ -48,7 +48,8 @@ public class RankTests : GameFixture
 
     const string Me = "<color=#fca22a>小王</color>";
 
-    // job 40
+    // job 40: the friend tab (the own row while there are no friends, then the friends; the days left), the country
+    // tab by segment and week, the province tab with the own province's place; kept lists; the profile; the shared rank
     [Fact]
     public void RankMainPageShowsTheFriendCountryAndProvinceRanksAndSharesTheOwnRank()
     {
@@ -102,7 +103,8 @@ public class RankTests : GameFixture
         Assert.True(RunUntil(() => Rows(rank.RankAreaPage)[0] == "1 湖北省", 1));
     }
 
-    // job 41
+    // job 41: one province, after a failed load and the reload, this week and last week with the own row marked;
+    // a row opens the profile
     [Fact]
     public void RegionRankPageShowsOneProvinceThisAndLastWeekAndReloadsAfterAFailedLoad()
     {
@@ -140,7 +142,8 @@ public class RankTests : GameFixture
         Assert.Equal("1 小鱼儿", Rows(list)[0]);
     }
 
-    // job 42
+    // job 42: each platform button shares the text through com.fentevan.ShareSdk, "分享成功" closes the dialog; the
+    // phone through ShareController and ShareSDK; the back key closes the dialog and not the page
     [Fact]
     public void ShareDialogSharesToEachPlatformAndToAPhoneAndTheBackKeyClosesIt()
     {
