@@ -46,7 +46,15 @@ public static class GameHost
         Page("HighLadderSelectTopicPage", typeof(SelectThemeBehaviourScript));
         Page("HighLadderAnswerPage", typeof(ArenaGameController));
         Page("HighLadderResultPage", typeof(ShowResult));
-        Page("FriendMainPage", typeof(FriendController));
+        Page("FriendMainPage", p =>
+        {
+            // the list, without header or footer, ten rows high; a row's parts are told by their tags
+            ListView list = p.transform.Find("FriendList").gameObject.AddComponent<ListView>();
+            list.ListviewHeaderPrefab = list.ListviewFooterPrefab = null;
+            list.GetComponent<RectTransform>().sizeDelta = new Vector2(720, 1000);
+            Transform row = p.GetComponent<FriendController>().itemPrefab.transform;
+            foreach (string tag in new[] { "Player", "HeadImage", "FriendId", "FriendRightButton" }) row.Find(tag).gameObject.tag = tag;
+        }, typeof(FriendController));
         Page("AddFriendPage", typeof(AddFriendController));
         Page("FriendsPlatformChoosePage", typeof(FriendPlatformChooseController));
         Page("GoldShopPage", typeof(ShopController));

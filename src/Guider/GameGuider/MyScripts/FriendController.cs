@@ -546,7 +546,7 @@ public class FriendController : BaseLevelBehaviour, OnScrollListener
 	}
 	
 	public void onViewChangeToSearch(){
-		if (Inp_searchKey.text.Trim() != null) {
+		if (Inp_searchKey.text.Trim() != string.Empty) {
 			noFriendInfo.SetActive(false);
 			searchFriendItemList.Clear();
 			StartCoroutine(ServiceProvider.SerchFriend(Inp_searchKey.text.Trim() ,1, 30, onSearchFriendRespose ));
