@@ -55,7 +55,15 @@ public static class GameHost
             Transform row = p.GetComponent<FriendController>().itemPrefab.transform;
             foreach (string tag in new[] { "Player", "HeadImage", "FriendId", "FriendRightButton" }) row.Find(tag).gameObject.tag = tag;
         }, typeof(FriendController));
-        Page("AddFriendPage", typeof(AddFriendController));
+        Page("AddFriendPage", p =>
+        {
+            // the list (mFriendListView), without header or footer, ten rows high; a row's parts are told by their tags
+            AddFriendController page = p.GetComponent<AddFriendController>();
+            ListView list = page.mFriendListView.AddComponent<ListView>();
+            list.ListviewHeaderPrefab = list.ListviewFooterPrefab = null;
+            list.GetComponent<RectTransform>().sizeDelta = new Vector2(720, 1000);
+            foreach (string tag in new[] { "Player", "HeadImage", "FriendRightButton" }) page.itemGameObject.transform.Find(tag).gameObject.tag = tag;
+        }, typeof(AddFriendController));
         Page("FriendsPlatformChoosePage", typeof(FriendPlatformChooseController));
         Page("GoldShopPage", typeof(ShopController));
         Page("PowerShopPage", typeof(ShopController));

@@ -65,13 +65,16 @@ public partial class MemedaServer
         return Ok(new { lists = found });
     }
 
-    // Type 1/2: the players who signed in with that platform; type 3: the address book, registered or not (flag).
+    // Type 1/2: the players who signed in with that platform, and a friend there who has not joined (flag 0);
+    // type 3: the address book, registered or not (flag).
     List<JObject> Invites(Player me, int type)
     {
         if (type != 3)
             return State.Players.Values.Where(p => p != me && (type == 1 ? p.FentevanId : p.WeiboId) != null).Select(p => new JObject {
                 { "user_id", p.Id }, { "user_name", p.Name }, { "head_url", p.HeadUrl }, { "flag", 1 },
-                { "platform_id", type == 1 ? p.FentevanId : p.WeiboId } }).ToList();
+                { "platform_id", type == 1 ? p.FentevanId : p.WeiboId } }).Concat(new[] { new JObject {
+                { "user_id", 0 }, { "user_name", (type == 1 ? "人人用户" : "微博用户") + "20160002" }, { "head_url", State.BlankPicture },
+                { "flag", 0 }, { "platform_id", "20160002" } } }).ToList();
         return me.AddressBook.Select(c => {
             string phone = c is JObject ? (string)c["phone"] : (string)c;
             var p = State.Players.Values.FirstOrDefault(x => x.Phone == phone && x != me);

@@ -6,11 +6,11 @@ using Xunit;
 // jobs 35-39: the friend list, adding friends from a platform or the address book, a player's profile, editing one's own
 public class FriendTests : GameFixture
 {
-    // a new player: the guest login, the first profile (a head picture, name, gender, province), then home
-    void LogInAsNewGuest()
+    // a new player: the login (guest, or Fentevan's sign-in), the first profile (a head picture, name, gender, province), then home
+    void LogInAsNewGuest(string login = "OnGuestLoginSure")
     {
         Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
-        GameHost.Play("OnGuestLoginSure");
+        GameHost.Play(login);
         Assert.True(RunUntil(() => TopPage == "AccountInfoInitPage", 5));
         GameHost.Play("ChoosePictureFromAlbum");
         RunUntil(() => false, 0.5f);
@@ -77,5 +77,87 @@ public class FriendTests : GameFixture
         Assert.True(RunUntil(() => TopPage == "HighLadderMatchPage", 5));
         Assert.Equal(other.Id, GameHost.Top().GetParams("opponent_id"));
         Assert.Equal("路人甲", GameHost.Top().GetParams("opponent_name"));
+    }
+
+    // job 36
+    [Theory]
+    [InlineData("AddFentevanFriend", 1)]
+    [InlineData("AddWeiboFriend", 2)]
+    [InlineData("AddContactFriend", 3)]
+    public void ChoosingWhereToAddFriendsFromOpensAddFriendPageWithThatType(string choice, int type)
+    {
+        LogInAsNewGuest();
+        GameHost.Play("onShowFriend");
+        Host.Frame(0.05f);
+        GameHost.Play("onAddFriendClick");
+        Assert.Equal("FriendsPlatformChoosePage", TopPage);
+        Host.Frame(0.05f);
+        GameHost.Play(choice);
+        Assert.Equal("AddFriendPage", TopPage);
+        Assert.Equal(type, GameHost.Top().GetParams("type"));
+        Assert.Equal(true, GameHost.Top().GetParams("need_notify"));
+    }
+
+    // job 37: a guest is sent to bind a phone first; the contacts are uploaded; a registered one is added, the other invited by SMS
+    [Fact]
+    public void AGuestBindsAPhoneThenAddsContactsAndInvitesTheOthers()
+    {
+        LogInAsNewGuest();
+        Player zhang = NewPlayer("张三");
+        zhang.Phone = "13800000001";
+        GameHost.Play("onShowFriend");
+        Host.Frame(0.05f);
+        GameHost.Play("onAddFriendClick");
+        Host.Frame(0.05f);
+        GameHost.Play("AddContactFriend");
+        AddFriendController page = Top<AddFriendController>();
+        Assert.True(RunUntil(() => TopPage == "AccountPhoneRegisterPage", 1));
+        Host.Frame(0.05f);
+        GameHost.Play("OnPhoneNumberEnd 13900000009");
+        GameHost.Play("OnCheckCodeClicked");
+        string code = null;
+        Assert.True(RunUntil(() => { lock (Server.State) return Server.State.SmsCodes.TryGetValue("13900000009", out code); }, 5));
+        GameHost.Play("OnCheckCodeEnd " + code);
+        GameHost.Play("OnLoginClicked");
+        Assert.True(RunUntil(() => TopPage == "PhoneRegisterConfirmPage", 5));
+        Host.Frame(0.05f);
+        GameHost.Play("PasswordInputEnd secret1");
+        GameHost.Play("PasswordConfirmInputEnd secret1");
+        GameHost.Play("OnLoginClicked");
+        Assert.True(RunUntil(() => GameHost.DialogText() == "是否允许么么答2获取通讯录信息", 5));
+        GameHost.Play("sure");
+        Assert.True(RunUntil(() => TopPage == "AddFriendPage" && Rows(page).Count == 2, 5));
+
+        Assert.Equal("张三", RowName(Rows(page)[0]));
+        Rows(page)[0].Find("FriendRightButton").GetComponent<Button>().onClick.Invoke();
+        Assert.True(RunUntil(() => { lock (Server.State) return zhang.Friends.Contains(Variables.UserInfo.userId); }, 5));
+        Assert.Equal("李四", RowName(Rows(page)[1]));
+        Rows(page)[1].Find("FriendRightButton").GetComponent<Button>().onClick.Invoke();
+        Assert.Contains("unitySendShortMessage(13800000002)", AndroidDevice.Calls);
+    }
+
+    // job 37: Fentevan friends loaded with the token saved at sign-in; one added, another invited by a share; the search
+    [Fact]
+    public void AFentevanPlayerAddsPlatformFriendsInvitesOthersAndSearches()
+    {
+        LogInAsNewGuest("OnFentevanAccountClicked");
+        Player li = NewPlayer("李雷");
+        li.FentevanId = "20160003";
+        GameHost.Play("onShowFriend");
+        Host.Frame(0.05f);
+        GameHost.Play("onAddFriendClick");
+        AddFriendController page = Top<AddFriendController>();
+        Assert.True(RunUntil(() => Rows(page).Count == 2, 5));
+
+        Assert.Equal("李雷", RowName(Rows(page)[0]));
+        Rows(page)[0].Find("FriendRightButton").GetComponent<Button>().onClick.Invoke();
+        Assert.True(RunUntil(() => { lock (Server.State) return li.Friends.Contains(Variables.UserInfo.userId); }, 5));
+        Rows(page)[1].Find("FriendRightButton").GetComponent<Button>().onClick.Invoke();
+        Assert.Contains("邀请发送成功", AndroidDevice.Toasts);
+
+        page.txtSearchKey.text = "人人";
+        GameHost.Play("onViewChangeToSearch");
+        Assert.True(RunUntil(() => Rows(page).Count == 1, 5));
+        Assert.Equal("人人用户2....", RowName(Rows(page)[0]));
     }
 }
