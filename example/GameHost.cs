@@ -40,7 +40,13 @@ public static class GameHost
         Page("ErrorNotePage", typeof(errorQuestionController));
         Page("RankMainPage", typeof(RankMainController));
         Page("RegionRankPage", typeof(AreaRankDetailController));
-        Page("PersonalCenterPage", typeof(PlayerCenterController));
+        Page("PersonalCenterPage", p =>
+        {
+            // the basic-info and score-record panels carry the scripts the page sends its messages to
+            PlayerCenterController page = p.GetComponent<PlayerCenterController>();
+            page.BasicInfoObject.AddComponent<BasicInfoController>();
+            page.ScoreRecordObject.AddComponent<ScoreAreaController>();
+        }, typeof(PlayerCenterController));
         Page("PersonalCenterEditPage", typeof(PlayerEditController));
         Page("HighLadderMatchPage", typeof(MatchSceneFromChallengeController));
         Page("HighLadderSelectTopicPage", typeof(SelectThemeBehaviourScript));

@@ -160,4 +160,76 @@ public class FriendTests : GameFixture
         Assert.True(RunUntil(() => Rows(page).Count == 1, 5));
         Assert.Equal("人人用户2....", RowName(Rows(page)[0]));
     }
+
+    // job 38: one's own profile from home; another player's from the friend list: the tabs, adding and deleting
+    // the friend, the province rank
+    [Fact]
+    public void ProfilesShowTheRecordsTabsAndAddOrDeleteTheFriend()
+    {
+        LogInAsNewGuest();
+        Player red = NewPlayer("小红");
+        red.Region = "上海市";
+        red.ThisWeek.Win = 3;
+        red.LastWeek.Win = 1;
+        red.Total.Win = 10;
+        GameHost.Play("LoadPlayerCenter");
+        PlayerCenterController page = Top<PlayerCenterController>();
+        BasicInfoController info = page.BasicInfoObject.GetComponent<BasicInfoController>();
+        Assert.True(RunUntil(() => info.PlayerName.text == "新玩家", 5));
+        Assert.True(page.EditIcon.activeSelf);
+        GameHost.Play("back");
+        Host.Frame(0.05f);
+
+        GameHost.Play("onShowFriend");
+        FriendController friends = Top<FriendController>();
+        Host.Frame(0.05f);
+        friends.Inp_searchKey.text = "小红";
+        GameHost.Play("onViewChangeToSearch");
+        Assert.True(RunUntil(() => Rows(friends).Count == 1, 5));
+        Rows(friends)[0].Find("HeadImage").GetComponent<Button>().onClick.Invoke();
+        page = Top<PlayerCenterController>();
+        info = page.BasicInfoObject.GetComponent<BasicInfoController>();
+        ScoreAreaController score = page.ScoreRecordObject.GetComponent<ScoreAreaController>();
+        Assert.True(RunUntil(() => info.PlayerName.text == "小红", 5));
+        Assert.Equal("TA的主页", page.TopCopywriter.text);
+        Assert.Equal("3", score.WinTimes.text);
+        GameHost.Play("onLastWeekTabChoose true");
+        Assert.Equal("1", score.WinTimes.text);
+        GameHost.Play("onTotalTabChoose true");
+        Assert.Equal("10", score.WinTimes.text);
+
+        info.onFriendClicked();
+        Assert.True(RunUntil(() => { lock (Server.State) return red.Friends.Contains(Variables.UserInfo.userId); }, 5));
+        info.onFriendClicked();
+        Assert.True(RunUntil(() => { lock (Server.State) return red.Friends.Count == 0; }, 5));
+
+        GameHost.Play("onAreaRankClicked");
+        Assert.Equal("RegionRankPage", TopPage);
+        Assert.Equal("9", GameHost.Top().GetParams("region_id"));
+        Assert.Equal("上海市", GameHost.Top().GetParams("region_name"));
+    }
+
+    // job 38: a robot's profile (ladder/getRobot), found by the friend search; challenging it from there
+    [Fact]
+    public void ARobotsProfileShowsItsRecordAndChallengesIt()
+    {
+        LogInAsNewGuest();
+        GameHost.Play("onShowFriend");
+        FriendController friends = Top<FriendController>();
+        Host.Frame(0.05f);
+        friends.Inp_searchKey.text = "小明";
+        GameHost.Play("onViewChangeToSearch");
+        Assert.True(RunUntil(() => Rows(friends).Count == 1, 5));
+        Rows(friends)[0].Find("HeadImage").GetComponent<Button>().onClick.Invoke();
+        PlayerCenterController page = Top<PlayerCenterController>();
+        BasicInfoController info = page.BasicInfoObject.GetComponent<BasicInfoController>();
+        Assert.True(RunUntil(() => info.PlayerName.text == "小明同学", 5));
+        GameHost.Play("onTotalTabChoose true");
+        Assert.Equal("9", page.ScoreRecordObject.GetComponent<ScoreAreaController>().WinTimes.text);
+
+        GameHost.Play("onFriendPageClicked");
+        Assert.True(RunUntil(() => TopPage == "HighLadderMatchPage", 5));
+        Assert.Equal(1001L, GameHost.Top().GetParams("opponent_id"));
+        Assert.Equal("小明同学", GameHost.Top().GetParams("opponent_name"));
+    }
 }
