@@ -47,7 +47,8 @@ public static class GameHost
             page.BasicInfoObject.AddComponent<BasicInfoController>();
             page.ScoreRecordObject.AddComponent<ScoreAreaController>();
         }, typeof(PlayerCenterController));
-        Page("PersonalCenterEditPage", typeof(PlayerEditController));
+        Page("PersonalCenterEditPage", p => p.transform.Find("ProvinceList").gameObject.AddComponent<ProvinceListCreator>(),
+            typeof(PlayerEditController));
         Page("HighLadderMatchPage", typeof(MatchSceneFromChallengeController));
         Page("HighLadderSelectTopicPage", typeof(SelectThemeBehaviourScript));
         Page("HighLadderAnswerPage", typeof(ArenaGameController));

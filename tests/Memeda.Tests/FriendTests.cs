@@ -232,4 +232,70 @@ public class FriendTests : GameFixture
         Assert.Equal(1001L, GameHost.Top().GetParams("opponent_id"));
         Assert.Equal("小明同学", GameHost.Top().GetParams("opponent_name"));
     }
+
+    // the own profile's edit page, opened from the profile as the player does
+    PlayerEditController OpenProfileEdit()
+    {
+        LogInAsNewGuest();
+        GameHost.Play("LoadPlayerCenter");
+        Assert.True(RunUntil(() => Top<PlayerCenterController>().BasicInfoObject.GetComponent<BasicInfoController>().PlayerName.text == "新玩家", 5));
+        GameHost.Play("onEditClicked");
+        Host.Frame(0.05f);
+        return Top<PlayerEditController>();
+    }
+
+    // job 39: a sensitive name is refused; the back key asks before dropping changes; name, gender, province and a new
+    // head picture are saved and shown on the profile
+    [Fact]
+    public void EditingTheOwnProfileSavesItThroughModifyUser()
+    {
+        OpenProfileEdit();
+        Player me = Server.State.Find(Variables.UserInfo.userId);
+        GameHost.Play("NameEditEnd 傻逼玩家");
+        GameHost.Play("onEditFinish");
+        Assert.True(RunUntil(() => GameHost.DialogText() == "请勿输入敏感词汇", 5));
+        GameHost.Play("sure");
+        Assert.Equal("新玩家", me.Name);
+
+        GameHost.Play("NameEditEnd 小白");
+        GameHost.Play("setPlayerWomen true");
+        foreach (Transform row in Top<PlayerEditController>().GetComponentInChildren<ProvinceListCreator>().transform)
+            if (row.GetComponentInChildren<Text>().text == "上海市") row.GetComponent<OnClickListner>().OnPointerClick(null);
+        GameHost.Play("ChoosePictureFromAlbum");
+        RunUntil(() => false, 0.5f);
+        GameHost.Play("back");
+        Host.Frame(0.05f);
+        Assert.Equal("修改的信息尚未保存，是否继续退出？", GameHost.DialogText());
+        GameHost.Play("cancel");
+        Assert.Equal("PersonalCenterEditPage", TopPage);
+
+        GameHost.Play("onEditFinish");
+        Assert.True(RunUntil(() => TopPage == "PersonalCenterPage", 5));
+        Assert.Contains("更新成功", AndroidDevice.Toasts);
+        lock (Server.State)
+        {
+            Assert.Equal("小白", me.Name);
+            Assert.Equal(0, me.Gender);
+            Assert.Equal("上海市", me.Region);
+            Assert.Equal(9, me.RegionId);
+            Assert.Equal(Server.State.PictureUrl(2), me.HeadUrl);
+        }
+        Assert.True(RunUntil(() => Top<PlayerCenterController>().BasicInfoObject.GetComponent<BasicInfoController>().PlayerName.text == "小白", 5));
+    }
+
+    // the name's rules: 1-16 bytes (a Chinese character is 2), not blank, no emoji
+    [Theory]
+    [InlineData("一二三四五六七八", null)]
+    [InlineData("一二三四五六七八a", "用户名要求为1~16个字符，请重新输入")]
+    [InlineData("   ", "用户名要求为1~16个字符，请重新输入")]
+    [InlineData("小白\U0001F600", "用户名不允许包含表情")]
+    public void TheNameMustBeOneToSixteenBytesWithoutEmoji(string name, string refusal)
+    {
+        PlayerEditController page = OpenProfileEdit();
+        page.NameEditEnd(name);
+        Assert.Equal(refusal, GameHost.DialogText());
+        GameHost.Play("onEditFinish");
+        Assert.True(RunUntil(() => TopPage == "PersonalCenterPage", 5));
+        Assert.Equal(refusal == null ? name : "新玩家", Server.State.Find(Variables.UserInfo.userId).Name);
+    }
 }
