@@ -55,7 +55,6 @@ public class FriendTests : GameFixture
         Rows(page)[0].Find("HeadImage").GetComponent<Button>().onClick.Invoke();
         Assert.Equal("PersonalCenterPage", TopPage);
         Assert.Equal(friend.Id, GameHost.Top().GetParams("user_id_show"));
-        RunUntil(() => false, 0.5f);
         GameHost.Play("back");
         Assert.True(RunUntil(() => TopPage == "FriendMainPage", 1));
 
@@ -104,7 +103,7 @@ public class FriendTests : GameFixture
     {
         LogInAsNewGuest();
         Player zhang = NewPlayer("张三");
-        zhang.Phone = "13800000001";
+        lock (Server.State) zhang.Phone = "13800000001";
         GameHost.Play("onShowFriend");
         Host.Frame(0.05f);
         GameHost.Play("onAddFriendClick");
@@ -142,7 +141,7 @@ public class FriendTests : GameFixture
     {
         LogInAsNewGuest("OnFentevanAccountClicked");
         Player li = NewPlayer("李雷");
-        li.FentevanId = "20160003";
+        lock (Server.State) li.FentevanId = "20160003";
         GameHost.Play("onShowFriend");
         Host.Frame(0.05f);
         GameHost.Play("onAddFriendClick");
@@ -168,10 +167,13 @@ public class FriendTests : GameFixture
     {
         LogInAsNewGuest();
         Player red = NewPlayer("小红");
-        red.Region = "上海市";
-        red.ThisWeek.Win = 3;
-        red.LastWeek.Win = 1;
-        red.Total.Win = 10;
+        lock (Server.State)
+        {
+            red.Region = "上海市";
+            red.ThisWeek.Win = 3;
+            red.LastWeek.Win = 1;
+            red.Total.Win = 10;
+        }
         GameHost.Play("LoadPlayerCenter");
         PlayerCenterController page = Top<PlayerCenterController>();
         BasicInfoController info = page.BasicInfoObject.GetComponent<BasicInfoController>();
