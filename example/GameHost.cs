@@ -76,14 +76,37 @@ public static class GameHost
             region.ProgressBar.SetActive(false);
             region.reloadObject.SetActive(false);
         }, typeof(AreaRankDetailController));
-        Page("PersonalCenterPage", typeof(PlayerCenterController));
-        Page("PersonalCenterEditPage", typeof(PlayerEditController));
+        Page("PersonalCenterPage", p =>
+        {
+            // the basic-info and score-record panels carry the scripts the page sends its messages to
+            PlayerCenterController page = p.GetComponent<PlayerCenterController>();
+            page.BasicInfoObject.AddComponent<BasicInfoController>();
+            page.ScoreRecordObject.AddComponent<ScoreAreaController>();
+        }, typeof(PlayerCenterController));
+        Page("PersonalCenterEditPage", p => p.transform.Find("ProvinceList").gameObject.AddComponent<ProvinceListCreator>(),
+            typeof(PlayerEditController));
         Page("HighLadderMatchPage", typeof(MatchSceneFromChallengeController));
         Page("HighLadderSelectTopicPage", typeof(SelectThemeBehaviourScript));
         Page("HighLadderAnswerPage", typeof(ArenaGameController));
         Page("HighLadderResultPage", typeof(ShowResult));
-        Page("FriendMainPage", typeof(FriendController));
-        Page("AddFriendPage", typeof(AddFriendController));
+        Page("FriendMainPage", p =>
+        {
+            // the list, without header or footer, ten rows high; a row's parts are told by their tags
+            ListView list = p.transform.Find("FriendList").gameObject.AddComponent<ListView>();
+            list.ListviewHeaderPrefab = list.ListviewFooterPrefab = null;
+            list.GetComponent<RectTransform>().sizeDelta = new Vector2(720, 1000);
+            Transform row = p.GetComponent<FriendController>().itemPrefab.transform;
+            foreach (string tag in new[] { "Player", "HeadImage", "FriendId", "FriendRightButton" }) row.Find(tag).gameObject.tag = tag;
+        }, typeof(FriendController));
+        Page("AddFriendPage", p =>
+        {
+            // the list (mFriendListView), without header or footer, ten rows high; a row's parts are told by their tags
+            AddFriendController page = p.GetComponent<AddFriendController>();
+            ListView list = page.mFriendListView.AddComponent<ListView>();
+            list.ListviewHeaderPrefab = list.ListviewFooterPrefab = null;
+            list.GetComponent<RectTransform>().sizeDelta = new Vector2(720, 1000);
+            foreach (string tag in new[] { "Player", "HeadImage", "FriendRightButton" }) page.itemGameObject.transform.Find(tag).gameObject.tag = tag;
+        }, typeof(AddFriendController));
         Page("FriendsPlatformChoosePage", typeof(FriendPlatformChooseController));
         Page("GoldShopPage", p => ShopPage(p, true), typeof(ShopController));
         Page("PowerShopPage", p => ShopPage(p, false), typeof(ShopController));
