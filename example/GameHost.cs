@@ -34,10 +34,26 @@ public static class GameHost
                 gift.transform.Find("Gotton");
             }
         }, typeof(StartSceneController));
-        Page("gameCampaionPage", typeof(GameCampaionController));
+        Page("gameCampaionPage", p =>
+        {
+            // the list; a row: the banner (its picture and button), then the red dot
+            GameCampaionController page = p.GetComponent<GameCampaionController>();
+            ListRows(p.transform.Find("CampaionListView").gameObject.AddComponent<ListView>(), page.ItemPrefab, 300);
+            page.ItemPrefab.transform.Find("Banner").gameObject.AddComponent<RawImage>();
+            page.ItemPrefab.transform.Find("Banner").gameObject.AddComponent<Button>();
+            page.ItemPrefab.transform.Find("RedSpot").gameObject.AddComponent<Image>();
+        }, typeof(GameCampaionController));
         Page("gameCampaionDeatailPage", typeof(GameCampaionDetailController));
         Page("ItemBagPage", typeof(ItemPageController));
-        Page("ErrorNotePage", typeof(errorQuestionController));
+        Page("ErrorNotePage", p =>
+        {
+            // a card's parts, told by their tags; the cards' scroll view tells the page where it is
+            errorQuestionController page = p.GetComponent<errorQuestionController>();
+            page.ScreenRect.GetComponent<ScrollRect>().onValueChanged.AddListener(page.onScroll);
+            Transform card = page.ItemPrefab.transform;
+            foreach (string tag in new[] { "QuestionBackground", "QuestionTextAnswers", "QuestionImageAnswers" }) card.Find(tag).gameObject.tag = tag;
+            page.noQuestionAttion.SetActive(false);
+        }, typeof(errorQuestionController));
         Page("RankMainPage", typeof(RankMainController));
         Page("RegionRankPage", typeof(AreaRankDetailController));
         Page("PersonalCenterPage", typeof(PlayerCenterController));
@@ -60,11 +76,30 @@ public static class GameHost
         Page("TeamBattleRunningPage", typeof(BattleUnderwayController));
         Page("TeamBattleDetailPage", typeof(BattleDetailPageController));
         Page("TeamBattleFinishPage", typeof(TeamBattleFinishController));
-        Page("ContributePagePrefab", typeof(ContributeStartPageController));
-        Page("TopTopicPagePrefab", typeof(TopTopicController));
-        Page("SecondTopicPagePrefab", typeof(SecondTopicController));
-        Page("ContributeEditPage", typeof(ContributeEditController));
-        Page("ContributeReviewPage", typeof(ContributeReviewPageController));
+        Page("ContributePagePrefab", p =>
+        {
+            ContributeStartPageController page = p.GetComponent<ContributeStartPageController>();
+            ListRows(page.contributeItemsListView, page.ItemPrefab, 160);
+            page.ContributionNoticeImage.SetActive(false);
+        }, typeof(ContributeStartPageController));
+        Page("TopTopicPagePrefab", p =>
+        {
+            TopTopicController page = p.GetComponent<TopTopicController>();
+            ListRows(page.TopTopicListview, page.ItemPrefab, 160);
+        }, typeof(TopTopicController));
+        Page("SecondTopicPagePrefab", p =>
+        {
+            SecondTopicController page = p.GetComponent<SecondTopicController>();
+            ListRows(page.secondClassThemeListview, page.ItemPrefab, 160);
+        }, typeof(SecondTopicController));
+        Page("ContributeEditPage", p =>
+        {
+            ContributeEditController page = p.GetComponent<ContributeEditController>();
+            page.ImageTypeDialog.SetActive(false);
+            page.ImageCloseBtn.SetActive(false);
+        }, typeof(ContributeEditController));
+        Page("ContributeReviewPage", p => p.GetComponent<ContributeReviewPageController>().refuseReason.gameObject.SetActive(false),
+            typeof(ContributeReviewPageController));
         Page("SettingMainPage");
         Page("SettingRulePage");
         Page("SettingAboutPage", typeof(SettingAboutController));
@@ -77,6 +112,9 @@ public static class GameHost
         Page("TeamGameGuider", typeof(teamGameGuider));
         Page("TeamResultGuider", typeof(teamResultGuider));
         Page("TeamBattleDetailGuider", typeof(teamDetailGuider));
+
+        // the share dialog
+        Host.RegisterResource("Prefabs/Controls/ShareDialog", Host.CreatePrefab("ShareDialog", typeof(Animator), typeof(ShareDialog)));
 
         new GameObject("Main Camera").AddComponent<Camera>();   // the scene's camera, which pages find by name
         GameObject canvas = (GameObject)UnityEngine.Object.Instantiate(Host.CreatePrefab("Canvas", typeof(Canvas),
@@ -94,6 +132,14 @@ public static class GameHost
         GameObject prefab = Host.CreatePrefab(name, scripts);
         if (setup != null) setup(prefab);
         Host.RegisterResource("Prefabs/Pages/" + name, prefab);
+    }
+
+    // a page's list as its prefab held it: no header or footer, a screenful of rows of that height
+    static void ListRows(ListView list, GameObject row, float rowHeight)
+    {
+        list.ListviewHeaderPrefab = list.ListviewFooterPrefab = null;
+        list.GetComponent<RectTransform>().sizeDelta = new Vector2(720, 1000);
+        row.GetComponent<RectTransform>().sizeDelta = new Vector2(720, rowHeight);
     }
 
     // the page on top (its NewPageName, its controller BaseBehaviour), null before the first frame

@@ -300,7 +300,7 @@ public class errorQuestionController : BaseLevelBehaviour,OnScrollListener {
 				questionId = errorDataList[currentIndex].questionId;
                 pos = cObject.GetComponent<RectTransform>().position;
 
-                if (currentIndex >= (errorHolderList.Count-1) && currentIndex > 1){
+                if (currentIndex >= (errorHolderList.Count-1) && currentIndex > 0){
                     rObject = errorHolderList[currentIndex - 1].holder.gameObject;
                     isLast = true;
                 }else if (currentIndex < (errorHolderList.Count-1)){
