@@ -475,10 +475,11 @@ namespace UnityEngine
             if (v is Object) return map.TryGetValue(v, out mapped) ? mapped : v;
             if (v is UnityEventBase)
             {
-                // the prefab's wiring (a call to a script inside the copied hierarchy) calls the copy, as Unity's persistent calls do
+                // a prefab asset's wiring (a call to a script inside the copied prefab) calls the copy, as Unity's persistent calls do
                 UnityEventBase e = (UnityEventBase)Activator.CreateInstance(v.GetType(), true);
                 foreach (Delegate d in ((UnityEventBase)v).calls)
-                    if (d.Target is Component && map.TryGetValue(d.Target, out mapped)) e.calls.Add(Delegate.CreateDelegate(d.GetType(), mapped, d.Method));
+                    if (d.Target is Component && ((Component)d.Target).go.asset && map.TryGetValue(d.Target, out mapped))
+                        e.calls.Add(Delegate.CreateDelegate(d.GetType(), mapped, d.Method));
                 return e;
             }
             Array a = v as Array;
