@@ -33,7 +33,21 @@ public static class GameHost
                 gift.transform.Find("GetGiftBtn").gameObject.tag = "GetGiftBtn";
                 gift.transform.Find("Gotton");
             }
+            // the home page's panels are the sign-in page's own, and they start hidden with the popups
+            home.signPlane = sign.signPnl;
+            home.ensureSignPlane = sign.ensureToSign;
+            home.sign3DaysPlane = sign.ThreeDayGiftPnl;
+            home.sign7DaysPlane = sign.SevenDayGiftPnl;
+            home.sign15DaysPlane = sign.FifteenDayGiftPnl;
+            home.sign28DaysPlane = sign.TwentyEightDayGiftPnl;
+            foreach (GameObject hidden in new[] { sign.signPnl, sign.BackGround, sign.ensureToSign, sign.ensureToGetGift,
+                sign.ThreeDayGiftPnl, sign.SevenDayGiftPnl, sign.FifteenDayGiftPnl, sign.TwentyEightDayGiftPnl, home.exitPnl,
+                home.trPromotionInfoWin.gameObject, home.rankAttention.gameObject, home.oPnlPhysicalNotEnough, home.oMenuMorePanel,
+                home.RedPoint, home.ExamRedPoint })
+                hidden.SetActive(false);
         }, typeof(StartSceneController));
+        // the level-up award window that the home page makes for each level gained
+        Host.RegisterResource("Prefabs/Controls/UpgradeAwardAnimation", Host.CreatePrefab("UpgradeAwardAnimation", typeof(UpgradeAwardAnimationController)));
         Page("gameCampaionPage", typeof(GameCampaionController));
         Page("gameCampaionDeatailPage", typeof(GameCampaionDetailController));
         Page("ItemBagPage", typeof(ItemPageController));

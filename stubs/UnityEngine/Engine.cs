@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
 using System.Threading;
 using UnityEngine.Events;
 
@@ -246,13 +247,22 @@ namespace UnityEngine
             }
             if (type == typeof(RectTransform) || type.Namespace == "UnityEngine.UI" || type == typeof(Canvas)) MakeRect(go);
             if (type == typeof(Transform) || type == typeof(RectTransform)) return go.tr;
-            Component c = (Component)Activator.CreateInstance(type, true);
+            Component c = NewComponent(type);
             c.go = go;
             go.components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null && !go.asset) behaviours.Add(mb);
             if (go.placeholder) Fill(c);
             if (mb != null && !go.asset && go.activeInHierarchy) Wake(mb);
+            return c;
+        }
+
+        // Unity makes a script that has no parameterless constructor too, with only the engine's part constructed
+        static Component NewComponent(Type type)
+        {
+            if (type.GetConstructor(Declared, null, Type.EmptyTypes, null) != null) return (Component)Activator.CreateInstance(type, true);
+            Component c = (Component)FormatterServices.GetUninitializedObject(type);
+            typeof(MonoBehaviour).GetConstructor(Type.EmptyTypes).Invoke(c, null);
             return c;
         }
 
@@ -442,7 +452,7 @@ namespace UnityEngine
             foreach (Component c in src.components)
             {
                 if (c is Transform) continue;
-                Component n = (Component)Activator.CreateInstance(c.GetType(), true);
+                Component n = NewComponent(c.GetType());
                 n.go = go;
                 go.components.Add(n);
                 if (n is MonoBehaviour) behaviours.Add((MonoBehaviour)n);
