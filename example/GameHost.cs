@@ -33,14 +33,15 @@ public static class GameHost
                 gift.transform.Find("GetGiftBtn").gameObject.tag = "GetGiftBtn";
                 gift.transform.Find("Gotton");
             }
-            // the home page's panels are the sign-in page's own, and they start hidden with the popups
+            sign.ensureToSign.transform.Find("GiftRawImage").gameObject.tag = "GiftRawImage";   // the confirmation's gift picture
+            // the home page's panels are the sign-in page's own; they start hidden, with the day's signed mark and the popups
             home.signPlane = sign.signPnl;
             home.ensureSignPlane = sign.ensureToSign;
             home.sign3DaysPlane = sign.ThreeDayGiftPnl;
             home.sign7DaysPlane = sign.SevenDayGiftPnl;
             home.sign15DaysPlane = sign.FifteenDayGiftPnl;
             home.sign28DaysPlane = sign.TwentyEightDayGiftPnl;
-            foreach (GameObject hidden in new[] { sign.signPnl, sign.BackGround, sign.ensureToSign, sign.ensureToGetGift,
+            foreach (GameObject hidden in new[] { day.Find("GottonImage").gameObject, sign.signPnl, sign.BackGround, sign.ensureToSign, sign.ensureToGetGift,
                 sign.ThreeDayGiftPnl, sign.SevenDayGiftPnl, sign.FifteenDayGiftPnl, sign.TwentyEightDayGiftPnl, home.exitPnl,
                 home.trPromotionInfoWin.gameObject, home.rankAttention.gameObject, home.oPnlPhysicalNotEnough, home.oMenuMorePanel,
                 home.RedPoint, home.ExamRedPoint })

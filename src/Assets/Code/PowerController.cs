@@ -125,9 +125,8 @@ public class PowerController : MonoBehaviour
 			try{
 				if (mTimerThread.IsAlive) {
 					mTimerThread.Abort();
-					mTimerThread = null;
-					mTimerThread = new Thread(new ThreadStart(Run));
 				}
+				mTimerThread = new Thread(new ThreadStart(Run));
 				mTimerThread.Start();
 			} catch (Exception ex) {
 				Debug.Log (ex.ToString ());
@@ -167,7 +166,7 @@ public class PowerController : MonoBehaviour
 	public void SetPowerAndTimerDelegate(UpdatePower powerDelegate, UpdateTimer timerDelegate)
 	{
 		powerDelegate(mPowerCount.ToString());
-		timerDelegate(mRestTimeInSecond.ToString());
+		timerDelegate(seconds2Minite(mRestTimeInSecond));
 
 		mPowerDelegateList.Add(powerDelegate);
 		mTimerDelegateList.Add(timerDelegate);
