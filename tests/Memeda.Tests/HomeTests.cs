@@ -84,6 +84,13 @@ public class HomeTests : GameFixture
         return mesh == null ? null : mesh.vertices;
     }
 
+    // the level-up award windows the home page made
+    static UpgradeAwardAnimationController[] AwardWindows(StartSceneController home)
+    {
+        return home.transform.Cast<Transform>().Where(t => t.name == "UpgradeAwardAnimation(Clone)")
+            .Select(t => t.GetComponent<UpgradeAwardAnimationController>()).ToArray();
+    }
+
     // job 11
     [Fact]
     public void HomeShowsTheProfileItemsSignAndRedPointsStartsPushAndOfflineShowsTheCachedUser()
@@ -159,12 +166,6 @@ public class HomeTests : GameFixture
         home = Home();
         RunUntil(() => false, 0.5f);
         Assert.False(home.rankAttention.gameObject.activeSelf);
-    }
-
-    static UpgradeAwardAnimationController[] AwardWindows(StartSceneController home)
-    {
-        return home.transform.Cast<Transform>().Where(t => t.name == "UpgradeAwardAnimation(Clone)")
-            .Select(t => t.GetComponent<UpgradeAwardAnimationController>()).ToArray();
     }
 
     // job 13
