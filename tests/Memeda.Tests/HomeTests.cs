@@ -274,6 +274,7 @@ public class HomeTests : GameFixture
         {
             GameHost.Play(buttons[i, 0]);
             Assert.True(RunUntil(() => TopPage == buttons[i, 1], 1), buttons[i, 0]);
+            RunUntil(() => false, 0.2f);
             // closed as its back (BaseLevelBehaviour.Finish) closes it: each page's own back is that page's job
             LevelManager.GetInstance().ClosePage(GameHost.Top().BaseBehaviour.gameObject.name);
             Assert.True(RunUntil(() => TopPage == "GameMainPage", 1));
