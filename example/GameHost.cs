@@ -52,14 +52,57 @@ public static class GameHost
         Page("GoldShopPage", typeof(ShopController));
         Page("PowerShopPage", typeof(ShopController));
         Page("ToolShopPage", typeof(ShopController));
-        Page("TeamBattleExportChallengePage", typeof(ExpertChallengeController));
+        Page("TeamBattleExportChallengePage", p =>
+        {
+            ExpertChallengeController rooms = p.GetComponent<ExpertChallengeController>();
+            rooms.RulePanelObject.SetActive(false);
+            rooms.PowerBuyDialog.SetActive(false);
+        }, typeof(ExpertChallengeController));
         Page("TeamBattleMatchPage", typeof(BattleMatchController));
-        Page("TeamBattleAnswerPage", typeof(TeamBattleQuestionController));
+        Page("TeamBattleAnswerPage", p =>
+        {
+            // the head, the round's preview and the answer area, hidden until the round's questions come
+            TeamBattleQuestionController battle = p.GetComponent<TeamBattleQuestionController>();
+            battle.HeadObject.AddComponent<TeamBattleAnswerHeadController>();
+            battle.PreviewObject.AddComponent<TeamBattlePreviewController>();
+            battle.AnswerContentObject.AddComponent<TeamBattleAnswerController>();
+            battle.AnswerContentObject.SetActive(false);
+        }, typeof(TeamBattleQuestionController));
         Page("TeamBattleResultPage", typeof(TeamBattleResultController));
-        Page("TeamBattleInviteFriendsPage", typeof(InviteFriendsController));
-        Page("TeamBattleRunningPage", typeof(BattleUnderwayController));
-        Page("TeamBattleDetailPage", typeof(BattleDetailPageController));
-        Page("TeamBattleFinishPage", typeof(TeamBattleFinishController));
+        // the list pages: a row prefab whose parts the adapter tells by their tags, a list area of fifteen rows
+        Page("TeamBattleInviteFriendsPage", p =>
+        {
+            InviteFriendsController invite = p.GetComponent<InviteFriendsController>();
+            foreach (string tag in new[] { "TeamBattleChallengeHeadArea", "TeamBattleChallengeInfoArea", "TeamBattleChallengeState" })
+                invite.ItemPrefab.transform.Find(tag).gameObject.tag = tag;
+            ((RectTransform)invite.FriendListArea.transform).sizeDelta = new Vector2(100, 1500);
+            invite.NoFriendArea.SetActive(false);
+        }, typeof(InviteFriendsController));
+        Page("TeamBattleRunningPage", p =>
+        {
+            BattleUnderwayController running = p.GetComponent<BattleUnderwayController>();
+            foreach (string tag in new[] { "TeamBattleUnderwayHead", "TeamBattleUnderwayName", "TeamBattleUnderwayRestTime", "TeamBattleUnderwayCreateTime" })
+                running.ItemPrefab.transform.Find(tag).gameObject.tag = tag;
+            ((RectTransform)running.BattleListObject.transform).sizeDelta = new Vector2(100, 1500);
+        }, typeof(BattleUnderwayController));
+        Page("TeamBattleDetailPage", p =>
+        {
+            BattleDetailPageController detail = p.GetComponent<BattleDetailPageController>();
+            foreach (string tag in new[] { "TeamBattleDetailOrder", "TeamBattleDetailHeadArea", "TeamBattleDetailName", "TeamBattleDetailLevel", "TeamBattleDetailScore" })
+                detail.ItemPrefab.transform.Find(tag).gameObject.tag = tag;
+            ((RectTransform)detail.ListviewAreaObject.transform).sizeDelta = new Vector2(100, 1500);
+            // shown by the page as the battle's state and award come
+            foreach (GameObject part in new[] { detail.RestTimeText.gameObject, detail.CommonBattleState.gameObject, detail.ChallengeFriendBattleState.gameObject,
+                detail.ReceiveAwardBtnObject, detail.ReceivedAwardBtnObject, detail.NoAwardObject, detail.AwardAreaObject })
+                part.SetActive(false);
+        }, typeof(BattleDetailPageController));
+        Page("TeamBattleFinishPage", p =>
+        {
+            TeamBattleFinishController finished = p.GetComponent<TeamBattleFinishController>();
+            foreach (string tag in new[] { "TeamBattleFinishName", "TeamBattleFinishRank", "TeamBattleFinishPoint", "TeamBattleFinishTime", "TeamBattleFinishBg" })
+                finished.ItemPrefab.transform.Find(tag).gameObject.tag = tag;
+            ((RectTransform)finished.BattleListObject.transform).sizeDelta = new Vector2(100, 1500);
+        }, typeof(TeamBattleFinishController));
         Page("ContributePagePrefab", typeof(ContributeStartPageController));
         Page("TopTopicPagePrefab", typeof(TopTopicController));
         Page("SecondTopicPagePrefab", typeof(SecondTopicController));

@@ -15,7 +15,9 @@ using Newtonsoft.Json.Linq;
 
 public partial class MemedaServer
 {
-    const int TeamWaitMillis = 10000;
+    // A lone team player's robots come after 40 s of real time: after the match page's own 30-second dialog
+    // (its clock is real time on a device), so that the dialog's "wait" leads to them.
+    const int TeamWaitMillis = 40000;
 
     // One per connection; UserId is 0 until the connection registers.
     class Seat

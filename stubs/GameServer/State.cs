@@ -234,7 +234,8 @@ public class State
     }
 
     // Time passes: a new week moves this week's records to last week and gives the rank rewards;
-    // a team battle ends when every member has a score or its 10 minutes are over.
+    // a team battle ends when every member has a score, or 3 minutes after its 10 minutes (the time for a last
+    // player's six rounds; meanwhile the game shows it as waiting for the others).
     public void Tick()
     {
         if (Week() != week)
@@ -255,7 +256,7 @@ public class State
             }
         }
         foreach (var b in TeamBattles.Values.Where(x => !x.Finished))
-            if (b.Members.All(m => b.Scores.ContainsKey(m)) || Now() > b.CreateTime + 10 * 60 * 1000)
+            if (b.Members.All(m => b.Scores.ContainsKey(m)) || Now() > b.CreateTime + 13 * 60 * 1000)
             {
                 b.EndTime = Now();
                 foreach (var m in b.Members.Where(m => !b.Scores.ContainsKey(m)).ToList())

@@ -197,6 +197,10 @@ public class TeamBattleFinishController : BaseLevelBehaviour {
 		
 		DeleteBtn.interactable = true;
 		isDeleteMode = false;
+		if (TryDeleteExamineList != null) {
+			TryDeleteExamineList.Clear();
+			foreach (BattleFinishData itemData in BattleItemList) itemData.IsChoosed = false;
+		}
 		
 		Adapter.IsDeleteMode = isDeleteMode;
 	}

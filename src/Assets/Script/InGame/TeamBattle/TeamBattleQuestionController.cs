@@ -52,7 +52,7 @@ public class TeamBattleQuestionController : BaseLevelBehaviour {
         }
     }
 
-    void OnDestory() {
+    void OnDestroy() {
         Variables.IsPlayingGame = false;
         Variables.usePropCount = 0;
         this.StopAllCoroutines();
