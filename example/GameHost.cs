@@ -117,7 +117,7 @@ public static class GameHost
         Page("GameGuide", typeof(gameGuider));
         Page("TeamBattleGuide", typeof(teamBattleGuider));
         Page("TeamBattleMatchGuide", typeof(teamMatchGuider));
-        Page("TeamGameGuider", typeof(teamGameGuider));
+        Page("TeamGameGuider", p => p.GetComponent<teamGameGuider>().scoreRatioObject.AddComponent<ScoreRatioBarChange>(), typeof(teamGameGuider));
         Page("TeamResultGuider", typeof(teamResultGuider));
         Page("TeamBattleDetailGuider", typeof(teamDetailGuider));
 

@@ -364,8 +364,10 @@ public class TeamTests : GameFixture
         Open("TeamBattleMatchGuide");
         Open("TeamGameGuider");
         GameHost.Play("onOutSideAnswerClicked");
-        RunUntil(() => false, 0.6f);
-        Assert.Equal("20", Top<teamGameGuider>().selfScoreText.text);
+        RunUntil(() => false, 1.1f);
+        teamGameGuider game = Top<teamGameGuider>();
+        Assert.Equal("20", game.selfScoreText.text);
+        Assert.Equal(0f, game.scoreRatioObject.GetComponent<ScoreRatioBarChange>().mOpponentObject.transform.localScale.x);
         GameHost.Play("onMask2Clicked");
         Open("TeamResultGuider");
         RunUntil(() => false, 4);
