@@ -99,6 +99,8 @@ public class ShopTests : GameFixture
         Assert.True(AndroidDevice.PayPendingOrder());
         Assert.True(RunUntil(() => Variables.UserInfo.money == money + 260, 2));
         Assert.Equal(money + 260, me.Money);
+        // the shop asks for its list again while it tells the server; which comes first is the network's, so reload
+        GameHost.Play("Reload");
         Assert.True(RunUntil(() => !rows[1].transform.Find("FirstParse").gameObject.activeSelf, 2));
     }
 
