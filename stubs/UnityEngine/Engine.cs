@@ -543,7 +543,7 @@ namespace UnityEngine
         {
             c.destroyed = true;
             MonoBehaviour mb = c as MonoBehaviour;
-            if (mb == null) return;
+            if ((object)mb == null) return;
             behaviours.Remove(mb);
             StopCoroutines(mb, co => true);
             invokes.RemoveAll(i => i.owner == mb);
