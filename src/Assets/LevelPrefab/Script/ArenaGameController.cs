@@ -438,10 +438,11 @@ public class ArenaGameController : BaseLevelBehaviour {
 
 
 	private IEnumerator robotChoose() {
-		float startTime = ((RobotAnswer) ArenaRecord.RobotAnswerList[0]).AnswerTime;
+		int first = (RoundRecord.getRoundCount() - 1) * ArenaRecord.RobotAnswerList.Count / RoundRecord.ROUND_TOTAL_COUNT;
+		float startTime = ((RobotAnswer) ArenaRecord.RobotAnswerList[first]).AnswerTime;
 		yield return new WaitForSeconds(startTime);
 
-		int minCount = Mathf.Min(ArenaRecord.RoundQuestionList.Count, ArenaRecord.RobotAnswerList.Count);
+		int minCount = Mathf.Min(ArenaRecord.RoundQuestionList.Count, ArenaRecord.RobotAnswerList.Count / RoundRecord.ROUND_TOTAL_COUNT);
 		RobotAnswer currentAnswer = null;
 		RobotAnswer nextAnswer = null;
 		QuestionInfo question = null;
@@ -449,10 +450,10 @@ public class ArenaGameController : BaseLevelBehaviour {
 			if (nextAnswer != null) {
 				currentAnswer = nextAnswer;
 			} else {
-				currentAnswer = (RobotAnswer) ArenaRecord.RobotAnswerList[i];
+				currentAnswer = (RobotAnswer) ArenaRecord.RobotAnswerList[first + i];
 			}
 			question = (QuestionInfo) ArenaRecord.RoundQuestionList[i];
-			if (currentAnswer.RightWrong == question.rightAnswerIndex) {
+			if (currentAnswer.RightWrong == 1) {
 				//===================机器人连赢提高分数
 				if (isWinnerFirst) {
 					ConWinnerAward += 5;
@@ -466,7 +467,7 @@ public class ArenaGameController : BaseLevelBehaviour {
 				isWinnerFirst = false;
 			}
 			if (i != minCount - 1) {
-				nextAnswer = (RobotAnswer) ArenaRecord.RobotAnswerList[i + 1];
+				nextAnswer = (RobotAnswer) ArenaRecord.RobotAnswerList[first + i + 1];
 				yield return new WaitForSeconds (nextAnswer.AnswerTime - currentAnswer.AnswerTime);
 			}
 		}

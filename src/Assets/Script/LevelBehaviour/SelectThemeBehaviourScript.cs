@@ -912,9 +912,6 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
     }
 
     private void OnGetRoundQuesions() {
-        lock (LockStopReycle) {
-            isStopRecycle = true;
-        }
         //选中的动画恢复
         for (int i = 0; i < 6; i++) {
             TopicButtonGbs[i].sprite = DefaultTopicBg;
