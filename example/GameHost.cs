@@ -43,9 +43,39 @@ public static class GameHost
         Page("PersonalCenterPage", typeof(PlayerCenterController));
         Page("PersonalCenterEditPage", typeof(PlayerEditController));
         Page("HighLadderMatchPage", typeof(MatchSceneFromChallengeController));
-        Page("HighLadderSelectTopicPage", typeof(SelectThemeBehaviourScript));
-        Page("HighLadderAnswerPage", typeof(ArenaGameController));
-        Page("HighLadderResultPage", typeof(ShowResult));
+        Page("HighLadderSelectTopicPage", p => p.GetComponent<SelectThemeBehaviourScript>().FacePanel.AddComponent<FacePannelController>(),
+            typeof(SelectThemeBehaviourScript));
+        Page("HighLadderAnswerPage", p =>
+        {
+            // the question area's script, the two heads with their scores and the ratio bar between them
+            ArenaGameController game = p.GetComponent<ArenaGameController>();
+            game.question.AddComponent<ArenaEventController>();
+            game.headAreaObject.AddComponent<UserInfoManager>().scoreRatioObject.AddComponent<ScoreRatioBarChange>();
+        }, typeof(ArenaGameController));
+        Page("HighLadderResultPage", p =>
+        {
+            // each result panel's arrow, tagged; the animation's four score panels (its own and the opponent's
+            // score, the round's topic) with two bars each, tagged as resultAnimation finds them
+            ShowResult result = p.GetComponent<ShowResult>();
+            foreach (GameObject panel in new[] { result.sciencePannel, result.entertainmentPannel, result.historyPannel,
+                result.geographyPannel, result.artPannel, result.exercisePannel, result.rankPannel, result.gradePannel })
+                panel.transform.Find("Arrow").gameObject.AddComponent<Image>().tag = "ArrowTag";
+            resultAnimation animation = result.reAnimation;
+            for (int i = 0; i < 4; i++)
+            {
+                Transform compare = animation.transform.Find("ScoreCompare" + i);
+                compare.gameObject.AddComponent<Image>().tag = "scoreComparePanel";
+                foreach (string side in new[] { "Left", "Right" })
+                {
+                    compare.Find(side + "Score").gameObject.AddComponent<Text>().tag = "scoreValue";
+                    compare.Find(side + "Bar/Slider").gameObject.AddComponent<Slider>();
+                }
+                if (i < 3) compare.Find("Topic").gameObject.AddComponent<Text>().tag = "QuestionTypeTag";
+            }
+            animation.facePannel.AddComponent<FacePannelController>();
+            animation.AnimationPannel.AddComponent<StateChangeAnimation>();
+            animation.LoserPlanner.AddComponent<LoserResultAnimation>();
+        }, typeof(ShowResult));
         Page("FriendMainPage", typeof(FriendController));
         Page("AddFriendPage", typeof(AddFriendController));
         Page("FriendsPlatformChoosePage", typeof(FriendPlatformChooseController));
@@ -70,8 +100,8 @@ public static class GameHost
         Page("SettingAboutPage", typeof(SettingAboutController));
         Page("SettingFeedbackPage", typeof(SettingFeedBackController));
         Page("MatchGuider", typeof(MatchGuider));
-        Page("SelectGuide", typeof(selectGuide));
-        Page("GameGuide", typeof(gameGuider));
+        Page("SelectGuide", p => p.GetComponent<selectGuide>().FacePanel.AddComponent<FacePannelController>(), typeof(selectGuide));
+        Page("GameGuide", p => p.GetComponent<gameGuider>().scoreRatioObject.AddComponent<ScoreRatioBarChange>(), typeof(gameGuider));
         Page("TeamBattleGuide", typeof(teamBattleGuider));
         Page("TeamBattleMatchGuide", typeof(teamMatchGuider));
         Page("TeamGameGuider", typeof(teamGameGuider));

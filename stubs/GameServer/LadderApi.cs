@@ -58,6 +58,10 @@ public partial class MemedaServer
         p.Exp += exp;
         if (r.Bool("isUpLevel") && p.Level < 20)
         {
+            // as ShowResult.UpperNewRank: the level's EXP and topic scores are used up
+            p.Exp -= State.UpExp(p.Level);
+            for (int i = 0; i < 6; i++)
+                p.TopicScores[i] -= State.UpperScore(p.Level);
             p.Level++;
             p.Money += State.Award(p.Level);
         }
