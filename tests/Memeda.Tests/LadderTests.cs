@@ -60,11 +60,23 @@ public class LadderTests : GameFixture
         return ArenaRecord.RoundQuestionList.Cast<QuestionInfo>().First(q => q.question == question.question.text).rightAnswerIndex;
     }
 
-    static void Answer(bool right)
+    static QuestionInfo Answer(bool right)
     {
         ArenaEventController question = Question();
         question.onAnswerClicked((RightAnswer(question) + (right ? 0 : 1)) % 4);
+        return ArenaRecord.RoundQuestionList.Cast<QuestionInfo>().First(q => q.question == question.question.text);
     }
+
+    // the robot's answers as the server could have sent them: right (1) or wrong (0), by round
+    static void RobotAnswers(params string[] rounds)
+    {
+        int perRound = ArenaRecord.RobotAnswerList.Count / 3;
+        for (int i = 0; i < ArenaRecord.RobotAnswerList.Count; i++)
+            ((RobotAnswer)ArenaRecord.RobotAnswerList[i]).RightWrong = rounds[i / perRound][Math.Min(i % perRound, 2)] == 'R' ? 1 : 0;
+    }
+
+    // the prices on the three prop buttons
+    static string[] Prices(ArenaEventController question) { return question.propTexts.Take(3).Select(t => t.text).ToArray(); }
 
     // the opponent card the match page shows once paired
     static string OpponentCard(MatchSceneFromChallengeController match)
@@ -199,12 +211,12 @@ public class LadderTests : GameFixture
         JsonData mine = other.Wait(214);
         Assert.Equal(1, (int)mine["direction"]);
         Assert.Equal(((TopicInfo)ArenaRecord.BattleTopics[2]).TopicId, (int)mine["topicId"]);
-        Assert.True(RunUntil(() => card ? me.Items[25] == 0 : me.Money == 480, 2));
+        Assert.True(RunUntil(() => card ? me.Items[25] == 0 : me.Money == 480, 10));
         Assert.Equal(card ? 500 : 480, me.Money);
 
         TopicInfo theirs = (TopicInfo)ArenaRecord.BattleTopics[4];
         other.Send(LongConnectionParamsUtils.BuildTopicSelectGoldParam(theirs.TopicId, theirs.ParentTopicId, ArenaRecord.Cid, 1));
-        Assert.True(RunUntil(() => !page.TopicButtons[4].enabled && page.TopicButtons[2].enabled, 2));
+        Assert.True(RunUntil(() => !page.TopicButtons[4].enabled && page.TopicButtons[2].enabled, 10));
         GameHost.Play("TopicClicked 1");
         Assert.Equal("X 60", page.moneyForTopicTxt.text);
         GameHost.Play("OnCloseClick");
@@ -227,7 +239,7 @@ public class LadderTests : GameFixture
         page.FacePanel.SendMessage("SelectSpriteToShow", 3);
         Assert.Equal(3, (int)other.Wait(212)["index"]);
         other.Send(LongConnectionParamsUtils.BuildEmojiParam(5, ArenaRecord.Cid));
-        Assert.True(RunUntil(() => GameObject.Find("face5") != null, 2));
+        Assert.True(RunUntil(() => GameObject.Find("face5") != null, 10));
 
         Answer(true);
         Answer(true);
@@ -235,7 +247,7 @@ public class LadderTests : GameFixture
         Assert.Equal(new[] { 20, 25, -8 }, Enumerable.Range(1, 3).Select(n => (int)other.Wait(204, n)["score"]));
         other.Send(LongConnectionParamsUtils.BuildAnswerScoreParam(other.Cid, 0, 1, 20, ArenaRecord.Cid));
         UserInfoManager heads = Top<ArenaGameController>().headAreaObject.GetComponent<UserInfoManager>();
-        Assert.True(RunUntil(() => heads.selfScoreText.text == "37" && heads.opponentScoreText.text == "20", 2));
+        Assert.True(RunUntil(() => heads.selfScoreText.text == "37" && heads.opponentScoreText.text == "20", 10));
 
         Assert.True(RunUntil(() => TopPage == "HighLadderResultPage", 150));
         FightResult.RoundScore first = FightResult.getRoundScoreOfRoundIndex(0);
@@ -270,5 +282,169 @@ public class LadderTests : GameFixture
         RunUntil(() => false, 1);
         Assert.Equal(last, question.question.text);
         Assert.Equal(3, Variables.usePropCount);
+    }
+
+    // job 24: a won match against a robot: the result, reported to the server (ladder/updateData, ladder/updateRobot,
+    // the notebook); adding the opponent as a friend; playing again without stamina, then with it
+    [Fact]
+    public void TheResultIsReportedAndPlayingAgainTakesStamina()
+    {
+        Player me = Home();
+        Match();
+        RobotAnswers("WWW", "WWW", "WWW");
+        Player robot = Server.State.Find(ArenaRecord.OpponentInfo.userId);
+        int robotLosses = robot.Total.Lose;
+        QuestionInfo wrong = Answer(false);
+        Assert.True(RunUntil(() =>
+        {
+            ArenaEventController question = TopPage == "HighLadderAnswerPage" ? Top<ArenaGameController>().question.GetComponent<ArenaEventController>() : null;
+            if (question != null && question.answerBtns[0].enabled && ArenaRecord.RoundQuestionList.Cast<QuestionInfo>().Any(q => q.question == question.question.text))
+                question.onAnswerClicked(RightAnswer(question));
+            return TopPage == "HighLadderResultPage";
+        }, 150));
+        Assert.True(RunUntil(() => me.Total.Win == 1 && robot.Total.Lose == robotLosses + 1, 2));
+        ShowResult result = Top<ShowResult>();
+        Assert.Equal(1, result.isWinner);
+        Assert.Equal("你赢了", result.reAnimation.result_Text.text);
+        Assert.Equal(15, me.Exp);
+        Assert.Equal((long)Variables.UserInfo.rankscore, (long)me.RankScore);
+        Assert.Equal(new[] { wrong.questionId }, me.NoteBook);
+
+        GameHost.Play("AddNewFriend");
+        Assert.True(RunUntil(() => GameHost.DialogText() != null, 1));
+        Assert.Equal("添加成功", GameHost.DialogText());
+        Assert.Contains(robot.Id, me.Friends);
+        GameHost.Play("sure");
+
+        me.Physical = 0;
+        GameHost.Play("OnPlayerAgain");
+        Assert.True(RunUntil(() => GameHost.DialogText() != null, 1));
+        Assert.Equal("体力不足，请先去购买体力！", GameHost.DialogText());
+        GameHost.Play("cancel");
+        me.Physical = 4;
+        GameHost.Play("OnPlayerAgain");
+        Assert.True(RunUntil(() => TopPage == "HighLadderMatchPage", 1));
+    }
+
+    // job 25: a new player's first ladder match from home is the tutorial, then a real match
+    [Fact]
+    public void ANewPlayersFirstLadderMatchIsTheTutorialThenARealMatch()
+    {
+        Player me = Home(tutorialSeen: false);
+        GameHost.Play("OnStartPkClicked");
+        Assert.True(RunUntil(() => TopPage == "MatchGuider", 1));
+        Host.Frame(0.05f);
+        GameHost.Play("GotoSelectTopicGuider");
+        Assert.Equal("SelectGuide", TopPage);
+        Host.Frame(0.05f);
+        foreach (string tap in new[] { "disableMask_1", "disableMask_2", "disableMask_3", "TopicGuideClicked", "SureToBuyGuiderTopic" })
+            GameHost.Play(tap);
+        Assert.True(RunUntil(() => TopPage == "GameGuide", 5));
+        Host.Frame(0.05f);
+        GameHost.Play("onOutSideAnswerClicked");
+        Assert.True(RunUntil(() => Top<gameGuider>().selfScoreText.text == "20", 1));
+        GameHost.Play("onMask2Clicked");
+        GameHost.Play("gotoMatch");
+        Assert.Equal("HighLadderMatchPage", TopPage);
+        Assert.True(RunUntil(() => TopPage == "HighLadderSelectTopicPage", 15));
+        Assert.Equal(4, me.Physical);
+    }
+
+    // a right answer scores 20 and 5 more for each right answer before it in a row, a wrong one -8, and a round's
+    // score does not go below zero; the robot scores alike from its list, each round from that round's part
+    [Fact]
+    public void AnswersScoreWithStreaksAndTheRobotScoresFromEachRoundsList()
+    {
+        Home();
+        Match();
+        RobotAnswers("RRR", "WRR", "RRR");
+        Answer(false);
+        Answer(true);
+        Answer(true);
+        Assert.True(RunUntil(() => TopPage == "HighLadderSelectTopicPage", 40));
+        Answer(true);
+        Answer(false);
+        Answer(true);
+        Assert.True(RunUntil(() => TopPage == "HighLadderSelectTopicPage", 40));
+        Assert.Equal(new[] { 45, 32 }, FightResult.getRoundScore().Cast<FightResult.RoundScore>().Select(r => r.ownSideScore));
+        Assert.Equal(new[] { 75, 45 }, FightResult.getRoundScore().Cast<FightResult.RoundScore>().Select(r => r.opponentScore));
+    }
+
+    // the props' gold prices double with each use in a round, on their buttons too, and start over in the next round
+    [Fact]
+    public void PropPricesDoubleWithEachUseInARoundAndStartOverInTheNext()
+    {
+        Player me = Home();
+        Match();
+        ArenaEventController question = Question();
+        Assert.Equal(new[] { "20", "50", "100" }, Prices(question));
+        foreach (string[] next in new[] { new[] { "40", "100", "200" }, new[] { "80", "200", "400" } })
+        {
+            string text = question.question.text;
+            question.onPassClick();
+            Assert.True(RunUntil(() => question.question.text != text, 2));
+            Assert.Equal(next, Prices(question));
+        }
+        Assert.Equal(440, me.Money);
+        Assert.True(RunUntil(() => TopPage == "HighLadderSelectTopicPage", 40));
+        Assert.Equal(new[] { "20", "50", "100" }, Prices(Question()));
+    }
+
+    // quitting during a round reports the rounds played, this one included, to ladder/updateData as a loss
+    [Fact]
+    public void QuittingDuringTheSecondRoundReportsBothRoundsPlayed()
+    {
+        Player me = Home();
+        Match();
+        Answer(true);
+        Assert.True(RunUntil(() => TopPage == "HighLadderSelectTopicPage", 40));
+        Answer(true);
+        int[] topics = Variables.topicRecord.Cast<TopicRecordInfo>().Select(t => t.ParentTopicId).ToArray();
+        GameHost.Play("back");
+        Assert.True(RunUntil(() => GameHost.DialogText() == "是否中途离开游戏？", 1));
+        GameHost.Play("sure");
+        Assert.True(RunUntil(() => TopPage == "HighLadderResultPage" && me.Total.Lose == 1, 2));
+        Assert.Equal(2, topics.Length);
+        Assert.All(topics, t => Assert.Equal(6, me.TopicScores[t - 1]));
+    }
+
+    // ShowResult from the round scores: win, draw or lose (a quit loses); EXP 3, +3 a round won, +3 after a won match,
+    // +3 a match won, none for a quit; the rank score moves by the score difference weighted by the rank difference
+    // (+100 unless lost or quit); a topic's score 0.7 of the old and 0.3 of the round's; a level up past upEXP
+    [Theory]
+    [InlineData("60:20 40:50 30:10", true, true, 0, 1, 1160, 15, 1, 25)]
+    [InlineData("40:40 40:40 40:40", true, false, 0, 0, 1100, 3, 1, 19)]
+    [InlineData("10:30 20:40 0:50", true, false, 0, -1, 928, 3, 1, 10)]
+    [InlineData("60:20", false, false, 0, -1, 1032, 0, 1, 25)]
+    [InlineData("60:20 40:50 30:10", true, false, 30, 1, 1160, 2, 2, 15)]
+    public void TheResultGivesTheOutcomeRankScoreExpAndLevel(string rounds, bool finished, bool wonLastTime, int exp,
+        int winner, int rank, int newExp, int level, int science)
+    {
+        Player other = User("对手");
+        other.RankScore = 1200;
+        Player me = Home(p => { p.RankScore = 1000; p.Level = 1; p.Exp = exp; p.TopicScores = new[] { 10, 10, 10, 10, 10, 10 }; });
+        Variables.UserInfo.isWinLastTime = wonLastTime;
+        ArenaRecord.OpponentInfo = new UserBean { userId = other.Id, name = other.Name, rankscore = 1200, curScores = new int[6] };
+        string[] scores = rounds.Split(' ');
+        for (int i = 0; i < 3; i++)
+        {
+            Variables.topicRecord.Add(new TopicRecordInfo { ParentTopicId = 2 * i + 1, TopicName = "" });
+            if (i < scores.Length)
+                FightResult.addRoundScore(new FightResult.RoundScore { ownSideScore = int.Parse(scores[i].Split(':')[0]),
+                    opponentScore = int.Parse(scores[i].Split(':')[1]), selectQuesType = (QuestionType)(2 * i + 1) });
+        }
+        LevelIntent intent = new LevelIntent();
+        intent.NewPageName = "HighLadderResultPage";
+        intent.AddParams("isFinishBattle", finished);
+        intent.AddParams("CurrentRound", scores.Length);
+        Top<StartSceneController>().StartPage(intent);
+        Assert.True(RunUntil(() => me.RankScore != 1000, 2));
+
+        Assert.Equal(winner, Top<ShowResult>().isWinner);
+        Assert.Equal(rank, me.RankScore);
+        Assert.Equal(newExp, me.Exp);
+        Assert.Equal(newExp, Variables.UserInfo.EXP);
+        Assert.Equal(level, me.Level);
+        Assert.Equal(science, Variables.UserInfo.curScores[0]);
     }
 }

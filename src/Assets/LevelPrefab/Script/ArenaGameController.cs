@@ -395,7 +395,7 @@ public class ArenaGameController : BaseLevelBehaviour {
 			LevelIntent intent1 = new LevelIntent();
 			intent1.NewPageName = "HighLadderResultPage";
 			intent1.AddParams("isFinishBattle", false);
-			intent1.AddParams("CurrentRound", RoundRecord.getRoundCount ());
+			intent1.AddParams("CurrentRound", RoundRecord.ROUND_TOTAL_COUNT - noDoneRound);
 			StartPageAndFinishSelf(intent1);
 			return;
 		}
