@@ -592,8 +592,6 @@ public class MatchSceneFromChallengeController : BaseLevelBehaviour {
 				return;
 			}
 			challengerId = chaId;
-			string connectionReq = LongConnectionParamsUtils.BuildConnectionParams();
-			connectManager.Send(connectionReq);
 			
 			connectManager.AddHandler(201, (JsonData data) => {
 				Debug.Log("connect response " + data.ToJson());
@@ -621,7 +619,8 @@ public class MatchSceneFromChallengeController : BaseLevelBehaviour {
 					connectManager = null;
 				}
 			});
-
+			string connectionReq = LongConnectionParamsUtils.BuildConnectionParams();
+			connectManager.Send(connectionReq);
 
 		}
 		private static LongConnectionManager.onReceive jd ;
