@@ -141,6 +141,8 @@ public partial class MemedaServer
                 Push(me, 205, Err(2051, "对方正在游戏中"));
             else if (seats.Any(s => s.UserId == friend && s.Waiting))
                 Push(me, 205, Err(2053, "对方正在匹配中"));
+            else if (ChallengedBy(me.UserId, friend))
+                Push(me, 205, Err(2056, "挑战已结束"));
             else
             {
                 me.Target = friend;
@@ -195,6 +197,16 @@ public partial class MemedaServer
                 Leave(s);
             Push(me, 211, Ok());
         }
+    }
+
+    // The last friend challenge between the two (push/usePush, params "0|name|challengerId|nil") came from the friend:
+    // this player answers it.
+    bool ChallengedBy(long me, long friend)
+    {
+        Func<JObject, long> challenger = p => p["params"] is JObject && ((string)p["params"]["params"]).StartsWith("0|")
+            ? long.Parse(((string)p["params"]["params"]).Split('|')[2]) : 0;
+        var last = State.Pushes.LastOrDefault(p => challenger(p) == friend && (long)p["userId"] == me || challenger(p) == me && (long)p["userId"] == friend);
+        return last != null && challenger(last) == friend;
     }
 
     // 2071: the user is registered on this port by a live connection; 808: its connection dropped during a

@@ -148,7 +148,8 @@ public class LadderTests : GameFixture
     }
 
     // job 20: the friend challenge from the friend list pushes the challenge and waits on 7001; the friend accepts
-    // (the same battle), refuses (the dialog) or the challenger cancels (the finish message, the connection closed)
+    // (the same battle), refuses (the dialog) or the challenger cancels (the finish message, the connection closed:
+    // the friend accepting then is told the challenge is over)
     [Theory]
     [InlineData("accept")]
     [InlineData("refuse")]
@@ -186,7 +187,7 @@ public class LadderTests : GameFixture
             Assert.True(RunUntil(() => TopPage == "FriendMainPage", 5));
             Assert.True(LongConnectionManager.GetInstance().isClose());
             device.Send(LongConnectionParamsUtils.BuildLadderChallengeStartParam(friend.Id, me.Id));
-            Assert.Equal(2055, (int)device.Wait(205)["errorCode"]);
+            Assert.Equal(2056, (int)device.Wait(205)["errorCode"]);
         }
     }
 
