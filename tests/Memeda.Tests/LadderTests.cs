@@ -46,25 +46,33 @@ public class LadderTests : GameFixture
         Assert.True(RunUntil(() => TopPage == "HighLadderSelectTopicPage", 15));
     }
 
-    // the question on the answer page, once its answers can be tapped
+    // the round's question the question area shows, else null
+    static QuestionInfo Shown(ArenaEventController question)
+    {
+        return ArenaRecord.RoundQuestionList.Cast<QuestionInfo>().FirstOrDefault(q => q.question == question.question.text);
+    }
+
+    // the answer page's question area while its answers can be tapped, else null
+    static ArenaEventController Ready()
+    {
+        if (TopPage != "HighLadderAnswerPage") return null;
+        ArenaEventController question = Top<ArenaGameController>().question.GetComponent<ArenaEventController>();
+        return question.answerBtns[0].enabled && Shown(question) != null ? question : null;
+    }
+
     static ArenaEventController Question()
     {
         ArenaEventController question = null;
-        Assert.True(RunUntil(() => TopPage == "HighLadderAnswerPage" && (question = Top<ArenaGameController>().question.GetComponent<ArenaEventController>()).answerBtns[0].enabled
-            && ArenaRecord.RoundQuestionList.Cast<QuestionInfo>().Any(q => q.question == question.question.text), 20));
+        Assert.True(RunUntil(() => (question = Ready()) != null, 20));
         return question;
-    }
-
-    static int RightAnswer(ArenaEventController question)
-    {
-        return ArenaRecord.RoundQuestionList.Cast<QuestionInfo>().First(q => q.question == question.question.text).rightAnswerIndex;
     }
 
     static QuestionInfo Answer(bool right)
     {
         ArenaEventController question = Question();
-        question.onAnswerClicked((RightAnswer(question) + (right ? 0 : 1)) % 4);
-        return ArenaRecord.RoundQuestionList.Cast<QuestionInfo>().First(q => q.question == question.question.text);
+        QuestionInfo shown = Shown(question);
+        question.onAnswerClicked((shown.rightAnswerIndex + (right ? 0 : 1)) % 4);
+        return shown;
     }
 
     // the robot's answers as the server could have sent them: right (1) or wrong (0), by round
@@ -272,7 +280,7 @@ public class LadderTests : GameFixture
         question = Question();
         question.onRemoveTwoWrongAnswersClick();
         Assert.Equal(2, question.answerBtns.Take(4).Count(b => b.gameObject.activeSelf));
-        Assert.True(question.answerBtns[RightAnswer(question)].gameObject.activeSelf);
+        Assert.True(question.answerBtns[Shown(question).rightAnswerIndex].gameObject.activeSelf);
         question.onSelectRightAnswerClick();
         Assert.True(RunUntil(() => me.Money == 0, 2));
         Assert.Equal(0, Variables.UserInfo.money);
@@ -298,9 +306,8 @@ public class LadderTests : GameFixture
         QuestionInfo wrong = Answer(false);
         Assert.True(RunUntil(() =>
         {
-            ArenaEventController question = TopPage == "HighLadderAnswerPage" ? Top<ArenaGameController>().question.GetComponent<ArenaEventController>() : null;
-            if (question != null && question.answerBtns[0].enabled && ArenaRecord.RoundQuestionList.Cast<QuestionInfo>().Any(q => q.question == question.question.text))
-                question.onAnswerClicked(RightAnswer(question));
+            ArenaEventController question = Ready();
+            if (question != null) question.onAnswerClicked(Shown(question).rightAnswerIndex);
             return TopPage == "HighLadderResultPage";
         }, 150));
         Assert.True(RunUntil(() => me.Total.Win == 1 && robot.Total.Lose == robotLosses + 1, 2));
