@@ -264,13 +264,7 @@ public class AccountTests : GameFixture
     [Fact]
     public void AGuestBindsAPhoneFromTheContactsPage()
     {
-        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
-        GameHost.Play("OnGuestLoginSure");
-        Assert.True(RunUntil(() => TopPage == "AccountInfoInitPage", 5));
-        Player me = Server.State.Find(LightDataRefrence.GetUserId());
-        me.ProfileDone = true;
-        Restart();
-        Assert.True(RunUntil(() => TopPage == "GameMainPage" && Variables.UserInfo.userId == me.Id, 5));
+        Player me = NewPlayerAtHome();
         GameHost.Play("onShowFriend");
         Assert.True(RunUntil(() => TopPage == "FriendMainPage", 1));
         GameHost.Play("onAddFriendClick");

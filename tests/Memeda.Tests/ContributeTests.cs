@@ -8,15 +8,10 @@ using Xunit;
 // activities, settings (about, feedback); the checks and length limits of a contribution
 public class ContributeTests : GameFixture
 {
-    // a new guest whose profile is done, logged in again at the next start, on the home page
+    // a new player on the home page
     StartSceneController Home()
     {
-        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
-        GameHost.Play("OnGuestLoginSure");
-        Assert.True(RunUntil(() => TopPage == "AccountInfoInitPage", 5));
-        Server.State.Find(LightDataRefrence.GetUserId()).ProfileDone = true;
-        Restart();
-        Assert.True(RunUntil(() => TopPage == "GameMainPage" && Variables.UserInfo != null, 5));
+        NewPlayerAtHome();
         Host.Frame(0.05f);
         return Top<StartSceneController>();
     }
@@ -132,7 +127,7 @@ public class ContributeTests : GameFixture
         Assert.Equal("冷知识", c.ParentName2);
         Assert.Equal("图中是什么动物？", (string)c.Details["title"]);
         Assert.Equal(options, c.Details["options"].ToObject<string[]>());
-        Assert.Equal(Server.State.PictureUrl(1), (string)c.Details["imageUrl"]);
+        Assert.Equal(Server.State.PictureUrl(2), (string)c.Details["imageUrl"]);   // the second upload: the first is the head picture
 
         GameHost.Play("onBack");
         Transform rows = Top<ContributeStartPageController>().contributeItemsListView.ListviewContent.transform;

@@ -6,21 +6,6 @@ using Xunit;
 // jobs 35-39: the friend list, adding friends from a platform or the address book, a player's profile, editing one's own
 public class FriendTests : GameFixture
 {
-    // a new player: the login (guest, or Fentevan's sign-in), the first profile (a head picture, name, gender, province), then home
-    void LogInAsNewGuest(string login = "OnGuestLoginSure")
-    {
-        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
-        GameHost.Play(login);
-        Assert.True(RunUntil(() => TopPage == "AccountInfoInitPage", 5));
-        GameHost.Play("ChoosePictureFromAlbum");
-        RunUntil(() => false, 0.5f);
-        GameHost.Play("NameEditEnd 新玩家");
-        GameHost.Play("setPlayerMen true");
-        GameHost.Play("setPlayerProvince 北京市|京");
-        GameHost.Play("onEditFinish");
-        Assert.True(RunUntil(() => TopPage == "GameMainPage" && Variables.UserInfo.userId == LightDataRefrence.GetUserId(), 5));
-    }
-
     Player NewPlayer(string name)
     {
         lock (Server.State)
@@ -45,7 +30,7 @@ public class FriendTests : GameFixture
     [Fact]
     public void FriendListShowsFriendsSearchesAddsChallengesAndOpensAProfile()
     {
-        LogInAsNewGuest();
+        NewPlayerAtHome();
         Player friend = NewPlayer("一个很长很长的名字"), other = NewPlayer("路人甲");
         lock (Server.State) { Server.State.Find(Variables.UserInfo.userId).Friends.Add(friend.Id); friend.Friends.Add(Variables.UserInfo.userId); }
         GameHost.Play("onShowFriend");
@@ -85,7 +70,7 @@ public class FriendTests : GameFixture
     [InlineData("AddContactFriend", 3)]
     public void ChoosingWhereToAddFriendsFromOpensAddFriendPageWithThatType(string choice, int type)
     {
-        LogInAsNewGuest();
+        NewPlayerAtHome();
         GameHost.Play("onShowFriend");
         Host.Frame(0.05f);
         GameHost.Play("onAddFriendClick");
@@ -101,7 +86,7 @@ public class FriendTests : GameFixture
     [Fact]
     public void AGuestBindsAPhoneThenAddsContactsAndInvitesTheOthers()
     {
-        LogInAsNewGuest();
+        NewPlayerAtHome();
         Player zhang = NewPlayer("张三");
         lock (Server.State) zhang.Phone = "13800000001";
         GameHost.Play("onShowFriend");
@@ -139,7 +124,7 @@ public class FriendTests : GameFixture
     [Fact]
     public void AFentevanPlayerAddsPlatformFriendsInvitesOthersAndSearches()
     {
-        LogInAsNewGuest("OnFentevanAccountClicked");
+        NewPlayerAtHome(login: "OnFentevanAccountClicked");
         Player li = NewPlayer("李雷");
         lock (Server.State) li.FentevanId = "20160003";
         GameHost.Play("onShowFriend");
@@ -165,7 +150,7 @@ public class FriendTests : GameFixture
     [Fact]
     public void ProfilesShowTheRecordsTabsAndAddOrDeleteTheFriend()
     {
-        LogInAsNewGuest();
+        NewPlayerAtHome();
         Player red = NewPlayer("小红");
         lock (Server.State)
         {
@@ -215,7 +200,7 @@ public class FriendTests : GameFixture
     [Fact]
     public void ARobotsProfileShowsItsRecordAndChallengesIt()
     {
-        LogInAsNewGuest();
+        NewPlayerAtHome();
         GameHost.Play("onShowFriend");
         FriendController friends = Top<FriendController>();
         Host.Frame(0.05f);
@@ -238,7 +223,7 @@ public class FriendTests : GameFixture
     // the own profile's edit page, opened from the profile as the player does
     PlayerEditController OpenProfileEdit()
     {
-        LogInAsNewGuest();
+        NewPlayerAtHome();
         GameHost.Play("LoadPlayerCenter");
         Assert.True(RunUntil(() => Top<PlayerCenterController>().BasicInfoObject.GetComponent<BasicInfoController>().PlayerName.text == "新玩家", 5));
         GameHost.Play("onEditClicked");

@@ -45,6 +45,30 @@ public abstract class GameFixture : IDisposable
         return condition();
     }
 
+    // a new player as the game makes one: the login (a guest's, or this login handler's), the first profile filled in
+    // on its page (a head picture, name, gender, province), then home; setup changes the server's data for the player
+    // before the profile is saved, so that the home page reads it
+    protected Player NewPlayerAtHome(Action<Player> setup = null, string province = "北京市|京", string login = "OnGuestLoginSure")
+    {
+        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
+        GameHost.Play(login);
+        Assert.True(RunUntil(() => TopPage == "AccountInfoInitPage", 5));
+        Player me;
+        lock (Server.State)
+        {
+            me = Server.State.Find(LightDataRefrence.GetUserId());
+            if (setup != null) setup(me);
+        }
+        GameHost.Play("ChoosePictureFromAlbum");
+        RunUntil(() => false, 0.5f);
+        GameHost.Play("NameEditEnd 新玩家");
+        GameHost.Play("setPlayerMen true");
+        GameHost.Play("setPlayerProvince " + province);
+        GameHost.Play("onEditFinish");
+        Assert.True(RunUntil(() => TopPage == "GameMainPage" && Variables.UserInfo.userId == me.Id, 5));
+        return me;
+    }
+
     // the game started again on this device: what it saved (PlayerPrefs) is kept
     protected static void Restart()
     {

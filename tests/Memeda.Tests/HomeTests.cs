@@ -13,21 +13,10 @@ public class HomeTests : GameFixture
     const string Info = "ContentScrollView/Content/InfoBody/UserInfo/";
     const string Gold = Info + "Status/Gold/txtGoldCount";
 
-    // a new player: guest login, the profile completed, then the home page with its replies
+    // a new player at home, once the home page's replies are in
     StartSceneController NewGuestAtHome(Action<Player> serverData = null)
     {
-        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
-        GameHost.Play("OnGuestLoginBtnClicked");
-        GameHost.Play("OnGuestLoginSure");
-        Assert.True(RunUntil(() => TopPage == "AccountInfoInitPage", 5));
-        if (serverData != null) OnServer(serverData);
-        GameHost.Play("ChoosePictureFromAlbum");
-        Assert.True(RunUntil(() => GameHost.DialogText() == null && AndroidDevice.Calls.Contains("unityLoadPhoto(AccountInfoInitPage(Clone), onPhotoChoosed)"), 5));
-        RunUntil(() => false, 0.5f);
-        GameHost.Play("NameEditEnd 小明");
-        GameHost.Play("setPlayerProvince 北京市|京");
-        GameHost.Play("setPlayerMen true");
-        GameHost.Play("onEditFinish");
+        NewPlayerAtHome(serverData);
         return Home();
     }
 
@@ -104,7 +93,7 @@ public class HomeTests : GameFixture
             Server.State.Contributions.Add(new Contribution { Id = 1, UserId = me.Id, Audit = 1 });
         });
         long id = LightDataRefrence.GetUserId();
-        Assert.Equal("小明", Text(home, "TopBar/UserName"));
+        Assert.Equal("新玩家", Text(home, "TopBar/UserName"));
         Assert.Equal("1.2万", Text(home, Gold));
         Assert.Equal("小学一年级", Text(home, Info + "pnlLevelRank/pnlLevel/levelDescribe/txtLevelName"));
         Assert.Same(home.SpriteLevel[2], home.levelIcon.sprite);

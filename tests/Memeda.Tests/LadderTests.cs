@@ -10,19 +10,14 @@ using Xunit;
 // the other player is the server's robot or another device at the wire
 public class LadderTests : GameFixture
 {
-    // a new guest with its profile done, at home, with what else the server holds for it; the ladder tutorial seen
+    // a new player at home, with what else the server holds for it; the ladder tutorial seen
     Player Home(Action<Player> set = null, bool tutorialSeen = true)
     {
-        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
-        GameHost.Play("OnGuestLoginSure");
-        Assert.True(RunUntil(() => TopPage == "AccountInfoInitPage", 5));
-        Player me = Server.State.Find(LightDataRefrence.GetUserId());
-        me.ProfileDone = true;
-        if (tutorialSeen) me.GuidesDone.Add(1);
-        if (set != null) set(me);
-        Restart();
-        Assert.True(RunUntil(() => TopPage == "GameMainPage" && Variables.UserInfo.userId == me.Id, 5));
-        return me;
+        return NewPlayerAtHome(me =>
+        {
+            if (tutorialSeen) me.GuidesDone.Add(1);
+            if (set != null) set(me);
+        });
     }
 
     // another user, known to the server

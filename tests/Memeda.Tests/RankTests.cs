@@ -8,19 +8,10 @@ using Xunit;
 // the week and segment switching of the rank headers
 public class RankTests : GameFixture
 {
-    // a new player: guest login, the profile (picture, name, province 湖北省, sex), then the rank page from home
+    // a new player from 湖北省 at home, then the rank page
     RankMainController OpenRanks()
     {
-        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
-        GameHost.Play("OnGuestLoginSure");
-        Assert.True(RunUntil(() => TopPage == "AccountInfoInitPage", 5));
-        GameHost.Play("ChoosePictureFromAlbum");
-        RunUntil(() => false, 0.5f);
-        GameHost.Play("NameEditEnd 小王");
-        GameHost.Play("setPlayerProvince 湖北省|鄂");
-        GameHost.Play("setPlayerMen True");
-        GameHost.Play("onEditFinish");
-        Assert.True(RunUntil(() => TopPage == "GameMainPage" && Variables.UserInfo.userId == LightDataRefrence.GetUserId(), 5));
+        NewPlayerAtHome(province: "湖北省|鄂");
         GameHost.Play("onShowRankList");
         RankMainController rank = Top<RankMainController>();
         Assert.True(RunUntil(() => Rows(rank.RankFriendPage).Length > 0, 2));
@@ -46,7 +37,7 @@ public class RankTests : GameFixture
 
     static string Shared() { return AndroidDevice.Calls.Last(c => c.StartsWith("share(")); }
 
-    const string Me = "<color=#fca22a>小王</color>";
+    const string Me = "<color=#fca22a>新玩家</color>";
 
     // job 40: the friend tab (the own row while there are no friends, then the friends; the days left), the country
     // tab by segment and week, the province tab with the own province's place; kept lists; the profile; the shared rank

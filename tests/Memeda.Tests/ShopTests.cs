@@ -8,17 +8,11 @@ using Xunit;
 // and the item-use exclusions
 public class ShopTests : GameFixture
 {
-    // a new user, logged in, at home; the server's data of the user set first
+    // a new player at home, its item bag open to it; the server's data of the player set first
     Player Home(Action<Player> setup = null)
     {
-        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
-        GameHost.Play("OnGuestLoginSure");
-        Assert.True(RunUntil(() => TopPage == "AccountInfoInitPage", 5));
-        Player me = Server.State.Find(LightDataRefrence.GetUserId());
-        me.ProfileDone = true;
-        if (setup != null) setup(me);
-        Restart();
-        Assert.True(RunUntil(() => TopPage == "GameMainPage" && Top<StartSceneController>().itemBagPage.interactable, 5));
+        Player me = NewPlayerAtHome(setup);
+        Assert.True(RunUntil(() => Top<StartSceneController>().itemBagPage.interactable, 5));
         return me;
     }
 

@@ -9,29 +9,12 @@ using Xunit;
 // rounds, result, running and finished battles, detail, tutorial); issue 7's team half: two devices paired
 public class TeamTests : GameFixture
 {
-    // a new player (with this stamina): the guest login, the profile filled in, the home page
-    void Home(int stamina = 5)
-    {
-        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
-        GameHost.Play("OnGuestLoginSure");
-        Assert.True(RunUntil(() => TopPage == "AccountInfoInitPage", 5));
-        Server.State.Find(LightDataRefrence.GetUserId()).Physical = stamina;
-        GameHost.Play("ChoosePictureFromAlbum");
-        RunUntil(() => false, 0.5f);
-        GameHost.Play("NameEditEnd 小明");
-        GameHost.Play("setPlayerProvince 北京市|京");
-        GameHost.Play("setPlayerMen true");
-        GameHost.Play("onEditFinish");
-        Assert.True(RunUntil(() => TopPage == "GameMainPage", 5));
-        Assert.True(RunUntil(() => Variables.UserInfo.userId == LightDataRefrence.GetUserId(), 5));
-    }
-
     Player Me { get { return Server.State.Find(Variables.UserInfo.userId); } }
 
     // the home page's room choice, for a player who has had the tutorial
     void Rooms(int stamina = 5)
     {
-        Home(stamina);
+        NewPlayerAtHome(me => me.Physical = stamina);
         Me.GuidesDone.Add(2);
         GameHost.Play("onExportChallengeClicked");
         Assert.True(RunUntil(() => TopPage == "TeamBattleExportChallengePage", 5));
@@ -147,7 +130,7 @@ public class TeamTests : GameFixture
     [Fact]
     public void InvitedFriendsGetTheChallengeRoomsInvitation()
     {
-        Home();
+        NewPlayerAtHome();
         List<Player> friends = Friends(2);
         GameHost.Play("onFriendsChallegeClicked");
         Open("TeamBattleInviteFriendsPage");
@@ -167,7 +150,7 @@ public class TeamTests : GameFixture
         Assert.Equal(3, room.ExamType);
         Newtonsoft.Json.Linq.JObject push = Server.State.Pushes.Single();
         Assert.Equal(friends.Select(f => f.Id), push["bachUsersId"].Select(id => (long)id));
-        Assert.Equal("1|小明|" + Me.Id + "|" + room.ExamId, (string)push["params"]["params"]);
+        Assert.Equal("1|新玩家|" + Me.Id + "|" + room.ExamId, (string)push["params"]["params"]);
     }
 
     // job 28 (and issue 7: two devices paired on 6001, the first through the pages' own handlers)
@@ -248,7 +231,7 @@ public class TeamTests : GameFixture
     [Fact]
     public void RunningBattlesShowTheirNameTimeLeftOrWaitingAndStartAndOpenTheirDetail()
     {
-        Home();
+        NewPlayerAtHome();
         TeamBattle waiting = Exam(3, null);
         waiting.CreateTime -= 11 * 60 * 1000;
         TeamBattle fresh = Exam(1, null, 300);
@@ -272,7 +255,7 @@ public class TeamTests : GameFixture
     [Fact]
     public void FinishedBattlesShowTheRankAndNewOnesTappedAreReviewedAndPickedOnesDeleted()
     {
-        Home();
+        NewPlayerAtHome();
         TeamBattle second = Exam(0, 200, 300, 100);
         TeamBattle first = Exam(2, 400, 300);
         second.CreateTime -= 1000;
@@ -304,7 +287,7 @@ public class TeamTests : GameFixture
     [Fact]
     public void AFinishedBattlesDetailRanksTheRecordsMarksTheOwnAndGivesTheAwardOnce()
     {
-        Home();
+        NewPlayerAtHome();
         Exam(0, 300, 500, 100);
         GameHost.Play("ShowTeamBattleFinished");
         Open("TeamBattleFinishPage");
@@ -318,7 +301,7 @@ public class TeamTests : GameFixture
         List<Transform> rows = Rows(detail.ListviewAreaObject);
         Assert.Equal(new[] { "500", "<color=#fca22a>300</color>", "100" }, rows.Select(r => Text(r, "TeamBattleDetailScore")));
         Assert.Equal("<color=#fca22a>2</color>", Text(rows[1], "TeamBattleDetailOrder"));
-        Assert.Equal("<color=#fca22a>小明</color>", Text(rows[1], "TeamBattleDetailName"));
+        Assert.Equal("<color=#fca22a>新玩家</color>", Text(rows[1], "TeamBattleDetailName"));
         Assert.True(detail.ReceiveAwardBtnObject.activeSelf);
 
         GameHost.Play("OnReceiveAward");
@@ -333,7 +316,7 @@ public class TeamTests : GameFixture
     [Fact]
     public void ARunningBattlesDetailCountsDownThenShowsTheRoomClosed()
     {
-        Home();
+        NewPlayerAtHome();
         TeamBattle exam = Exam(0, null, 300);
         exam.CreateTime -= (10 * 60 - 3) * 1000;
         GameHost.Play("ShowTeamBattleRunning");
@@ -357,7 +340,7 @@ public class TeamTests : GameFixture
     [Fact]
     public void TheTeamTutorialEndsOnTheRoomChoiceAndComesOnce()
     {
-        Home();
+        NewPlayerAtHome();
         GameHost.Play("onExportChallengeClicked");
         Open("TeamBattleGuide");
         GameHost.Play("OnSuperScholarChoosed");
@@ -466,7 +449,7 @@ public class TeamTests : GameFixture
     [Fact]
     public void TheInviteListTakesOneToElevenFriends()
     {
-        Home();
+        NewPlayerAtHome();
         Friends(12);
         GameHost.Play("onFriendsChallegeClicked");
         Open("TeamBattleInviteFriendsPage");
@@ -490,7 +473,7 @@ public class TeamTests : GameFixture
     [Fact]
     public void WithNoFriendsTheInvitePageLeadsToAddingSome()
     {
-        Home();
+        NewPlayerAtHome();
         GameHost.Play("onFriendsChallegeClicked");
         Open("TeamBattleInviteFriendsPage");
         Assert.True(RunUntil(() => Top<InviteFriendsController>().NoFriendArea.activeSelf, 5));
@@ -502,7 +485,7 @@ public class TeamTests : GameFixture
     [Fact]
     public void CancellingDeleteModeForgetsItsPicks()
     {
-        Home();
+        NewPlayerAtHome();
         TeamBattle kept = Exam(0, 100, 200);
         TeamBattle deleted = Exam(1, 100, 200);
         kept.CreateTime -= 1000;
