@@ -26,15 +26,15 @@ public static class GameHost
             // the sign-in calendar's day and its gifts: SignPageController tells their parts by their tags
             SignPageController sign = home.spController;
             Transform day = sign.signPreb.transform;
-            foreach (string tag in new[] { "SignBtn", "SignDay", "HavingCount", "GottonImage" }) day.Find(tag).gameObject.tag = tag;
+            Tag(sign.signPreb, "SignBtn", "SignDay", "HavingCount", "GottonImage");
             day.Find("SignBtn/Product");
             day.Find("ResignSymbol");
             foreach (GameObject gift in new[] { sign.threeDayGift, sign.sevenDayGift, sign.fifteenDayGift, sign.twentyEightDayGift })
             {
-                gift.transform.Find("GetGiftBtn").gameObject.tag = "GetGiftBtn";
+                Tag(gift, "GetGiftBtn");
                 gift.transform.Find("Gotton");
             }
-            sign.ensureToSign.transform.Find("GiftRawImage").gameObject.tag = "GiftRawImage";   // the confirmation's gift picture
+            Tag(sign.ensureToSign, "GiftRawImage");   // the confirmation's gift picture
             // the home page's panels are the sign-in page's own; they start hidden, with the day's signed mark and the popups
             home.signPlane = sign.signPnl;
             home.ensureSignPlane = sign.ensureToSign;
@@ -67,8 +67,7 @@ public static class GameHost
             Size(bag.ItemScrollRect, 660, 1000);
             // a card of the bag, whose parts ItemHolder tells by their tags; the rest of its uses shows while it is in use
             bag.ItemPrefab = Size(Host.CreatePrefab("ItemPrefab"), 200, 240);
-            foreach (string tag in new[] { "HavingCount", "RestCount", "MyItemName", "MyItemImage", "MyItemNameTime", "MyItemNameAmount", "MyItemNameTmp" })
-                bag.ItemPrefab.transform.Find(tag).gameObject.tag = tag;
+            Tag(bag.ItemPrefab, "HavingCount", "RestCount", "MyItemName", "MyItemImage", "MyItemNameTime", "MyItemNameAmount", "MyItemNameTmp");
             bag.ItemPrefab.transform.Find("RestCount").gameObject.SetActive(false);
         }, typeof(ItemPageController));
         Page("ErrorNotePage", p =>
@@ -76,8 +75,7 @@ public static class GameHost
             // a card's parts, told by their tags; the cards' scroll view tells the page where it is
             errorQuestionController page = p.GetComponent<errorQuestionController>();
             page.ScreenRect.GetComponent<ScrollRect>().onValueChanged.AddListener(page.onScroll);
-            Transform card = page.ItemPrefab.transform;
-            foreach (string tag in new[] { "QuestionBackground", "QuestionTextAnswers", "QuestionImageAnswers" }) card.Find(tag).gameObject.tag = tag;
+            Tag(page.ItemPrefab, "QuestionBackground", "QuestionTextAnswers", "QuestionImageAnswers");
             page.noQuestionAttion.SetActive(false);
         }, typeof(errorQuestionController));
         Page("RankMainPage", p =>
@@ -155,9 +153,8 @@ public static class GameHost
             // the list, without header or footer, ten rows high; a row's parts are told by their tags
             ListView list = p.transform.Find("FriendList").gameObject.AddComponent<ListView>();
             list.ListviewHeaderPrefab = list.ListviewFooterPrefab = null;
-            list.GetComponent<RectTransform>().sizeDelta = new Vector2(720, 1000);
-            Transform row = p.GetComponent<FriendController>().itemPrefab.transform;
-            foreach (string tag in new[] { "Player", "HeadImage", "FriendId", "FriendRightButton" }) row.Find(tag).gameObject.tag = tag;
+            Size(list.gameObject, 720, 1000);
+            Tag(p.GetComponent<FriendController>().itemPrefab, "Player", "HeadImage", "FriendId", "FriendRightButton");
         }, typeof(FriendController));
         Page("AddFriendPage", p =>
         {
@@ -165,8 +162,8 @@ public static class GameHost
             AddFriendController page = p.GetComponent<AddFriendController>();
             ListView list = page.mFriendListView.AddComponent<ListView>();
             list.ListviewHeaderPrefab = list.ListviewFooterPrefab = null;
-            list.GetComponent<RectTransform>().sizeDelta = new Vector2(720, 1000);
-            foreach (string tag in new[] { "Player", "HeadImage", "FriendRightButton" }) page.itemGameObject.transform.Find(tag).gameObject.tag = tag;
+            Size(list.gameObject, 720, 1000);
+            Tag(page.itemGameObject, "Player", "HeadImage", "FriendRightButton");
         }, typeof(AddFriendController));
         Page("FriendsPlatformChoosePage", typeof(FriendPlatformChooseController));
         Page("GoldShopPage", p => ShopPage(p, true), typeof(ShopController));
@@ -193,24 +190,21 @@ public static class GameHost
         Page("TeamBattleInviteFriendsPage", p =>
         {
             InviteFriendsController invite = p.GetComponent<InviteFriendsController>();
-            foreach (string tag in new[] { "TeamBattleChallengeHeadArea", "TeamBattleChallengeInfoArea", "TeamBattleChallengeState" })
-                invite.ItemPrefab.transform.Find(tag).gameObject.tag = tag;
-            ((RectTransform)invite.FriendListArea.transform).sizeDelta = new Vector2(100, 1500);
+            Tag(invite.ItemPrefab, "TeamBattleChallengeHeadArea", "TeamBattleChallengeInfoArea", "TeamBattleChallengeState");
+            Size(invite.FriendListArea, 100, 1500);
             invite.NoFriendArea.SetActive(false);
         }, typeof(InviteFriendsController));
         Page("TeamBattleRunningPage", p =>
         {
             BattleUnderwayController running = p.GetComponent<BattleUnderwayController>();
-            foreach (string tag in new[] { "TeamBattleUnderwayHead", "TeamBattleUnderwayName", "TeamBattleUnderwayRestTime", "TeamBattleUnderwayCreateTime" })
-                running.ItemPrefab.transform.Find(tag).gameObject.tag = tag;
-            ((RectTransform)running.BattleListObject.transform).sizeDelta = new Vector2(100, 1500);
+            Tag(running.ItemPrefab, "TeamBattleUnderwayHead", "TeamBattleUnderwayName", "TeamBattleUnderwayRestTime", "TeamBattleUnderwayCreateTime");
+            Size(running.BattleListObject, 100, 1500);
         }, typeof(BattleUnderwayController));
         Page("TeamBattleDetailPage", p =>
         {
             BattleDetailPageController detail = p.GetComponent<BattleDetailPageController>();
-            foreach (string tag in new[] { "TeamBattleDetailOrder", "TeamBattleDetailHeadArea", "TeamBattleDetailName", "TeamBattleDetailLevel", "TeamBattleDetailScore" })
-                detail.ItemPrefab.transform.Find(tag).gameObject.tag = tag;
-            ((RectTransform)detail.ListviewAreaObject.transform).sizeDelta = new Vector2(100, 1500);
+            Tag(detail.ItemPrefab, "TeamBattleDetailOrder", "TeamBattleDetailHeadArea", "TeamBattleDetailName", "TeamBattleDetailLevel", "TeamBattleDetailScore");
+            Size(detail.ListviewAreaObject, 100, 1500);
             // shown by the page as the battle's state and award come
             foreach (GameObject part in new[] { detail.RestTimeText.gameObject, detail.CommonBattleState.gameObject, detail.ChallengeFriendBattleState.gameObject,
                 detail.ReceiveAwardBtnObject, detail.ReceivedAwardBtnObject, detail.NoAwardObject, detail.AwardAreaObject })
@@ -219,9 +213,8 @@ public static class GameHost
         Page("TeamBattleFinishPage", p =>
         {
             TeamBattleFinishController finished = p.GetComponent<TeamBattleFinishController>();
-            foreach (string tag in new[] { "TeamBattleFinishName", "TeamBattleFinishRank", "TeamBattleFinishPoint", "TeamBattleFinishTime", "TeamBattleFinishBg" })
-                finished.ItemPrefab.transform.Find(tag).gameObject.tag = tag;
-            ((RectTransform)finished.BattleListObject.transform).sizeDelta = new Vector2(100, 1500);
+            Tag(finished.ItemPrefab, "TeamBattleFinishName", "TeamBattleFinishRank", "TeamBattleFinishPoint", "TeamBattleFinishTime", "TeamBattleFinishBg");
+            Size(finished.BattleListObject, 100, 1500);
         }, typeof(TeamBattleFinishController));
         Page("ContributePagePrefab", p =>
         {
@@ -294,10 +287,7 @@ public static class GameHost
     // a rank row prefab: the parts the adapters tell by their tags
     static GameObject RankRow(string name, params string[] tags)
     {
-        GameObject row = Size(Host.CreatePrefab(name), 720, 120);
-        foreach (string tag in tags.Length > 0 ? tags : new[] { "ListOrder", "HeadImage", "RankAreaShort", "InfoArea" })
-            row.transform.Find(tag).gameObject.tag = tag;
-        return row;
+        return Tag(Size(Host.CreatePrefab(name), 720, 120), tags.Length > 0 ? tags : new[] { "ListOrder", "HeadImage", "RankAreaShort", "InfoArea" });
     }
 
     // a shop page: its panels hidden; its list of rows, in the gold shop under the header of the VIP cards
@@ -317,6 +307,13 @@ public static class GameHost
         ShopVipController vip = list.ListviewHeaderPrefab.GetComponent<ShopVipController>();
         foreach (GameObject mark in new[] { vip.monthVipLimit, vip.quaterVipLimit, vip.yearVipLimit, vip.monthGotton, vip.quaterGotton, vip.yearGotton })
             mark.SetActive(false);
+    }
+
+    // each named child tagged with its name, for the scripts that tell a prefab's parts by their tags
+    static GameObject Tag(GameObject go, params string[] tags)
+    {
+        foreach (string tag in tags) go.transform.Find(tag).gameObject.tag = tag;
+        return go;
     }
 
     static GameObject Size(GameObject go, float width, float height)
