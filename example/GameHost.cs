@@ -353,6 +353,8 @@ public static class GameHost
             if (!sure.gameObject.activeSelf) sure = dialog.transform.Find("DialogShowArea/SureDoubleBtn");
             (line == "sure" ? sure : dialog.transform.Find("DialogShowArea/CancelDoubleBtn")).GetComponent<Button>().onClick.Invoke();
         }
+        // the billing side's answer to a payment is no button of the player's: only the billing stand-in sends it
+        else if (words[0] == "onOperatorPaySuccess") Debug.LogError("[Input] not a player's input: " + line);
         else if (Top() != null)
         {
             // the script with the handler: the page's, else one on a part of the page (a tab, a list header) or on the
