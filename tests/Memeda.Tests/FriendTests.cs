@@ -6,16 +6,6 @@ using Xunit;
 // jobs 35-39: the friend list, adding friends from a platform or the address book, a player's profile, editing one's own
 public class FriendTests : GameFixture
 {
-    Player NewPlayer(string name)
-    {
-        lock (Server.State)
-        {
-            Player p = Server.State.NewUser(0);
-            p.Name = name;
-            return p;
-        }
-    }
-
     // the rows a page's list shows: the row prefab's clones under the list's content
     static List<Transform> Rows(BaseLevelBehaviour page)
     {
@@ -31,7 +21,7 @@ public class FriendTests : GameFixture
     public void FriendListShowsFriendsSearchesAddsChallengesAndOpensAProfile()
     {
         NewPlayerAtHome();
-        Player friend = NewPlayer("一个很长很长的名字"), other = NewPlayer("路人甲");
+        Player friend = OtherUser("一个很长很长的名字"), other = OtherUser("路人甲");
         lock (Server.State) { Server.State.Find(Variables.UserInfo.userId).Friends.Add(friend.Id); friend.Friends.Add(Variables.UserInfo.userId); }
         GameHost.Play("onShowFriend");
         FriendController page = Top<FriendController>();
@@ -87,7 +77,7 @@ public class FriendTests : GameFixture
     public void AGuestBindsAPhoneThenAddsContactsAndInvitesTheOthers()
     {
         NewPlayerAtHome();
-        Player zhang = NewPlayer("张三");
+        Player zhang = OtherUser("张三");
         lock (Server.State) zhang.Phone = "13800000001";
         GameHost.Play("onShowFriend");
         Host.Frame(0.05f);
@@ -125,7 +115,7 @@ public class FriendTests : GameFixture
     public void AFentevanPlayerAddsPlatformFriendsInvitesOthersAndSearches()
     {
         NewPlayerAtHome(login: "OnFentevanAccountClicked");
-        Player li = NewPlayer("李雷");
+        Player li = OtherUser("李雷");
         lock (Server.State) li.FentevanId = "20160003";
         GameHost.Play("onShowFriend");
         Host.Frame(0.05f);
@@ -151,7 +141,7 @@ public class FriendTests : GameFixture
     public void ProfilesShowTheRecordsTabsAndAddOrDeleteTheFriend()
     {
         NewPlayerAtHome();
-        Player red = NewPlayer("小红");
+        Player red = OtherUser("小红");
         lock (Server.State)
         {
             red.Region = "上海市";

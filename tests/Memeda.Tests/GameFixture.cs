@@ -45,6 +45,18 @@ public abstract class GameFixture : IDisposable
         return condition();
     }
 
+    // another user, known to the server, with its profile done
+    protected Player OtherUser(string name)
+    {
+        lock (Server.State)
+        {
+            Player p = Server.State.NewUser(0);
+            p.Name = name;
+            p.ProfileDone = true;
+            return p;
+        }
+    }
+
     // a new player as the game makes one: the login (a guest's, or this login handler's), the first profile filled in
     // on its page (a head picture, name, gender, province), then home; setup changes the server's data for the player
     // before the profile is saved, so that the home page reads it

@@ -20,17 +20,6 @@ public class LadderTests : GameFixture
         });
     }
 
-    // another user, known to the server
-    Player User(string name)
-    {
-        lock (Server.State)
-        {
-            Player p = Server.State.NewUser(0);
-            p.Name = name;
-            p.ProfileDone = true;
-            return p;
-        }
-    }
 
     // from home, a ladder match: the page waits (2055); paired with the other device's player if given
     void Match(Device other = null)
@@ -130,7 +119,7 @@ public class LadderTests : GameFixture
     public void TheLadderMatchPairsWithAWaitingPlayerOrElseARobot(bool alone)
     {
         Player me = Home();
-        Device other = alone ? null : new Device(User("等待的人"), 5001);
+        Device other = alone ? null : new Device(OtherUser("等待的人"), 5001);
         if (!alone)
         {
             other.Send(LongConnectionParamsUtils.BuildBattleStartParam(other.User.Id, -1));
@@ -159,7 +148,7 @@ public class LadderTests : GameFixture
     [InlineData("cancel")]
     public void AChallengedFriendAcceptsOrRefusesOrTheChallengerCancels(string outcome)
     {
-        Player friend = User("好朋友");
+        Player friend = OtherUser("好朋友");
         Player me = Home(p => { p.Friends.Add(friend.Id); friend.Friends.Add(p.Id); });
         GameHost.Play("onShowFriend");
         Assert.True(RunUntil(() => TopPage == "FriendMainPage", 5));
@@ -202,7 +191,7 @@ public class LadderTests : GameFixture
     public void BuyingATopicWithGoldOrACardShowsOnBothSidesAndItsQuestionsArrive(bool card)
     {
         Player me = Home(p => { if (card) p.Items[25] = 1; });
-        Device other = new Device(User("对手"), 5001);
+        Device other = new Device(OtherUser("对手"), 5001);
         Match(other);
         SelectThemeBehaviourScript page = Top<SelectThemeBehaviourScript>();
         Host.Frame(0.05f);
@@ -236,7 +225,7 @@ public class LadderTests : GameFixture
     public void ScoresAndFacesReachTheOpponentAndThreeRoundsEndOnTheResultPage()
     {
         Home();
-        Device other = new Device(User("对手"), 5001);
+        Device other = new Device(OtherUser("对手"), 5001);
         Match(other);
         SelectThemeBehaviourScript page = Top<SelectThemeBehaviourScript>();
         Host.Frame(0.05f);
@@ -423,7 +412,7 @@ public class LadderTests : GameFixture
     public void TheResultGivesTheOutcomeRankScoreExpAndLevel(string rounds, bool finished, bool wonLastTime, int exp,
         int winner, int rank, int newExp, int level, int science)
     {
-        Player other = User("对手");
+        Player other = OtherUser("对手");
         other.RankScore = 1200;
         Player me = Home(p => { p.RankScore = 1000; p.Level = 1; p.Exp = exp; p.TopicScores = new[] { 10, 10, 10, 10, 10, 10 }; });
         Variables.UserInfo.isWinLastTime = wonLastTime;
