@@ -3,8 +3,10 @@
 // carrying the scripts its prefab carried, under the path AssetsManager.LoadPagePrefab loads.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class GameHost
@@ -48,8 +50,13 @@ public static class GameHost
                 home.RedPoint, home.ExamRedPoint })
                 hidden.SetActive(false);
         }, typeof(StartSceneController));
-        // the level-up award window that the home page makes for each level gained
-        Host.RegisterResource("Prefabs/Controls/UpgradeAwardAnimation", Host.CreatePrefab("UpgradeAwardAnimation", typeof(UpgradeAwardAnimationController)));
+        // the level-up award window that the home page makes for each level gained; its animator's take-award clip ends
+        // with the award's event, then the fade-out's
+        GameObject award = Host.CreatePrefab("UpgradeAwardAnimation", typeof(Animator), typeof(UpgradeAwardAnimationController));
+        Animator animator = award.GetComponent<UpgradeAwardAnimationController>().mainAnimator = award.GetComponent<Animator>();
+        Host.AnimationEvent(animator, "triAwardAnimation", "onAnimationEvent", UpgradeAwardAnimationController.ANIMATE_STATUS.AWARDANIM_DONE);
+        Host.AnimationEvent(animator, "triAwardAnimation", "onAnimationEvent", UpgradeAwardAnimationController.ANIMATE_STATUS.FADEOUT_DONE);
+        Host.RegisterResource("Prefabs/Controls/UpgradeAwardAnimation", award);
         Page("gameCampaionPage", p =>
         {
             // the list; a row: the banner (its picture and button), then the red dot
@@ -112,8 +119,11 @@ public static class GameHost
             page.BasicInfoObject.AddComponent<BasicInfoController>();
             page.ScoreRecordObject.AddComponent<ScoreAreaController>();
         }, typeof(PlayerCenterController));
-        Page("PersonalCenterEditPage", p => p.transform.Find("ProvinceList").gameObject.AddComponent<ProvinceListCreator>(),
-            typeof(PlayerEditController));
+        Page("PersonalCenterEditPage", p =>
+        {
+            p.transform.Find("ProvinceList").gameObject.AddComponent<ProvinceListCreator>();
+            p.GetComponent<PlayerEditController>().choosePhotoPanel.SetActive(false);
+        }, typeof(PlayerEditController));
         Page("HighLadderMatchPage", typeof(MatchSceneFromChallengeController));
         Page("HighLadderSelectTopicPage", p => p.GetComponent<SelectThemeBehaviourScript>().FacePanel.AddComponent<FacePannelController>(),
             typeof(SelectThemeBehaviourScript));
@@ -147,7 +157,7 @@ public static class GameHost
             animation.facePannel.AddComponent<FacePannelController>();
             animation.AnimationPannel.AddComponent<StateChangeAnimation>();
             animation.LoserPlanner.AddComponent<LoserResultAnimation>();
-        }, typeof(ShowResult));
+        }, typeof(ShowResult), typeof(LadderResult2));
         Page("FriendMainPage", p =>
         {
             // the list, without header or footer, ten rows high; a row's parts are told by their tags
@@ -340,8 +350,14 @@ public static class GameHost
         return dialog == null ? null : dialog.transform.Find("DialogShowArea/DialogContent").GetComponent<Text>().text;
     }
 
+    // the methods that only the billing side's answer to a payment reaches: no button of the player's, only the
+    // billing stand-in sends that answer
+    static readonly string[] BillingAnswer = { "onOperatorPaySuccess", "isFirstPayAndSetTotalMoney", "setCardChange",
+        "MonthGotton", "QuaterGotton", "YearGotton" };
+
     // a line of the player's input: "back" (the back key, down during the next frame), "sure" or "cancel" (the
-    // showing dialog's buttons), "<Handler> [argument]" (the top page's button or field wired to that handler)
+    // showing dialog's buttons), "tap <name> [n]" (the n-th showing button or toggle of that name), "type <field> <text>"
+    // (the showing input field of that name), "<Handler> [argument]" (the top page's button or field wired to that handler)
     public static void Play(string line)
     {
         string[] words = line.Split(new[] { ' ' }, 2);
@@ -353,8 +369,8 @@ public static class GameHost
             if (!sure.gameObject.activeSelf) sure = dialog.transform.Find("DialogShowArea/SureDoubleBtn");
             (line == "sure" ? sure : dialog.transform.Find("DialogShowArea/CancelDoubleBtn")).GetComponent<Button>().onClick.Invoke();
         }
-        // the billing side's answer to a payment is no button of the player's: only the billing stand-in sends it
-        else if (words[0] == "onOperatorPaySuccess") Debug.LogError("[Input] not a player's input: " + line);
+        else if (Array.IndexOf(BillingAnswer, words[0]) >= 0) Debug.LogError("[Input] not a player's input: " + line);
+        else if (words[0] == "tap" || words[0] == "type") Touch(line.Split(new[] { ' ' }, 3));
         else if (Top() != null)
         {
             // the script with the handler: the page's, else one on a part of the page (a tab, a list header) or on the
@@ -368,6 +384,63 @@ public static class GameHost
             object argument = words.Length < 2 ? null : handler == null ? words[1] : Convert.ChangeType(words[1], handler.GetParameters()[0].ParameterType);
             target.SendMessage(words[0], argument);
         }
+    }
+
+    // "tap <name> [n]": the n-th showing button, toggle or other tappable part of that name (a list row's clone by its prefab's name too) on
+    // the top page, the dialog or the share dialog over it, tapped as the player does: nothing when not interactable;
+    // "type <name> <text>": the showing input field's text, and its end-edit event
+    static void Touch(string[] words)
+    {
+        List<MonoBehaviour> shown = new List<MonoBehaviour>();
+        foreach (GameObject root in new[] { Top() == null ? null : Top().BaseBehaviour.gameObject, GameObject.Find("Dialog(Clone)"), GameObject.Find("ShareDialog(Clone)") })
+            if (root != null)
+            {
+                List<MonoBehaviour> parts = Host.Showing<MonoBehaviour>(root).FindAll(c => words[0] == "type" ? c is InputField : c is IPointerClickHandler);
+                parts.Sort(ScreenOrder);
+                shown.AddRange(parts);
+            }
+        List<MonoBehaviour> named = shown.FindAll(c => words.Length > 1 && (c.name == words[1] || c.name == words[1] + "(Clone)"));
+        int n = words[0] == "tap" && words.Length > 2 ? int.Parse(words[2]) : 1;
+        if (n < 1 || n > named.Count)
+        {
+            // what can be tapped (or typed into): each name once, with its count
+            List<string> names = shown.ConvertAll(c => c.name).Distinct().ToList();
+            throw new FormatException((words.Length > 1 ? "no showing " + string.Join(" ", words, 1, Math.Min(2, words.Length - 1)) : "which one?")
+                + "; showing: " + string.Join(", ", names.ConvertAll(a => a + " ×" + shown.Count(c => c.name == a)).ToArray()));
+        }
+        InputField field = named[n - 1] as InputField;
+        if (field == null) ((IPointerClickHandler)named[n - 1]).OnPointerClick(null);
+        else if (field.interactable)
+        {
+            field.text = words.Length > 2 ? words[2] : "";
+            field.onEndEdit.Invoke(field.text);
+        }
+    }
+
+    // the order a player reads two parts of one page in: where their paths from the page part, the higher part first
+    // (a list places its rows by their offsets), else the earlier child
+    static int ScreenOrder(Component a, Component b)
+    {
+        List<Transform> pa = Path(a.transform), pb = Path(b.transform);
+        int i = 0;
+        while (i < pa.Count && i < pb.Count && pa[i] == pb[i]) i++;
+        if (i == pa.Count || i == pb.Count) return pa.Count - pb.Count;
+        float ya = pa[i] is RectTransform ? ((RectTransform)pa[i]).offsetMax.y : 0, yb = pb[i] is RectTransform ? ((RectTransform)pb[i]).offsetMax.y : 0;
+        return ya != yb ? yb.CompareTo(ya) : Index(pa[i]).CompareTo(Index(pb[i]));
+    }
+
+    static List<Transform> Path(Transform t)
+    {
+        List<Transform> path = new List<Transform>();
+        for (; t != null; t = t.parent) path.Insert(0, t);
+        return path;
+    }
+
+    static int Index(Transform t)
+    {
+        int i = 0;
+        while (t.parent.GetChild(i) != t) i++;
+        return i;
     }
 
     static MethodInfo[] Handlers(MonoBehaviour script, string name)

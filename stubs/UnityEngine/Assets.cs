@@ -145,15 +145,20 @@ namespace UnityEngine
 
         // the animation event at the end of the clip a trigger plays: the method it calls on the object's scripts
         // (the prefab's animator controller holds them; the host names them with Host.AnimationEvent)
-        internal readonly Dictionary<string, string> clipEndEvents = new Dictionary<string, string>();
+        internal readonly Dictionary<string, List<KeyValuePair<string, object>>> clipEndEvents = new Dictionary<string, List<KeyValuePair<string, object>>>();
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
 
         public void SetTrigger(string name)
         {
             parameters[name] = true;
-            string method;
-            if (clipEndEvents.TryGetValue(name, out method)) Engine.Queue(() => { if (this) gameObject.SendMessage(method); });
+            List<KeyValuePair<string, object>> events;
+            if (clipEndEvents.TryGetValue(name, out events)) Queue(events, 0);
+        }
+
+        void Queue(List<KeyValuePair<string, object>> events, int i)
+        {
+            if (i < events.Count) Engine.Queue(() => { if (!this) return; gameObject.SendMessage(events[i].Key, events[i].Value); Queue(events, i + 1); });
         }
     }
 

@@ -294,7 +294,7 @@ namespace UnityEngine
             return list;
         }
 
-        static void CollectIn(GameObject go, Type type, bool includeInactive, bool firstOnly, List<Component> list)
+        internal static void CollectIn(GameObject go, Type type, bool includeInactive, bool firstOnly, List<Component> list)
         {
             if (!includeInactive && !go.activeInHierarchy) return;
             foreach (Component c in go.components)

@@ -2,6 +2,7 @@
 // The start (example/) and the tests drive the game through it: one Frame call runs one frame.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -22,6 +23,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Engine.Reset();
+            PlayerPrefs.Keep(null);
             PlayerPrefs.DeleteAll();
             Resources.registered.Clear();
             Input.Clear();
@@ -51,7 +53,29 @@ namespace UnityEngine
         }
 
         // the clip that the trigger plays on this (prefab's) animator ends with an animation event calling the method
-        public static void AnimationEvent(Animator animator, string trigger, string method) { animator.clipEndEvents[trigger] = method; }
+        // (with its argument, if any); a trigger's events run in the order they are named, a frame apart
+        public static void AnimationEvent(Animator animator, string trigger, string method, object argument = null)
+        {
+            if (!animator.clipEndEvents.ContainsKey(trigger)) animator.clipEndEvents[trigger] = new List<KeyValuePair<string, object>>();
+            animator.clipEndEvents[trigger].Add(new KeyValuePair<string, object>(method, argument));
+        }
+
+        // the showing components of this kind under root (itself included), in the hierarchy's order; none is made
+        public static List<T> Showing<T>(GameObject root) where T : Component
+        {
+            List<Component> found = new List<Component>();
+            Engine.CollectIn(root, typeof(T), false, false, found);
+            return found.ConvertAll(c => (T)c);
+        }
+
+        // the device keeps its saved data (PlayerPrefs, Application.persistentDataPath) in this folder from one run to
+        // the next, as a phone does: read now, written as it is set (without it, the data lives in memory)
+        public static void SaveIn(string folder)
+        {
+            Directory.CreateDirectory(folder);
+            Application.dataPath = folder;
+            PlayerPrefs.Keep(Path.Combine(folder, "PlayerPrefs.txt"));
+        }
 
         // what Resources.Load(path) returns
         public static void RegisterResource(string path, Object asset) { Resources.registered[path] = asset; }

@@ -1,5 +1,5 @@
 // Stands in for the Unity engine's runtime classes: Time, Input, Application, Screen, SystemInfo,
-// PlayerPrefs (in memory), Debug (printed), Resources (registered assets, else blank placeholders).
+// PlayerPrefs (in memory, or kept in the host's folder), Debug (printed), Resources (registered assets, else blank placeholders).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -59,13 +59,13 @@ namespace UnityEngine
 
     public static class Application
     {
-        static string dataPath;
+        internal static string dataPath;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         public static int targetFrameRate { get; set; }
 
-        // a directory of this process's own under the temporary folder
+        // the folder the host keeps the saved data in (Host.SaveIn), else a directory of this process's own under the temporary folder
         public static string persistentDataPath
         {
             get
@@ -114,16 +114,43 @@ namespace UnityEngine
         public static string deviceUniqueIdentifier { get { return "memeda-test-device-0001"; } }
     }
 
+    // in memory; with a file (Host.SaveIn), read from it and written to it as each value is set, a line a value
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static string file;
+
+        internal static void Keep(string path)
+        {
+            lock (values)
+            {
+                file = path;
+                if (path == null || !File.Exists(path)) return;
+                foreach (string line in File.ReadAllLines(path))
+                {
+                    string[] p = line.Split('\t');
+                    string v = Uri.UnescapeDataString(p[2]);
+                    values[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(v) : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                }
+            }
+        }
+
+        static void Write()
+        {
+            if (file == null) return;
+            List<string> lines = new List<string>();
+            foreach (KeyValuePair<string, object> kv in values)
+                lines.Add((kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Uri.EscapeDataString(kv.Key) + "\t"
+                    + Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture)));
+            File.WriteAllLines(file, lines);
+        }
 
         static T Get<T>(string key, T defaultValue)
         {
             lock (values) { object v; return values.TryGetValue(key, out v) && v is T ? (T)v : defaultValue; }
         }
 
-        static void Set(string key, object value) { lock (values) values[key] = value; }
+        static void Set(string key, object value) { lock (values) { values[key] = value; Write(); } }
 
         public static string GetString(string key) { return Get(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
@@ -135,8 +162,8 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static bool HasKey(string key) { lock (values) return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (values) values.Remove(key); }
-        public static void DeleteAll() { lock (values) values.Clear(); }
+        public static void DeleteKey(string key) { lock (values) { values.Remove(key); Write(); } }
+        public static void DeleteAll() { lock (values) { values.Clear(); Write(); } }
         public static void Save() { }
     }
 

@@ -146,8 +146,8 @@ public class AccountTests : GameFixture
     {
         PhoneUser("13800138000", "secret1");
         Server.SmsDown = smsDown;
-        AccountPhoneLoginController page = OpenPhoneLogin();
-        page.UserNameText.text = phone;
+        OpenPhoneLogin();
+        GameHost.Play("type UserNameText " + phone);
         GameHost.Play("OnForgetClicked");
         Assert.True(RunUntil(() => GameHost.DialogText() != null, 1));
         Assert.Equal(dialog, GameHost.DialogText());

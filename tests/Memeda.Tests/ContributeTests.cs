@@ -16,8 +16,6 @@ public class ContributeTests : GameFixture
         return Top<StartSceneController>();
     }
 
-    static void Tap(Transform button) { button.GetComponent<Button>().OnPointerClick(null); }
-
     // the player types into the field wired to the handler
     static void Type(InputField field, string handler, string text)
     {
@@ -40,10 +38,10 @@ public class ContributeTests : GameFixture
         GameHost.Play("OnTopTopicChooseClicked");
         Transform tops = Top<TopTopicController>().TopTopicListview.ListviewContent.transform;
         Assert.True(RunUntil(() => tops.childCount == 6, 2));
-        Tap(tops.GetChild(top).Find("TopicContent"));
+        GameHost.Play("tap TopicContent " + (top + 1));
         Transform seconds = Top<SecondTopicController>().secondClassThemeListview.ListviewContent.transform;
         Assert.True(RunUntil(() => seconds.childCount == 3, 2));
-        Tap(seconds.GetChild(second).Find("TopicContent"));
+        GameHost.Play("tap TopicContent " + (second + 1));
         Assert.True(RunUntil(() => TopPage == "ContributeEditPage", 1));
     }
 
@@ -82,7 +80,7 @@ public class ContributeTests : GameFixture
         Assert.Equal("未通过", row.Find("AuditState").GetComponent<Text>().text);
         Assert.True(row.Find("NoticeSpot").gameObject.activeSelf);
 
-        Tap(row);
+        GameHost.Play("tap Content 1");
         ContributeReviewPageController review = Top<ContributeReviewPageController>();
         Assert.True(RunUntil(() => refused.Reviewed == 1, 1));
         Assert.False(row.Find("NoticeSpot").gameObject.activeSelf);
@@ -92,7 +90,7 @@ public class ContributeTests : GameFixture
         Assert.Same(review.greenBtn, review.CommonAnswerObject.transform.Find("AnswerTwo").GetComponent<Image>().sprite);
 
         GameHost.Play("OnBackClicked");
-        Tap(rows.GetChild(1).Find("Content"));
+        GameHost.Play("tap Content 2");
         review = Top<ContributeReviewPageController>();
         Assert.True(RunUntil(() => passed.Reviewed == 1, 1));
         Assert.False(review.refuseReason.gameObject.activeSelf);
@@ -179,7 +177,7 @@ public class ContributeTests : GameFixture
         Transform rows = Top<GameCampaionController>().GetComponentInChildren<ListView>().ListviewContent.transform;
         Assert.True(RunUntil(() => rows.childCount == 2, 2));
         Assert.True(rows.GetChild(1).Find("RedSpot").gameObject.activeSelf);
-        Tap(rows.GetChild(1).Find("Banner"));
+        GameHost.Play("tap Banner 2");
         Assert.Equal("gameCampaionDeatailPage", TopPage);
         Host.Frame(0.05f);
         WebViewObject web = GameCampaionDetailController.webViewObject;

@@ -27,27 +27,27 @@ public class FriendTests : GameFixture
         FriendController page = Top<FriendController>();
         Assert.True(RunUntil(() => Rows(page).Count == 1, 5));
         Assert.Equal("一个很长....", RowName(Rows(page)[0]));
-        Rows(page)[0].Find("HeadImage").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("tap HeadImage");
         Assert.Equal("PersonalCenterPage", TopPage);
         Assert.Equal(friend.Id, GameHost.Top().GetParams("user_id_show"));
         GameHost.Play("back");
         Assert.True(RunUntil(() => TopPage == "FriendMainPage", 1));
 
-        page.Inp_searchKey.text = " ";
+        GameHost.Play("type Inp_searchKey  ");
         GameHost.Play("onViewChangeToSearch");
         RunUntil(() => false, 0.5f);
         Assert.Equal("一个很长....", RowName(Rows(page)[0]));
-        page.Inp_searchKey.text = "nobody";
+        GameHost.Play("type Inp_searchKey nobody");
         GameHost.Play("onViewChangeToSearch");
         Assert.True(RunUntil(() => page.searchNoneFriend.activeSelf && Rows(page).Count == 0, 5));
 
-        page.Inp_searchKey.text = "路人";
+        GameHost.Play("type Inp_searchKey 路人");
         GameHost.Play("onViewChangeToSearch");
         Assert.True(RunUntil(() => Rows(page).Count == 1 && RowName(Rows(page)[0]) == "路人甲", 5));
-        Rows(page)[0].Find("FriendRightButton").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("tap FriendRightButton");
         Assert.True(RunUntil(() => { lock (Server.State) return other.Friends.Contains(Variables.UserInfo.userId); }, 5));
 
-        Rows(page)[0].Find("FriendRightButton").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("tap FriendRightButton");
         Assert.True(RunUntil(() => TopPage == "HighLadderMatchPage", 5));
         Assert.Equal(other.Id, GameHost.Top().GetParams("opponent_id"));
         Assert.Equal("路人甲", GameHost.Top().GetParams("opponent_name"));
@@ -103,10 +103,10 @@ public class FriendTests : GameFixture
         Assert.True(RunUntil(() => TopPage == "AddFriendPage" && Rows(page).Count == 2, 5));
 
         Assert.Equal("张三", RowName(Rows(page)[0]));
-        Rows(page)[0].Find("FriendRightButton").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("tap FriendRightButton");
         Assert.True(RunUntil(() => { lock (Server.State) return zhang.Friends.Contains(Variables.UserInfo.userId); }, 5));
         Assert.Equal("李四", RowName(Rows(page)[1]));
-        Rows(page)[1].Find("FriendRightButton").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("tap FriendRightButton 2");
         Assert.Contains("unitySendShortMessage(13800000002)", AndroidDevice.Calls);
     }
 
@@ -124,12 +124,12 @@ public class FriendTests : GameFixture
         Assert.True(RunUntil(() => Rows(page).Count == 2, 5));
 
         Assert.Equal("李雷", RowName(Rows(page)[0]));
-        Rows(page)[0].Find("FriendRightButton").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("tap FriendRightButton");
         Assert.True(RunUntil(() => { lock (Server.State) return li.Friends.Contains(Variables.UserInfo.userId); }, 5));
-        Rows(page)[1].Find("FriendRightButton").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("tap FriendRightButton 2");
         Assert.Contains("邀请发送成功", AndroidDevice.Toasts);
 
-        page.txtSearchKey.text = "人人";
+        GameHost.Play("type txtSearchKey 人人");
         GameHost.Play("onViewChangeToSearch");
         Assert.True(RunUntil(() => Rows(page).Count == 1, 5));
         Assert.Equal("人人用户2....", RowName(Rows(page)[0]));
@@ -160,10 +160,10 @@ public class FriendTests : GameFixture
         GameHost.Play("onShowFriend");
         FriendController friends = Top<FriendController>();
         Host.Frame(0.05f);
-        friends.Inp_searchKey.text = "小红";
+        GameHost.Play("type Inp_searchKey 小红");
         GameHost.Play("onViewChangeToSearch");
         Assert.True(RunUntil(() => Rows(friends).Count == 1, 5));
-        Rows(friends)[0].Find("HeadImage").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("tap HeadImage");
         page = Top<PlayerCenterController>();
         info = page.BasicInfoObject.GetComponent<BasicInfoController>();
         ScoreAreaController score = page.ScoreRecordObject.GetComponent<ScoreAreaController>();
@@ -194,10 +194,10 @@ public class FriendTests : GameFixture
         GameHost.Play("onShowFriend");
         FriendController friends = Top<FriendController>();
         Host.Frame(0.05f);
-        friends.Inp_searchKey.text = "小明";
+        GameHost.Play("type Inp_searchKey 小明");
         GameHost.Play("onViewChangeToSearch");
         Assert.True(RunUntil(() => Rows(friends).Count == 1, 5));
-        Rows(friends)[0].Find("HeadImage").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("tap HeadImage");
         PlayerCenterController page = Top<PlayerCenterController>();
         BasicInfoController info = page.BasicInfoObject.GetComponent<BasicInfoController>();
         Assert.True(RunUntil(() => info.PlayerName.text == "小明同学", 5));
@@ -236,8 +236,7 @@ public class FriendTests : GameFixture
 
         GameHost.Play("NameEditEnd 小白");
         GameHost.Play("setPlayerWomen true");
-        foreach (Transform row in Top<PlayerEditController>().GetComponentInChildren<ProvinceListCreator>().transform)
-            if (row.GetComponentInChildren<Text>().text == "上海市") row.GetComponent<OnClickListner>().OnPointerClick(null);
+        GameHost.Play("tap provinceItemPrefab 2");   // 上海市
         GameHost.Play("ChoosePictureFromAlbum");
         RunUntil(() => false, 0.5f);
         GameHost.Play("back");

@@ -170,10 +170,9 @@ public class HomeTests : GameFixture
             UpgradeAwardAnimationController award = AwardWindows(home).Single(a => a.gameObject.activeSelf);
             Assert.Equal(PublicDataType.getLevelById[level], award.GradeDescription.text);
             Assert.Equal("奖励金币：" + Methods.getAwardForUpgrade(level), award.AwardDescription.text);
-            award.onBtnTakeAwardClick();
-            award.SendMessage("onAnimationEvent", UpgradeAwardAnimationController.ANIMATE_STATUS.AWARDANIM_DONE);
-            award.SendMessage("onAnimationEvent", UpgradeAwardAnimationController.ANIMATE_STATUS.FADEOUT_DONE);
-            RunUntil(() => false, 0.1f);
+            // the take-award clip ends with the award's event, then the fade-out's, which closes the window
+            GameHost.Play("onBtnTakeAwardClick");
+            Assert.True(RunUntil(() => !award, 1));
             Assert.Same(home.SpriteLevel[level], home.levelIcon.sprite);
         }
         Assert.Empty(AwardWindows(home));
@@ -223,7 +222,7 @@ public class HomeTests : GameFixture
         Assert.True(day.btn.interactable);
         Assert.False(day.gottonImage.activeSelf);
 
-        day.btn.onClick.Invoke();
+        GameHost.Play("tap SignBtn " + today);
         Assert.True(sign.ensureToSign.activeSelf);
         Assert.Equal("签到", sign.signOrResign.text);
         sign.ensureToSignDay();
@@ -238,7 +237,7 @@ public class HomeTests : GameFixture
 
         // a past day is signed again with one of the month's re-sign counts
         SignItemHolder yesterday = (SignItemHolder)sign.signItemHolderList[today - 1];
-        yesterday.btn.onClick.Invoke();
+        GameHost.Play("tap SignBtn " + (today - 1));
         Assert.Equal("补签", sign.signOrResign.text);
         Assert.True(sign.sureBtn.GetComponent<Button>().interactable);
         sign.ensureToSignDay();
@@ -291,7 +290,7 @@ public class HomeTests : GameFixture
         GameHost.Play("onShowPromotionWin");
         Assert.True(RunUntil(() => home.trPromotionInfoWin.gameObject.activeSelf, 1));
         sign.showThreeDayGiftPnl();
-        ((SignItemHolder)sign.signItemHolderList[DateTime.Now.Day]).btn.onClick.Invoke();
+        GameHost.Play("tap SignBtn " + DateTime.Now.Day);
         foreach (GameObject panel in new[] { sign.ensureToSign, sign.ThreeDayGiftPnl, sign.signPnl, home.trPromotionInfoWin.gameObject })
         {
             Assert.True(panel.activeSelf);

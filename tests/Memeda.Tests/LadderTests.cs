@@ -342,6 +342,28 @@ public class LadderTests : GameFixture
         Assert.Equal(4, me.Physical);
     }
 
+    // job 17: back home from a ladder result the interstitial shows when the starts' ladder count is 1, 4, 7...
+    // (LadderResult2 counts them): after the first result, not after the second
+    [Fact]
+    public void TheInterstitialComesHomeAfterTheFirstLadderResultOfEachThree()
+    {
+        Home();
+        foreach (bool shown in new[] { true, false })
+        {
+            Match();
+            Question();
+            GameHost.Play("back");
+            Assert.True(RunUntil(() => GameHost.DialogText() != null, 1));
+            GameHost.Play("sure");
+            Assert.True(RunUntil(() => TopPage == "HighLadderResultPage", 2));
+            Assert.False(Admob.GetInstance().InstlShown);
+            GameHost.Play("onGoBackToMainClicked");
+            Assert.True(RunUntil(() => TopPage == "GameMainPage", 2));
+            RunUntil(() => false, 1);
+            Assert.Equal(shown, Admob.GetInstance().InstlShown);
+        }
+    }
+
     // a right answer scores 20 and 5 more for each right answer before it in a row, a wrong one -8, and a round's
     // score does not go below zero; the robot scores alike from its list, each round from that round's part
     [Fact]

@@ -30,11 +30,6 @@ public class RankTests : GameFixture
 
     static string Text(Transform row, string tag) { return row.Cast<Transform>().First(c => c.tag == tag).GetComponentInChildren<Text>().text; }
 
-    static Transform Row(GameObject list, string name)
-    {
-        return list.GetComponent<ListView>().ListviewContent.transform.Cast<Transform>().First(t => t.Cast<Transform>().Any(c => c.tag == "InfoArea" && c.GetComponentInChildren<Text>().text == name));
-    }
-
     static string Shared() { return AndroidDevice.Calls.Last(c => c.StartsWith("share(")); }
 
     const string Me = "<color=#fca22a>新玩家</color>";
@@ -75,7 +70,7 @@ public class RankTests : GameFixture
         GameHost.Play("onFriendTabChoose True");
         Assert.True(RunUntil(() => Rows(rank.RankFriendPage).Length == 3, 1));
         Assert.Equal(new[] { "1 学霸老王", "2 小鱼儿", "<color=#fca22a>3</color> " + Me }, Rows(rank.RankFriendPage));
-        Row(rank.RankFriendPage, "学霸老王").Find("HeadImage").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("tap HeadImage 1");   // 学霸老王
         Assert.Equal("PersonalCenterPage", TopPage);
         Assert.Equal(1003L, GameHost.Top().GetParams("user_id_show"));
         GameHost.Play("back");
@@ -108,7 +103,7 @@ public class RankTests : GameFixture
         GameHost.Play("onAreaTabChoose True");
         Assert.True(RunUntil(() => Rows(rank.RankAreaPage).Length > 0, 1));
         AndroidDevice.NetworkAvailable = false;
-        Row(rank.RankAreaPage, "湖北省").Find("EntryButton").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("tap EntryButton 6");   // 湖北省
         AreaRankDetailController region = Top<AreaRankDetailController>();
         GameObject list = region.AreaListView.gameObject;
         Host.Frame(0.05f);
@@ -124,7 +119,7 @@ public class RankTests : GameFixture
         GameHost.Play("onTimeBtnClick");
         Assert.True(RunUntil(() => Rows(list)[0] == "<color=#fca22a>1</color> " + Me, 1));
 
-        Row(list, "小鱼儿").Find("HeadImage").GetComponent<Button>().onClick.Invoke();
+        GameHost.Play("tap HeadImage 2");   // 小鱼儿, below the own row
         Assert.Equal("PersonalCenterPage", TopPage);
         Assert.Equal(1006L, GameHost.Top().GetParams("user_id_show"));
         GameHost.Play("back");

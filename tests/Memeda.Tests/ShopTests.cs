@@ -26,8 +26,6 @@ public class ShopTests : GameFixture
 
     static string RowText(GameObject row) { return row.GetComponentsInChildren<Text>()[0].text + " " + row.GetComponentsInChildren<Text>()[2].text; }
 
-    static void Tap(GameObject row) { row.GetComponentsInChildren<Button>()[0].onClick.Invoke(); }
-
     // the pay button of the pay panel (2: China Unicom, the device's carrier), then the billing's answer: none
     static void PayForGold()
     {
@@ -52,14 +50,14 @@ public class ShopTests : GameFixture
         long money = Variables.UserInfo.money;
         int physical = Variables.UserInfo.physical;
 
-        Tap(rows[1]);
+        GameHost.Play("tap ShopItem 2");
         Assert.True(shop.ensureToBuyStrengthPnl.activeSelf);
         GameHost.Play("onBuyStrengthClick");
         Assert.True(RunUntil(() => Variables.UserInfo.money == money - 90, 2));
         Assert.Equal(physical + 5, Variables.UserInfo.physical);
         Assert.Equal(money - 90, me.Money);
 
-        Tap(rows[5]);
+        GameHost.Play("tap ShopItem 6");
         Assert.True(shop.lackOfGoldPnl.activeSelf);
         Assert.False(shop.ensureToBuyStrengthPnl.activeSelf);
         GameHost.Play("onBuyBtnClickInLackOfGoldPnl");
@@ -83,7 +81,7 @@ public class ShopTests : GameFixture
         Assert.True(rows.All(r => r.transform.Find("FirstParse").gameObject.activeSelf));
         long money = Variables.UserInfo.money;
 
-        Tap(rows[1]);
+        GameHost.Play("tap GoldShopItem 2");
         Assert.True(shop.ensureToBuyGoldPnl.activeSelf);
         PayForGold();
         Assert.Contains("product_id=8", AndroidDevice.PendingOrder);
@@ -174,7 +172,7 @@ public class ShopTests : GameFixture
         Assert.True(fourth.offsetMax.y < first.offsetMax.y);
         Assert.Equal("2", Card(13).havingCount.text);
 
-        Card(13).thisBtn.onClick.Invoke();
+        GameHost.Play("tap MyItemImage 1");
         Assert.True(RunUntil(() => Card(13).havingCount.text == "1", 2));
         Assert.False(Card(13).thisBtn.interactable || Card(14).thisBtn.interactable);
         Assert.True(Card(16).thisBtn.interactable && Card(19).thisBtn.interactable);
@@ -192,7 +190,7 @@ public class ShopTests : GameFixture
         GameObject[] rows = Rows();
         long money = Variables.UserInfo.money;
         if (vipCard) Top<ShopController>().GetComponentInChildren<ShopVipController>().onMonthBuy();
-        else Tap(rows[1]);
+        else GameHost.Play("tap GoldShopItem 2");
         PayForGold();
         AndroidDevice.PayPendingOrder();
         Assert.True(RunUntil(() => me.VipCard != 0 || me.Money != money, 2));

@@ -82,7 +82,8 @@ public class TeamTests : GameFixture
 
     static string Text(Transform row, string path) { return row.Find(path).GetComponent<Text>().text; }
 
-    static void Tap(Transform row) { row.GetComponent<Button>().onClick.Invoke(); }
+    // the player taps the row: the n-th showing row of its list
+    static void Tap(Transform row) { GameHost.Play("tap ItemPrefab " + (row.parent.Cast<Transform>().Where(r => r.name == row.name).ToList().IndexOf(row) + 1)); }
 
     List<Player> Friends(int count)
     {
