@@ -250,7 +250,7 @@ public static class GameHost
         }, typeof(ContributeEditController));
         Page("ContributeReviewPage", p => p.GetComponent<ContributeReviewPageController>().refuseReason.gameObject.SetActive(false),
             typeof(ContributeReviewPageController));
-        Page("SettingMainPage");
+        Page("SettingMainPage", typeof(SettingMainController));
         Page("SettingRulePage");
         Page("SettingAboutPage", typeof(SettingAboutController));
         Page("SettingFeedbackPage", typeof(SettingFeedBackController));

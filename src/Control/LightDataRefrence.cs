@@ -194,5 +194,15 @@ public class LightDataRefrence
         return PlayerPrefs.GetInt(GAME_SOUND, 1) == 1;
     }
 
+    public static void SaveGameMusicStatus(bool isOpen)
+    {
+        PlayerPrefs.SetInt(GAME_MUSIC, isOpen ? 1 : 0);
+    }
+
+    public static void SaveGameSoundStatus(bool isOpen)
+    {
+        PlayerPrefs.SetInt(GAME_SOUND, isOpen ? 1 : 0);
+    }
+
     #endregion
 }

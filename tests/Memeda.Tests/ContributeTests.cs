@@ -199,20 +199,24 @@ public class ContributeTests : GameFixture
         Assert.False(rows.GetChild(1).Find("RedSpot").gameObject.activeSelf);
     }
 
-    // job 52: SettingMainPage has no script; its prefab's buttons opened the about and feedback pages by name
+    // job 52: the settings page opens the rule page, the about page and the feedback page
     [Fact]
     public void AboutFollowsTheReviewSwitchAndFeedbackRefusesAnEmptyTextAndSendsARealOne()
     {
         Home();
         Server.State.ReviewStatus = 1;
         GameHost.Play("onShowSettingPage");
-        GameHost.Top().BaseBehaviour.StartPage(new LevelIntent { NewPageName = "SettingAboutPage" });
+        GameHost.Play("onRuleClicked");
+        Assert.Equal("SettingRulePage", TopPage);
+        GameHost.Play("back");
+        Assert.True(RunUntil(() => TopPage == "SettingMainPage", 1));
+        GameHost.Play("onAboutClicked");
         SettingAboutController about = Top<SettingAboutController>();
         Assert.True(RunUntil(() => !about.btnCheckUpdate.gameObject.activeSelf, 1));
         Assert.Equal("当前版本：1.1.0", about.mAppVersion.text);
         GameHost.Play("onBackClicked");
 
-        GameHost.Top().BaseBehaviour.StartPage(new LevelIntent { NewPageName = "SettingFeedbackPage" });
+        GameHost.Play("onFeedbackClicked");
         Host.Frame(0.05f);
         GameHost.Play("onFeedBackConmmit");
         Assert.Equal(new[] { "请输入反馈内容" }, AndroidDevice.Toasts);

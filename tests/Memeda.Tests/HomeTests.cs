@@ -335,27 +335,30 @@ public class HomeTests : GameFixture
         Assert.True(ads.InstlShown);
     }
 
-    // job 18
+    // job 18: the settings page's switches stop the music and the sounds, and are kept for the next start
     [Fact]
-    public void TheSavedMusicAndSoundSwitchesStartOrStopTheClips()
+    public void TheMusicAndSoundSwitchesOfTheSettingsPageAreKeptForTheNextStart()
     {
+        NewGuestAtHome();
         AudioController audio = GameObject.Find("Canvas").GetComponent<AudioController>();
-        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
-        Host.Frame(0.05f);
         Assert.True(audio.music1.isPlaying);
-        GameHost.Play("OnGuestLoginBtnClicked");
-        Assert.True(audio.sounds[1].isPlaying);
-
-        PlayerPrefs.SetInt("GameMusicStatus", 0);
-        PlayerPrefs.SetInt("GameSoundStatus", 0);
-        Restart();
-        audio = GameObject.Find("Canvas").GetComponent<AudioController>();
-        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
+        GameHost.Play("onShowSettingPage");
         Host.Frame(0.05f);
+        Assert.True(Top<SettingMainController>().musicToggle.isOn && Top<SettingMainController>().soundToggle.isOn);
+        GameHost.Play("tap musicToggle");
+        GameHost.Play("tap soundToggle");
         Assert.False(audio.music1.isPlaying);
-        GameHost.Play("OnGuestLoginBtnClicked");
+        GameHost.Play("onBackClicked");
         Assert.False(audio.sounds[1].isPlaying);
-        GameHost.Top().BaseBehaviour.setMusicStatus(true);
+
+        Restart();
+        Home();
+        audio = GameObject.Find("Canvas").GetComponent<AudioController>();
+        Assert.False(audio.music1.isPlaying);
+        GameHost.Play("onShowSettingPage");
+        Host.Frame(0.05f);
+        Assert.False(Top<SettingMainController>().musicToggle.isOn || Top<SettingMainController>().soundToggle.isOn);
+        GameHost.Play("tap musicToggle");
         Assert.True(audio.music1.isPlaying);
     }
 
