@@ -1,5 +1,6 @@
 // Server stand-in, friends and players: friend list, add and delete, search, friends from a platform
-// or the address book (contacts as [{"name","phone"}]), challenge pushes (kept in State.Pushes), a player's record.
+// or the address book (contacts as [{"name","phone"}]), challenge pushes (kept in State.Pushes, handed to the push
+// service's stand-in per receiver), a player's record.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -24,6 +25,21 @@ public partial class MemedaServer
         Route("push/usePush", r => { State.Pushes.Add(r.P); return Ok(); }, true);
         Route("push/batchUsesPush", r => { State.Pushes.Add(r.P); return Ok(); }, true);
         Route("user/userrecord", UserRecord);
+    }
+
+    // The push service's stand-in: the params of the pushes (push/usePush, push/batchUsesPush) to this user that it
+    // was not given before, a line each, oldest first.
+    string ReceivePushes(long userId)
+    {
+        lock (State)
+        {
+            var mine = State.Pushes.Where(p => p["userId"] != null && (long)p["userId"] == userId
+                || p["bachUsersId"] is JArray && p["bachUsersId"].Values<long>().Contains(userId)).ToList();
+            int given;
+            State.PushesGiven.TryGetValue(userId, out given);
+            State.PushesGiven[userId] = mine.Count;
+            return string.Join("\n", mine.Skip(given).Select(p => (string)p["params"]["params"]));
+        }
     }
 
     static JObject FriendJson(Player p)

@@ -1,8 +1,8 @@
 // Stand-in for MeMeDa 2's game server, which is not rebuilt: a plain program on 127.0.0.1 that answers
 // every memeda2-api/... path ServiceProvider calls (GET with para=<json>, and the POSTs) from the
 // in-memory State, the picture upload of AsyncImageDownload.UpLoadImage, and the two sign-in user-info
-// calls (Fentevan /v2/user/get, Weibo /2/users/show.json) as a plain stand-in for those services, and the
-// long connection (LongConnection.cs).
+// calls (Fentevan /v2/user/get, Weibo /2/users/show.json) and the push service's delivery (/push/receive) as a
+// plain stand-in for those services, and the long connection (LongConnection.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -113,6 +113,8 @@ public partial class MemedaServer
                 Reply(ctx, FentevanUser(query["userId"]));
             else if (path == "/2/users/show.json")
                 Reply(ctx, WeiboUser(query["uid"]));
+            else if (path == "/push/receive")
+                Reply(ctx, "text/plain; charset=utf-8", Encoding.UTF8.GetBytes(ReceivePushes(long.Parse(query["alias"]))));
             else if (routes.ContainsKey(path))
             {
                 if (ctx.Request.HttpMethod == "POST")

@@ -90,6 +90,7 @@ public class State
     public readonly Dictionary<long, TeamBattle> TeamBattles = new Dictionary<long, TeamBattle>();
     public readonly Dictionary<string, string> SmsCodes = new Dictionary<string, string>();
     public readonly List<JObject> Pushes = new List<JObject>(), Feedbacks = new List<JObject>(), Activities = new List<JObject>();
+    public readonly Dictionary<long, int> PushesGiven = new Dictionary<long, int>();   // by receiver: how many it was given
     public readonly List<byte[]> Pictures = new List<byte[]>();
     public int ReviewStatus;
     public readonly string ApiBase, BlankPicture;

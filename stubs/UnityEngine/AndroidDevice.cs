@@ -2,11 +2,14 @@
 // com.fentevan.memeda2.*), reached through Unity's AndroidJavaClass/AndroidJavaObject/AndroidJavaProxy.
 // The network is up, toasts are printed, the address book holds two contacts, a photo pick answers with
 // a blank picture, sign-in answers an authorised test user, sharing succeeds, and billing answers unpaid:
-// only a test's own PayPendingOrder pays.
+// only a test's own PayPendingOrder pays. The push service delivers the challenge pushes that the server
+// stand-in holds for the registered alias.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Reflection;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace UnityEngine
@@ -34,11 +37,43 @@ namespace UnityEngine
         static string[] order;
         static int photos;
 
+        // the push service: the alias the game registered, the object and method its challenge pushes are sent to
+        static string alias, challengeObject, challengeMethod;
+        static float nextAsk;
+
         internal static void Reset()
         {
             NetworkAvailable = true;
             Toasts.Clear(); Calls.Clear();
             order = null; PendingOrder = null;
+            alias = challengeObject = challengeMethod = null;
+            nextAsk = 0;
+        }
+
+        // the push service's stand-in: the params of the pushes that the server stand-in (at MEMEDA_API_HOST) holds for
+        // the alias and did not give before
+        static string[] ReceivePushes()
+        {
+            string host = Environment.GetEnvironmentVariable("MEMEDA_API_HOST");
+            if (alias == null || host == null) return new string[0];
+            try
+            {
+                using (WebClient web = new WebClient { Encoding = Encoding.UTF8 })
+                    return web.DownloadString(host + "push/receive?alias=" + alias).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            }
+            catch (WebException) { return new string[0]; }
+        }
+
+        // while a challenge callback is registered: every 3 s of game time, each new push's params to it, as UnitySendMessage does
+        static void DeliverPushes()
+        {
+            if (challengeObject == null) return;
+            if (Time.time >= nextAsk)
+            {
+                nextAsk = Time.time + 3;
+                foreach (string push in ReceivePushes()) SendMessageLater(challengeObject, challengeMethod, push);
+            }
+            Engine.Queue(DeliverPushes);
         }
 
         // the payment succeeds: the shop hears of it through the callback it named, at the next frame
@@ -81,7 +116,16 @@ namespace UnityEngine
                 case "unityGetImei": return "860000000000001";
                 case "unityGetAndroidId": return "a1b2c3d4e5f60001";
                 case "unityGetSerialNumber": return "MEMEDA0001";
-                case "unityGetChallengeInfo": return "";
+                case "unityAddAlias": alias = (string)args[0]; return null;
+                case "unityStopUmengPush": alias = null; return null;
+                case "unityRegisterChallengeCallback":
+                    if (challengeObject == null) Engine.Queue(DeliverPushes);
+                    challengeObject = (string)args[0];
+                    challengeMethod = (string)args[1];
+                    return null;
+                case "unityGetChallengeInfo":
+                    string[] pushes = ReceivePushes();
+                    return pushes.Length > 0 ? pushes[pushes.Length - 1] : "";
                 case "getFromId": return "1000000";
                 case "unityGetContacts": return Contacts;
                 case "unityLoadPhoto":

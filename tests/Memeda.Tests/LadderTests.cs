@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -180,6 +181,36 @@ public class LadderTests : GameFixture
             Assert.True(LongConnectionManager.GetInstance().isClose());
             device.Send(LongConnectionParamsUtils.BuildLadderChallengeStartParam(friend.Id, me.Id));
             Assert.Equal(2056, (int)device.Wait(205)["errorCode"]);
+        }
+    }
+
+    // job 20, the challenged side: a friend's challenge push reaches the player as a dialog; accepting opens the match
+    // page on 7001, paired with the waiting challenger; refusing tells the challenger (219)
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AChallengePushAsksThePlayerWhoAcceptsOrRefuses(bool accept)
+    {
+        Player friend = OtherUser("好朋友");
+        Player me = Home(p => { p.Friends.Add(friend.Id); friend.Friends.Add(p.Id); });
+        JObject push = JObject.FromObject(new { userId = me.Id, msgId = "7310", @params = new { username = friend.Name, @params = "0|好朋友|" + friend.Id + "|nil" } });
+        lock (Server.State) Server.State.Pushes.Add(push);
+        Device device = new Device(friend, 7001);
+        device.Send(LongConnectionParamsUtils.BuildLadderChallengeStartParam(friend.Id, me.Id));
+        Assert.Equal(2055, (int)device.Wait(205)["errorCode"]);
+        Assert.True(RunUntil(() => GameHost.DialogText() != null, 5));
+        Assert.Equal("好朋友向你发起挑战，是否接受？", GameHost.DialogText());
+        GameHost.Play(accept ? "sure" : "cancel");
+        if (accept)
+        {
+            Assert.Equal(me.Id, (long)device.Wait(205, 2)["id"]);
+            Assert.True(RunUntil(() => TopPage == "HighLadderSelectTopicPage", 10));
+            Assert.Equal(friend.Id, ArenaRecord.OpponentInfo.userId);
+        }
+        else
+        {
+            Assert.Equal(2191, (int)device.Wait(219)["errorCode"]);
+            Assert.Equal("GameMainPage", TopPage);
         }
     }
 
