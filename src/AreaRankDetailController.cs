@@ -154,7 +154,7 @@ public class AreaRankDetailController : BaseLevelBehaviour {
 	{
 		AudioClickSound ();
 		AudioPageChange ();
-		ShowPlayerCenter (userId,false,userName);
+		ShowPlayerCenter (userId,userId < 10000,userName);
 	}
 
 	public void onResponse(JsonData jsonData)

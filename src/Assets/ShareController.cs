@@ -154,6 +154,19 @@ public class ShareController
 	public static void onShareToFentevanFriendWithText
 	(string text ,OnShareResultHandler handler)
 	{
+		checkSetup ();
+		Hashtable content = new Hashtable ();
+		content ["image"] =MEMEDA2_WEB_LOGO;
+		content ["title"] = "么么答2";
+		content ["content"] = text;
+		content ["url"] = MEMEDA2_PAGE_URL;
+		content ["type"] = Convert.ToString ((int)ShareType.WebPage);
+		content ["siteUrl"] = MEMEDA2_PAGE_URL;
+		content ["site"] = "么么答2";
+		
+		ShareResultEvent resultEvent = new ShareResultEvent (handler.Invoke);
+		
+		ShareSDK.shareContent (PlatformType.Fentevan, content, resultEvent);
 	}
 	
 	public static void onShareToWechatTimelineWithText 

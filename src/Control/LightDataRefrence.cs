@@ -51,9 +51,11 @@ public class LightDataRefrence
         return long.Parse(PlayerPrefs.GetString(USER_ID, "0"));
     }
 
+    //保存的用户id从此即为当前用户的id
     public static void SaveUserId(long userId)
     {
         PlayerPrefs.SetString(USER_ID, userId.ToString());
+        Variables.UserInfo.userId = userId;
     }
 
     public static string GetPlatformId()

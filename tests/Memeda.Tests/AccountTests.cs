@@ -244,6 +244,7 @@ public class AccountTests : GameFixture
         Assert.Equal("13800138000", me.Phone);
         Assert.Equal("secret1", me.Password);
         Assert.Equal(3, LightDataRefrence.GetLoginType());
+        Assert.True(RunUntil(() => me.AddressBook.Count == 2, 1));   // the contacts uploaded for the new user
     }
 
     // job 8: a phone that is registered already

@@ -244,6 +244,10 @@ public class FriendTests : GameFixture
         Assert.Equal("修改的信息尚未保存，是否继续退出？", GameHost.DialogText());
         GameHost.Play("cancel");
         Assert.Equal("PersonalCenterEditPage", TopPage);
+        GameHost.Play("back");   // asked again
+        Host.Frame(0.05f);
+        Assert.Equal("修改的信息尚未保存，是否继续退出？", GameHost.DialogText());
+        GameHost.Play("cancel");
 
         GameHost.Play("onEditFinish");
         Assert.True(RunUntil(() => TopPage == "PersonalCenterPage", 5));

@@ -76,8 +76,10 @@ public abstract class GameFixture : IDisposable
         GameHost.Play("NameEditEnd 新玩家");
         GameHost.Play("setPlayerMen true");
         GameHost.Play("setPlayerProvince " + province);
+        UserBean saved = Variables.UserInfo;
         GameHost.Play("onEditFinish");
-        Assert.True(RunUntil(() => TopPage == "GameMainPage" && Variables.UserInfo.userId == me.Id, 5));
+        // home, once its user/getuser reply is read
+        Assert.True(RunUntil(() => TopPage == "GameMainPage" && Variables.UserInfo != saved && Variables.UserInfo.userId == me.Id, 5));
         return me;
     }
 

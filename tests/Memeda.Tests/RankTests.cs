@@ -122,6 +122,7 @@ public class RankTests : GameFixture
         GameHost.Play("tap HeadImage 2");   // 小鱼儿, below the own row
         Assert.Equal("PersonalCenterPage", TopPage);
         Assert.Equal(1006L, GameHost.Top().GetParams("user_id_show"));
+        Assert.Equal(true, GameHost.Top().GetParams("is_Robot_Mod"));
         GameHost.Play("back");
         Assert.True(RunUntil(() => TopPage == "RegionRankPage", 1));
         GameHost.Play("onTimeBtnClick");   // the week switch, after the page was hidden
@@ -144,13 +145,17 @@ public class RankTests : GameFixture
             Assert.True(RunUntil(() => GameObject.Find("ShareDialog(Clone)") == null, 1));
         }
 
-        int shares = AndroidDevice.Calls.Count(c => c.StartsWith("share(")), toasts = AndroidDevice.Toasts.Count;
-        GameHost.Play("OnBtnShareClicked");
-        GameHost.Play("shareByMobile");
-        Assert.True(RunUntil(() => AndroidDevice.Toasts.Count > toasts, 1));
-        Assert.Equal("分享成功", AndroidDevice.Toasts.Last());
-        Assert.Equal(shares, AndroidDevice.Calls.Count(c => c.StartsWith("share(")));
-        Assert.True(RunUntil(() => GameObject.Find("ShareDialog(Clone)") == null, 1));
+        int shares = AndroidDevice.Calls.Count(c => c.StartsWith("share("));
+        foreach (string button in new[] { "shareByMobile", "shareByFentevanFriend" })
+        {
+            int toasts = AndroidDevice.Toasts.Count;
+            GameHost.Play("OnBtnShareClicked");
+            GameHost.Play(button);
+            Assert.True(RunUntil(() => AndroidDevice.Toasts.Count > toasts, 1));
+            Assert.Equal("分享成功", AndroidDevice.Toasts.Last());
+            Assert.Equal(shares, AndroidDevice.Calls.Count(c => c.StartsWith("share(")));
+            Assert.True(RunUntil(() => GameObject.Find("ShareDialog(Clone)") == null, 1));
+        }
 
         GameHost.Play("OnBtnShareClicked");
         GameHost.Play("back");

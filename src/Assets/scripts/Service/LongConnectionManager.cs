@@ -161,7 +161,7 @@ public class LongConnectionManager
                     }
                     catch (Exception e)
                     {
-                        Console.Error.WriteLine("LongConnectionManager: the handler of " + line + " failed: " + e);
+                        UnityEngine.Debug.LogError("LongConnectionManager: the handler of " + line + " failed: " + e);
                     }
                 }
             }

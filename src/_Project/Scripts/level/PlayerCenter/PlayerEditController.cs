@@ -131,6 +131,7 @@ public class PlayerEditController : BaseLevelBehaviour
                     .SetPositiveText("确定")
                     .SetNegativeText("取消")
                     .SetPositiveAction(onBack)
+                    .SetNegativeAction(() => setDialog = false)
                     .Show();
                 setDialog = true;
             }
