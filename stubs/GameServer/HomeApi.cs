@@ -30,7 +30,7 @@ public partial class MemedaServer
     {
         var p = r.Me;
         RollSignMonth(p);
-        var now = DateTime.Now;
+        var now = State.SignToday;
         int today = now.Year * 10000 + now.Month * 100 + now.Day;
         bool signShow = (p.SignDays >> (now.Day - 1) & 1) == 0 && p.SignShownDay != today;
         p.SignShownDay = today;
@@ -79,7 +79,8 @@ public partial class MemedaServer
     JObject SignUser(Req r)
     {
         RollSignMonth(r.Me);
-        return Ok(new { now = State.Now(), usersignin = new { signin_date = r.Me.SignDays, retroactive = r.Me.Retroactive, total_type = r.Me.SignGifts } });
+        long now = (long)(State.SignToday.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalMilliseconds;
+        return Ok(new { now, usersignin = new { signin_date = r.Me.SignDays, retroactive = r.Me.Retroactive, total_type = r.Me.SignGifts } });
     }
 
     // stype 0: sign day sdid (a past day uses one of the month's re-signs); stype 2: take cumulative gift sipt (1..4).
@@ -87,7 +88,7 @@ public partial class MemedaServer
     {
         var p = r.Me;
         RollSignMonth(p);
-        int today = DateTime.Now.Day;
+        int today = State.SignToday.Day;
         if (r.Int("stype") == 2)
         {
             int gift = r.Int("sipt");

@@ -93,6 +93,8 @@ public class State
     public readonly Dictionary<long, int> PushesGiven = new Dictionary<long, int>();   // by receiver: how many it was given
     public readonly List<byte[]> Pictures = new List<byte[]>();
     public int ReviewStatus;
+    public DateTime? SignDate;   // the sign-in calendar's today when a test sets it (a day of this month), else the date
+    public DateTime SignToday { get { return SignDate ?? DateTime.Now; } }
     public readonly string ApiBase, BlankPicture;
     long nextUserId = 10001, nextId = 1;
     int week = Week();

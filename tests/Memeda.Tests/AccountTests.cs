@@ -261,32 +261,6 @@ public class AccountTests : GameFixture
         Assert.Equal("手机号已经注册，请重新选择", GameHost.DialogText());
     }
 
-    // job 8 from the friends' contacts page of a guest: the phone is bound to the account instead
-    [Fact]
-    public void AGuestBindsAPhoneFromTheContactsPage()
-    {
-        Player me = NewPlayerAtHome();
-        GameHost.Play("onShowFriend");
-        Assert.True(RunUntil(() => TopPage == "FriendMainPage", 1));
-        GameHost.Play("onAddFriendClick");
-        Assert.True(RunUntil(() => TopPage == "FriendsPlatformChoosePage", 1));
-        GameHost.Play("AddContactFriend");
-        Assert.True(RunUntil(() => TopPage == "AccountPhoneRegisterPage", 1));
-        Host.Frame(0.05f);
-        PassSmsStep("13800138000");
-        GameHost.Play("PasswordInputEnd secret1");
-        GameHost.Play("PasswordConfirmInputEnd secret1");
-        GameHost.Play("OnLoginClicked");
-        Assert.True(RunUntil(() => GameHost.DialogText() == "是否允许么么答2获取通讯录信息", 1));
-        Assert.Contains("账户绑定成功", AndroidDevice.Toasts);
-        GameHost.Play("sure");
-        Assert.True(RunUntil(() => TopPage == "AddFriendPage", 1));
-        Assert.Equal("13800138000", me.Phone);
-        Assert.Equal(3, me.UserType);
-        Assert.Equal(3, LightDataRefrence.GetLoginType());
-        Assert.Equal(2, me.AddressBook.Count);
-    }
-
     // job 9: the checks in the code's order, the head picture picked and uploaded, a sensitive name refused, then saved
     [Fact]
     public void FirstProfileIsCheckedAndSaved()

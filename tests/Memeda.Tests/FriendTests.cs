@@ -72,11 +72,12 @@ public class FriendTests : GameFixture
         Assert.Equal(true, GameHost.Top().GetParams("need_notify"));
     }
 
-    // job 37: a guest is sent to bind a phone first; the contacts are uploaded; a registered one is added, the other invited by SMS
+    // job 37: a guest is sent to bind a phone first (job 8's binding: the phone is bound to the account); the contacts
+    // are uploaded; a registered one is added, the other invited by SMS
     [Fact]
     public void AGuestBindsAPhoneThenAddsContactsAndInvitesTheOthers()
     {
-        NewPlayerAtHome();
+        Player me = NewPlayerAtHome();
         Player zhang = OtherUser("张三");
         lock (Server.State) zhang.Phone = "13800000001";
         GameHost.Play("onShowFriend");
@@ -99,8 +100,13 @@ public class FriendTests : GameFixture
         GameHost.Play("PasswordConfirmInputEnd secret1");
         GameHost.Play("OnLoginClicked");
         Assert.True(RunUntil(() => GameHost.DialogText() == "是否允许么么答2获取通讯录信息", 5));
+        Assert.Contains("账户绑定成功", AndroidDevice.Toasts);
         GameHost.Play("sure");
         Assert.True(RunUntil(() => TopPage == "AddFriendPage" && Rows(page).Count == 2, 5));
+        Assert.Equal("13900000009", me.Phone);
+        Assert.Equal(3, me.UserType);
+        Assert.Equal(3, LightDataRefrence.GetLoginType());
+        Assert.Equal(2, me.AddressBook.Count);
 
         Assert.Equal("张三", RowName(Rows(page)[0]));
         GameHost.Play("tap FriendRightButton");

@@ -187,7 +187,8 @@ public class HomeTests : GameFixture
         Assert.Equal("升级到下一级奖励" + Methods.getAwardForUpgrade(3) + "金币", window.txtAwardInfo.text);
     }
 
-    // job 14
+    // job 14: below 5 the countdown adds one every 10 minutes and tells the server; it goes on below 5, stops at 5
+    // and above, and starts again below it
     [Fact]
     public void StaminaUnder5CountsDownAddsOneTellsTheServerAndRestartsWhenSpent()
     {
@@ -201,8 +202,25 @@ public class HomeTests : GameFixture
         Assert.True(RunUntilReal(() => home.txtPhysicalCount.text == "X 5", 8));
         Assert.True(RunUntilReal(() => FromServer(me => me.Physical) == 5, 2));
         Assert.Equal(0, FromServer(me => me.CountDown));
+        Assert.Equal("00:00", home.txtPhysicalCounterClock.text);
 
-        // stamina spent (the ladder's cost, told to PowerController as the match page does): the countdown restarts
+        PowerController power = GameObject.Find("Canvas").GetComponent<PowerController>();
+        SetPower(power, 3);
+        Assert.Equal("X 3", home.txtPhysicalCount.text);
+        Assert.Equal("09:59", home.txtPhysicalCounterClock.text);
+        Assert.True(RunUntilReal(() => FromServer(me => me.Physical == 3 && me.CountDown == 599), 2));
+        Assert.True(RunUntilReal(() => home.txtPhysicalCounterClock.text == "09:58", 3));
+        SetPower(power, 2);
+        Assert.Equal("X 2", home.txtPhysicalCount.text);
+        Assert.NotEqual("09:59", home.txtPhysicalCounterClock.text);   // goes on
+        SetPower(power, 6);
+        Assert.Equal("X 6", home.txtPhysicalCount.text);
+        Assert.Equal("00:00", home.txtPhysicalCounterClock.text);
+        Thread.Sleep(1500);   // the countdown's thread ends
+        RunUntilReal(() => false, 1);
+        Assert.Equal("00:00", home.txtPhysicalCounterClock.text);
+
+        // stamina spent (the ladder's cost, as the home page reads it again): the countdown starts again
         OnServer(me => me.Physical = 4);
         ToSettingsAndBack();
         Assert.Equal("X 4", home.txtPhysicalCount.text);
@@ -210,40 +228,47 @@ public class HomeTests : GameFixture
         Assert.True(RunUntilReal(() => home.txtPhysicalCounterClock.text == "09:58", 3));
     }
 
-    // job 15
+    // stamina spent or bought: the pages keep the reply's count and tell PowerController
+    static void SetPower(PowerController power, int physical)
+    {
+        Variables.UserInfo.physical = physical;
+        power.SetPower(physical);
+        Host.Frame(0.05f);
+    }
+
+    // job 15: on the 8th of the month (the server's sign-in date), signing the day gives its gift; the 7th, a past
+    // day, is signed again with one of the month's re-sign counts and gives gold
     [Fact]
     public void TheCalendarShowsTheSignedDaysAndSigningTodayGivesItsGift()
     {
-        int today = DateTime.Now.Day;
+        Server.State.SignDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 8);
         StartSceneController home = NewGuestAtHome();
         SignPageController sign = home.spController;
         Assert.True(home.signPlane.activeSelf);
-        SignItemHolder day = (SignItemHolder)sign.signItemHolderList[today];
+        SignItemHolder day = (SignItemHolder)sign.signItemHolderList[8];
         Assert.True(day.btn.interactable);
         Assert.False(day.gottonImage.activeSelf);
 
-        GameHost.Play("tap SignBtn " + today);
+        GameHost.Play("tap SignBtn 8");
         Assert.True(sign.ensureToSign.activeSelf);
         Assert.Equal("签到", sign.signOrResign.text);
         sign.ensureToSignDay();
         Assert.True(RunUntil(() => day.gottonImage.activeSelf, 1));
         Assert.False(day.btn.interactable);
         Assert.False(home.ani_SignButton.enabled);
-        Assert.Equal(1 << (today - 1), FromServer(me => me.SignDays));
-        bool goldDay = !PublicDataType.giftOfSignDay.ContainsKey(today);
-        Assert.Equal(goldDay ? 600 : 500, Variables.UserInfo.money);
-        if (!goldDay) Assert.Equal(PublicDataType.giftCountOfSignDay[today], FromServer(me => me.Items[PublicDataType.giftOfSignDay[today]]));
-        if (today == 1) return;   // no past day this month
+        Assert.Equal(1 << 7, FromServer(me => me.SignDays));
+        Assert.Equal(500, Variables.UserInfo.money);
+        Assert.Equal(PublicDataType.giftCountOfSignDay[8], FromServer(me => me.Items[PublicDataType.giftOfSignDay[8]]));
 
-        // a past day is signed again with one of the month's re-sign counts
-        SignItemHolder yesterday = (SignItemHolder)sign.signItemHolderList[today - 1];
-        GameHost.Play("tap SignBtn " + (today - 1));
+        SignItemHolder yesterday = (SignItemHolder)sign.signItemHolderList[7];
+        GameHost.Play("tap SignBtn 7");
         Assert.Equal("补签", sign.signOrResign.text);
         Assert.True(sign.sureBtn.GetComponent<Button>().interactable);
         sign.ensureToSignDay();
         Assert.True(RunUntil(() => yesterday.gottonImage.activeSelf, 1));
         Assert.Equal("2", sign.ResignCount.text);
         Assert.Equal(2, FromServer(me => me.Retroactive));
+        Assert.Equal(600, FromServer(me => me.Money));
     }
 
     // job 16
@@ -263,9 +288,11 @@ public class HomeTests : GameFixture
             GameHost.Play(buttons[i, 0]);
             Assert.True(RunUntil(() => TopPage == buttons[i, 1], 1), buttons[i, 0]);
             RunUntil(() => false, 0.2f);
+            GameObject page = GameHost.Top().BaseBehaviour.gameObject;
+            Assert.False(home.gameObject.activeSelf);   // hidden under the page
             // closed as its back (BaseLevelBehaviour.Finish) closes it: each page's own back is that page's job
-            LevelManager.GetInstance().ClosePage(GameHost.Top().BaseBehaviour.gameObject.name);
-            Assert.True(RunUntil(() => TopPage == "GameMainPage", 1));
+            LevelManager.GetInstance().ClosePage(page.name);
+            Assert.True(RunUntil(() => TopPage == "GameMainPage" && page == null && home.gameObject.activeSelf, 1));
         }
         GameHost.Play("OnMoreButtonClick");
         Assert.True(home.oMenuMorePanel.activeSelf);
@@ -360,44 +387,6 @@ public class HomeTests : GameFixture
         Assert.False(Top<SettingMainController>().musicToggle.isOn || Top<SettingMainController>().soundToggle.isOn);
         GameHost.Play("tap musicToggle");
         Assert.True(audio.music1.isPlaying);
-    }
-
-    // stamina spent or bought: the pages keep the reply's count and tell PowerController
-    static void SetPower(PowerController power, int physical)
-    {
-        Variables.UserInfo.physical = physical;
-        power.SetPower(physical);
-        Host.Frame(0.05f);
-    }
-
-    // the stamina arithmetic across 5
-    [Fact]
-    public void StaminaCountdownStartsBelow5GoesOnBelowItStopsAt5AndStartsAgain()
-    {
-        StartSceneController home = NewGuestAtHome();
-        PowerController power = GameObject.Find("Canvas").GetComponent<PowerController>();
-        Assert.Equal("00:00", home.txtPhysicalCounterClock.text);
-
-        SetPower(power, 3);
-        Assert.Equal("X 3", home.txtPhysicalCount.text);
-        Assert.Equal("09:59", home.txtPhysicalCounterClock.text);
-        Assert.True(RunUntilReal(() => FromServer(me => me.Physical == 3 && me.CountDown == 599), 2));
-        Assert.True(RunUntilReal(() => home.txtPhysicalCounterClock.text == "09:58", 3));
-
-        SetPower(power, 2);
-        Assert.Equal("X 2", home.txtPhysicalCount.text);
-        Assert.NotEqual("09:59", home.txtPhysicalCounterClock.text);
-
-        SetPower(power, 6);
-        Assert.Equal("X 6", home.txtPhysicalCount.text);
-        Assert.Equal("00:00", home.txtPhysicalCounterClock.text);
-        Thread.Sleep(1500);   // the countdown's thread ends
-        RunUntilReal(() => false, 1);
-        Assert.Equal("00:00", home.txtPhysicalCounterClock.text);
-
-        SetPower(power, 4);
-        Assert.Equal("09:59", home.txtPhysicalCounterClock.text);
-        Assert.True(RunUntilReal(() => home.txtPhysicalCounterClock.text == "09:58", 3));
     }
 
     // the sign-in day bitmask and the cumulative gifts of 3, 7, 15 and 28 signed days, each taken once

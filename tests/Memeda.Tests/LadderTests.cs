@@ -281,18 +281,21 @@ public class LadderTests : GameFixture
     }
 
     // job 23: pass, remove two wrong answers and select the right one use a free card while one is left, else cost
-    // their gold (20, 50, 100, doubled per use in the round), and do nothing when the gold is short
+    // their gold (20, 50, 100, doubled per use in the round, on their buttons too), and do nothing when the gold is
+    // short; the prices start over in the next round
     [Fact]
     public void PropsUseAFreeCardElseGoldAndRefuseWhenTheGoldIsShort()
     {
         Player me = Home(p => p.Items[22] = 1);
         Match();
         ArenaEventController question = Question();
+        Assert.Equal(new[] { "20", "50", "100" }, Prices(question));
         string first = question.question.text;
         question.onPassClick();
         Assert.True(RunUntil(() => me.Items[22] == 0 && question.question.text != first, 2));
 
         question = Question();
+        Assert.Equal(new[] { "40", "100", "200" }, Prices(question));
         question.onRemoveTwoWrongAnswersClick();
         Assert.Equal(2, question.answerBtns.Take(4).Count(b => b.gameObject.activeSelf));
         Assert.True(question.answerBtns[Shown(question).rightAnswerIndex].gameObject.activeSelf);
@@ -306,6 +309,8 @@ public class LadderTests : GameFixture
         RunUntil(() => false, 1);
         Assert.Equal(last, question.question.text);
         Assert.Equal(3, Variables.usePropCount);
+        Assert.True(RunUntil(() => TopPage == "HighLadderSelectTopicPage", 40));
+        Assert.Equal(new[] { "20", "50", "100" }, Prices(Question()));
     }
 
     // job 24: a won match against a robot: the result, reported to the server (ladder/updateData, ladder/updateRobot,
@@ -413,26 +418,6 @@ public class LadderTests : GameFixture
         Assert.True(RunUntil(() => TopPage == "HighLadderSelectTopicPage", 40));
         Assert.Equal(new[] { 45, 32 }, FightResult.getRoundScore().Cast<FightResult.RoundScore>().Select(r => r.ownSideScore));
         Assert.Equal(new[] { 75, 45 }, FightResult.getRoundScore().Cast<FightResult.RoundScore>().Select(r => r.opponentScore));
-    }
-
-    // the props' gold prices double with each use in a round, on their buttons too, and start over in the next round
-    [Fact]
-    public void PropPricesDoubleWithEachUseInARoundAndStartOverInTheNext()
-    {
-        Player me = Home();
-        Match();
-        ArenaEventController question = Question();
-        Assert.Equal(new[] { "20", "50", "100" }, Prices(question));
-        foreach (string[] next in new[] { new[] { "40", "100", "200" }, new[] { "80", "200", "400" } })
-        {
-            string text = question.question.text;
-            question.onPassClick();
-            Assert.True(RunUntil(() => question.question.text != text, 2));
-            Assert.Equal(next, Prices(question));
-        }
-        Assert.Equal(440, me.Money);
-        Assert.True(RunUntil(() => TopPage == "HighLadderSelectTopicPage", 40));
-        Assert.Equal(new[] { "20", "50", "100" }, Prices(Question()));
     }
 
     // quitting during a round reports the rounds played, this one included, to ladder/updateData as a loss
