@@ -356,8 +356,8 @@ public static class GameHost
         "MonthGotton", "QuaterGotton", "YearGotton" };
 
     // a line of the player's input: "back" (the back key, down during the next frame), "sure" or "cancel" (the
-    // showing dialog's buttons), "tap <name> [n]" (the n-th showing button or toggle of that name), "type <field> <text>"
-    // (the showing input field of that name), "<Handler> [argument]" (the top page's button or field wired to that handler)
+    // showing dialog's buttons), "tap <name> [n]" (the n-th showing button, toggle or list row of that name), "type <field>
+    // <text>" (the showing input field of that name), "<Handler> [argument]" (the top page's button or field wired to that handler)
     public static void Play(string line)
     {
         string[] words = line.Split(new[] { ' ' }, 2);
@@ -386,9 +386,9 @@ public static class GameHost
         }
     }
 
-    // "tap <name> [n]": the n-th showing button, toggle or other tappable part of that name (a list row's clone by its prefab's name too) on
-    // the top page, the dialog or the share dialog over it, tapped as the player does: nothing when not interactable;
-    // "type <name> <text>": the showing input field's text, and its end-edit event
+    // "tap <name> [n]": the n-th showing button, toggle or other tappable part of that name (a list row's clone by its
+    // prefab's name too) on the top page, the dialog or the share dialog over it, top to bottom, tapped as the player
+    // does: nothing when not interactable; "type <name> <text>": the showing input field's text, and its end-edit event
     static void Touch(string[] words)
     {
         List<MonoBehaviour> shown = new List<MonoBehaviour>();
@@ -417,8 +417,8 @@ public static class GameHost
         }
     }
 
-    // the order a player reads two parts of one page in: where their paths from the page part, the higher part first
-    // (a list places its rows by their offsets), else the earlier child
+    // the order a player reads two parts of one page in: of the two children where their paths from the page part ways,
+    // the higher one first (a list places its rows by their offsets), else the earlier one
     static int ScreenOrder(Component a, Component b)
     {
         List<Transform> pa = Path(a.transform), pb = Path(b.transform);
