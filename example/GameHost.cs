@@ -5,7 +5,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using UnityEditor.Events;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -17,14 +19,42 @@ public static class GameHost
         Page("WelcomeFlashPage", typeof(AccountWelcomeController));
         Page("AccountLoginPage", typeof(AccountLoginController));
         Page("AccountPhonePage", typeof(AccountPhonePageController));
-        Page("AccountPhoneLoginPage", typeof(AccountPhoneLoginController));
-        Page("AccountPhoneRegisterPage", typeof(AccountRegisterController));
-        Page("PhoneRegisterConfirmPage", typeof(AccountRegisterConfirmController));
-        Page("AccountInfoInitPage", typeof(AccountInfoInitController));
+        // each page's fields, toggles and buttons call the handlers its prefab wired them to
+        Page("AccountPhoneLoginPage", p =>
+        {
+            AccountPhoneLoginController page = p.GetComponent<AccountPhoneLoginController>();
+            page.UserNameText.onEndEdit.AddListener(page.OnUserNameEnd);
+            page.UserNameText.onValueChanged.AddListener(page.OnUseNameInputValueChanged);
+            page.PasswordText.onEndEdit.AddListener(page.OnPasswordEnd);
+        }, typeof(AccountPhoneLoginController));
+        Page("AccountPhoneRegisterPage", p =>
+        {
+            AccountRegisterController page = p.GetComponent<AccountRegisterController>();
+            page.PhoneNumberInput.onEndEdit.AddListener(page.OnPhoneNumberEnd);
+            page.PhoneNumberInput.onValueChanged.AddListener(page.OnInputValueChanged);
+            page.CheckCodeInput.onEndEdit.AddListener(page.OnCheckCodeEnd);
+            page.CheckCodeInput.onValueChanged.AddListener(page.OnCheckCodeValueChange);
+            page.CheckCodeBtn.onClick.AddListener(page.OnCheckCodeClicked);
+            page.CommitCodeBtn.onClick.AddListener(page.OnLoginClicked);
+        }, typeof(AccountRegisterController));
+        Page("PhoneRegisterConfirmPage", p =>
+        {
+            AccountRegisterConfirmController page = p.GetComponent<AccountRegisterConfirmController>();
+            page.PasswordInput.onEndEdit.AddListener(page.PasswordInputEnd);
+            page.PasswordConfirmInput.onEndEdit.AddListener(page.PasswordConfirmInputEnd);
+        }, typeof(AccountRegisterConfirmController));
+        Page("AccountInfoInitPage", p =>
+        {
+            AccountInfoInitController page = p.GetComponent<AccountInfoInitController>();
+            page.NameInput.onEndEdit.AddListener(page.NameEditEnd);
+        }, typeof(AccountInfoInitController));
         Page("GameMainPage", p =>
         {
             StartSceneController home = p.GetComponent<StartSceneController>();
             home.mAdvertController = null;   // left empty in the prefab: Start finds it in the parents
+            home.RadarAnimationButton.onClick.AddListener(home.startRadarAnimation);
+            home.morePlaneButton.onClick.AddListener(home.OnMoreButtonClick);
+            home.itemBagPage.onClick.AddListener(home.entryIntoBagePage);
             // the sign-in calendar's day and its gifts: SignPageController tells their parts by their tags
             SignPageController sign = home.spController;
             Transform day = sign.signPreb.transform;
@@ -36,7 +66,9 @@ public static class GameHost
                 Tag(gift, "GetGiftBtn");
                 gift.transform.Find("Gotton");
             }
-            Tag(sign.ensureToSign, "GiftRawImage");   // the confirmation's gift picture
+            Tag(sign.ensureToSign, "GiftRawImage");   // the confirmation's gift picture, then its button
+            sign.sureBtn.transform.SetParent(sign.ensureToSign.transform);
+            sign.sureBtn.GetComponent<Button>().onClick.AddListener(sign.ensureToSignDay);
             // the home page's panels are the sign-in page's own; they start hidden, with the day's signed mark and the popups
             home.signPlane = sign.signPnl;
             home.ensureSignPlane = sign.ensureToSign;
@@ -82,6 +114,8 @@ public static class GameHost
             // a card's parts, told by their tags; the cards' scroll view tells the page where it is
             errorQuestionController page = p.GetComponent<errorQuestionController>();
             page.ScreenRect.GetComponent<ScrollRect>().onValueChanged.AddListener(page.onScroll);
+            page.deleteButton.onClick.AddListener(page.onDelete);
+            page.nextButton.onClick.AddListener(page.onNextQuestion);
             Tag(page.ItemPrefab, "QuestionBackground", "QuestionTextAnswers", "QuestionImageAnswers");
             page.noQuestionAttion.SetActive(false);
         }, typeof(errorQuestionController));
@@ -94,7 +128,10 @@ public static class GameHost
             RankList(rank.RankFriendPage.AddComponent<ListView>(), notice, Host.CreatePrefab("RankFooter", typeof(RankFooterController)));
             GameObject row = RankRow("RankItem");
             rank.RankFriendPage.AddComponent<RankFriendController>().ItemPrefab = row;
-            RankList(rank.RankCountryPage.AddComponent<ListView>(), Host.CreatePrefab("TimeSegment", typeof(TimeSegmentController)), null);
+            TimeSegmentController segment = Host.CreatePrefab("TimeSegment", typeof(TimeSegmentController)).GetComponent<TimeSegmentController>();
+            UnityAction<bool>[] triggers = { segment.onSTrigger, segment.onATrigger, segment.onBTrigger, segment.onCTrigger, segment.onDTrigger };
+            for (int i = 0; i < triggers.Length; i++) Group(segment.SegmentOptions[i]).onValueChanged.AddListener(triggers[i]);
+            RankList(rank.RankCountryPage.AddComponent<ListView>(), segment.gameObject, null);
             RankCountryController country = rank.RankCountryPage.AddComponent<RankCountryController>();
             country.ItemPrefab = row;
             country.NoDataAttention.SetActive(false);
@@ -122,16 +159,28 @@ public static class GameHost
         Page("PersonalCenterEditPage", p =>
         {
             p.transform.Find("ProvinceList").gameObject.AddComponent<ProvinceListCreator>();
-            p.GetComponent<PlayerEditController>().choosePhotoPanel.SetActive(false);
+            PlayerEditController page = p.GetComponent<PlayerEditController>();
+            page.choosePhotoPanel.SetActive(false);
+            page.NameInputField.onEndEdit.AddListener(page.NameEditEnd);
+            Group(page.manTog).onValueChanged.AddListener(page.setPlayerMen);
+            Group(page.womanTog).onValueChanged.AddListener(page.setPlayerWomen);
         }, typeof(PlayerEditController));
         Page("HighLadderMatchPage", typeof(MatchSceneFromChallengeController));
-        Page("HighLadderSelectTopicPage", p => p.GetComponent<SelectThemeBehaviourScript>().FacePanel.AddComponent<FacePannelController>(),
-            typeof(SelectThemeBehaviourScript));
+        Page("HighLadderSelectTopicPage", p =>
+        {
+            SelectThemeBehaviourScript page = p.GetComponent<SelectThemeBehaviourScript>();
+            page.FacePanel.AddComponent<FacePannelController>();
+            Wire(page.TopicButtons, 6, page.TopicClicked);
+        }, typeof(SelectThemeBehaviourScript));
         Page("HighLadderAnswerPage", p =>
         {
             // the question area's script, the two heads with their scores and the ratio bar between them
             ArenaGameController game = p.GetComponent<ArenaGameController>();
-            game.question.AddComponent<ArenaEventController>();
+            ArenaEventController question = game.question.AddComponent<ArenaEventController>();
+            for (int i = 0; i < 4; i++) question.answerBtns[i].transform.SetParent(question.stringQuestionAnswerArea.transform);   // the text answers
+            Wire(Answers(question.stringQuestionAnswerArea), 4, question.onAnswerClicked);
+            Wire(Answers(question.imageQuestionAnswerArea), 4, question.onAnswerClicked);
+            Wire(question.propBtns, question.onPassClick, question.onRemoveTwoWrongAnswersClick, question.onSelectRightAnswerClick);
             game.headAreaObject.AddComponent<UserInfoManager>().scoreRatioObject.AddComponent<ScoreRatioBarChange>();
         }, typeof(ArenaGameController));
         Page("HighLadderResultPage", p =>
@@ -192,7 +241,10 @@ public static class GameHost
             TeamBattleQuestionController battle = p.GetComponent<TeamBattleQuestionController>();
             battle.HeadObject.AddComponent<TeamBattleAnswerHeadController>();
             battle.PreviewObject.AddComponent<TeamBattlePreviewController>();
-            battle.AnswerContentObject.AddComponent<TeamBattleAnswerController>();
+            TeamBattleAnswerController answers = battle.AnswerContentObject.AddComponent<TeamBattleAnswerController>();
+            Wire(Answers(answers.QuestionAreaObject), 4, answers.onAnswerClicked);
+            Wire(Answers(answers.ImageQuestionAreaObject), 4, answers.onAnswerClicked);
+            Wire(answers.PropBtns, answers.onPassClick, answers.onRemoveTwoWrongAnswersClick, answers.onSelectRightAnswerClick);
             battle.AnswerContentObject.SetActive(false);
         }, typeof(TeamBattleQuestionController));
         Page("TeamBattleResultPage", typeof(TeamBattleResultController));
@@ -203,6 +255,7 @@ public static class GameHost
             Tag(invite.ItemPrefab, "TeamBattleChallengeHeadArea", "TeamBattleChallengeInfoArea", "TeamBattleChallengeState");
             Size(invite.FriendListArea, 100, 1500);
             invite.NoFriendArea.SetActive(false);
+            invite.challenge.onClick.AddListener(invite.ChooseChallengers);
         }, typeof(InviteFriendsController));
         Page("TeamBattleRunningPage", p =>
         {
@@ -247,6 +300,15 @@ public static class GameHost
             ContributeEditController page = p.GetComponent<ContributeEditController>();
             page.ImageTypeDialog.SetActive(false);
             page.ImageCloseBtn.SetActive(false);
+            page.QuestionInputField.onValueChanged.AddListener(page.OnQuestionEditValueChange);
+            page.QuestionInputField.onEndEdit.AddListener(page.OnQuestionEditValueEnded);
+            UnityAction<string>[] changed = { page.OnAnswerOneValueChange, page.OnAnswerTwoValueChange, page.OnAnswerThreeValueChange, page.OnAnswerFourValueChange };
+            UnityAction<string>[] ended = { page.OnAnswerOneEditEnded, page.OnAnswerTwoEditEnded, page.OnAnswerThreeEditEnded, page.OnAnswerFourEditEnded };
+            for (int i = 0; i < 4; i++)
+            {
+                page.AnswerOptionsInput[i].onValueChanged.AddListener(changed[i]);
+                page.AnswerOptionsInput[i].onEndEdit.AddListener(ended[i]);
+            }
         }, typeof(ContributeEditController));
         Page("ContributeReviewPage", p => p.GetComponent<ContributeReviewPageController>().refuseReason.gameObject.SetActive(false),
             typeof(ContributeReviewPageController));
@@ -255,11 +317,26 @@ public static class GameHost
         Page("SettingAboutPage", typeof(SettingAboutController));
         Page("SettingFeedbackPage", typeof(SettingFeedBackController));
         Page("MatchGuider", typeof(MatchGuider));
-        Page("SelectGuide", p => p.GetComponent<selectGuide>().FacePanel.AddComponent<FacePannelController>(), typeof(selectGuide));
-        Page("GameGuide", p => p.GetComponent<gameGuider>().scoreRatioObject.AddComponent<ScoreRatioBarChange>(), typeof(gameGuider));
+        Page("SelectGuide", p =>
+        {
+            selectGuide guide = p.GetComponent<selectGuide>();
+            guide.FacePanel.AddComponent<FacePannelController>();
+            Wire(guide.TopicButtons, 6, guide.TopicClicked);
+        }, typeof(selectGuide));
+        Page("GameGuide", p =>
+        {
+            gameGuider guide = p.GetComponent<gameGuider>();
+            guide.scoreRatioObject.AddComponent<ScoreRatioBarChange>();
+            Wire(guide.answerBtns, 4, guide.onAnswerClicked);
+        }, typeof(gameGuider));
         Page("TeamBattleGuide", typeof(teamBattleGuider));
         Page("TeamBattleMatchGuide", typeof(teamMatchGuider));
-        Page("TeamGameGuider", p => p.GetComponent<teamGameGuider>().scoreRatioObject.AddComponent<ScoreRatioBarChange>(), typeof(teamGameGuider));
+        Page("TeamGameGuider", p =>
+        {
+            teamGameGuider guide = p.GetComponent<teamGameGuider>();
+            guide.scoreRatioObject.AddComponent<ScoreRatioBarChange>();
+            Wire(guide.answerBtns, 4, guide.onAnswerClicked);
+        }, typeof(teamGameGuider));
         Page("TeamResultGuider", typeof(teamResultGuider));
         Page("TeamBattleDetailGuider", typeof(teamDetailGuider));
 
@@ -307,6 +384,13 @@ public static class GameHost
         foreach (GameObject panel in new[] { shop.ensureToBuyStrengthPnl, shop.ensureToBuyGoldPnl, shop.ensureToBuyVipPnl,
             shop.ensureToBuyToolPnl, shop.successGoToBag, shop.payRmbPnl, shop.lackOfGoldPnl })
             panel.SetActive(false);
+        // the pay panel's buttons, each paying by the way it stands for (PublicDataType's operators, 4 Alipay)
+        Button[] pay = { shop.Alipay, shop.ChinaMobile, shop.ChinaUnicom, shop.ChinaTelecom };
+        for (int i = 0; i < pay.Length; i++)
+        {
+            pay[i].transform.SetParent(shop.payRmbPnl.transform);
+            UnityEventTools.AddIntPersistentListener(pay[i].onClick, shop.PayForGold, i == 0 ? 4 : i);
+        }
         shop.ItemPrefab = Size(Host.CreatePrefab("ShopItem"), 640, 120);
         shop.goldItemPrefab = Size(Host.CreatePrefab("GoldShopItem"), 640, 120);
         ListView list = Size(p.transform.Find("ShopListView").gameObject, 640, 1000).AddComponent<ListView>();
@@ -324,6 +408,30 @@ public static class GameHost
     {
         foreach (string tag in tags) go.transform.Find(tag).gameObject.tag = tag;
         return go;
+    }
+
+    // buttons wired each to its handler, or the first count of them to one handler with their index
+    static void Wire(Button[] buttons, params UnityAction[] handlers)
+    {
+        for (int i = 0; i < handlers.Length; i++) buttons[i].onClick.AddListener(handlers[i]);
+    }
+
+    static void Wire(Button[] buttons, int count, UnityAction<int> handler)
+    {
+        for (int i = 0; i < count; i++) UnityEventTools.AddIntPersistentListener(buttons[i].onClick, handler, i);
+    }
+
+    // a toggle of the group on its (placeholder) parent, one of which is on
+    static Toggle Group(Toggle toggle)
+    {
+        toggle.group = toggle.transform.parent.GetComponent<ToggleGroup>();
+        return toggle;
+    }
+
+    // an answer area's four answer buttons
+    static Button[] Answers(GameObject area)
+    {
+        return Enumerable.Range(0, 4).Select(i => area.transform.Find("answerBtns" + i).GetComponent<Button>()).ToArray();
     }
 
     static GameObject Size(GameObject go, float width, float height)
@@ -357,7 +465,8 @@ public static class GameHost
 
     // a line of the player's input: "back" (the back key, down during the next frame), "sure" or "cancel" (the
     // showing dialog's buttons), "tap <name> [n]" (the n-th showing button, toggle or list row of that name), "type <field>
-    // <text>" (the showing input field of that name), "<Handler> [argument]" (the top page's button or field wired to that handler)
+    // <text>" (the showing input field of that name), "<Handler> [argument]" (the top page's button or field wired to that handler,
+    // refused when the page shows parts wired to it and none of them is interactable and enabled)
     public static void Play(string line)
     {
         string[] words = line.Split(new[] { ' ' }, 2);
@@ -376,6 +485,8 @@ public static class GameHost
             // the script with the handler: the page's, else one on a part of the page (a tab, a list header) or on the
             // share dialog over it; the argument as the handler takes it (a toggle's bool, a field's text...)
             BaseLevelBehaviour page = Top().BaseBehaviour;
+            List<Selectable> wired = Host.Showing<Selectable>(page.gameObject).FindAll(s => Wired(s, words[0]));
+            if (wired.Count > 0 && !wired.Exists(s => s.enabled && s.interactable)) throw new InvalidOperationException("not interactable: " + line);
             GameObject share = GameObject.Find("ShareDialog(Clone)");
             List<MonoBehaviour> scripts = new List<MonoBehaviour>(page.GetComponentsInChildren<MonoBehaviour>());
             if (share != null) scripts.AddRange(share.GetComponentsInChildren<MonoBehaviour>());
@@ -441,6 +552,15 @@ public static class GameHost
         int i = 0;
         while (t.parent.GetChild(i) != t) i++;
         return i;
+    }
+
+    // the part's events (a button's click, a toggle's change, a field's end-edit and change) call the handler
+    static bool Wired(Selectable part, string handler)
+    {
+        UnityEventBase[] events = part is Button ? new UnityEventBase[] { ((Button)part).onClick }
+            : part is Toggle ? new UnityEventBase[] { ((Toggle)part).onValueChanged }
+            : part is InputField ? new UnityEventBase[] { ((InputField)part).onEndEdit, ((InputField)part).onValueChanged } : new UnityEventBase[0];
+        return events.Any(e => Enumerable.Range(0, e.GetPersistentEventCount()).Any(i => e.GetPersistentMethodName(i) == handler));
     }
 
     static MethodInfo[] Handlers(MonoBehaviour script, string name)

@@ -488,8 +488,16 @@ namespace UnityEngine
                 // a prefab asset's wiring (a call to a script inside the copied prefab) calls the copy, as Unity's persistent calls do
                 UnityEventBase e = (UnityEventBase)Activator.CreateInstance(v.GetType(), true);
                 foreach (Delegate d in ((UnityEventBase)v).calls)
-                    if (d.Target is Component && ((Component)d.Target).go.asset && map.TryGetValue(d.Target, out mapped))
-                        e.calls.Add(Delegate.CreateDelegate(d.GetType(), mapped, d.Method));
+                {
+                    IntCall c = d.Target as IntCall;
+                    Delegate call = c == null ? d : c.call;
+                    if (call.Target is Component && ((Component)call.Target).go.asset && map.TryGetValue(call.Target, out mapped))
+                    {
+                        call = Delegate.CreateDelegate(call.GetType(), mapped, call.Method);
+                        e.calls.Add(c == null ? call : (UnityAction)new IntCall((UnityAction<int>)call, c.argument).Invoke);
+                    }
+                }
+                e.persistent = e.calls.Count;
                 return e;
             }
             Array a = v as Array;

@@ -1,5 +1,6 @@
 // Stands in for Unity's UI (UnityEngine.UI, UnityEngine.Events, UnityEngine.EventSystems): the controls keep
 // their state and their UnityEvents; the host taps a control through OnPointerClick, as the event system would.
+// The editor's wiring of a prefab's events (UnityEditor.Events) is there for the host, which makes the prefabs.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -14,8 +15,28 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> calls = new List<Delegate>();
+        internal int persistent;   // the first calls, copied with the prefab's wiring at Instantiate
 
         public void RemoveAllListeners() { calls.Clear(); }
+
+        public int GetPersistentEventCount() { return persistent; }
+
+        public string GetPersistentMethodName(int index)
+        {
+            Delegate d = calls[index];
+            return (d.Target is IntCall ? ((IntCall)d.Target).call : d).Method.Name;
+        }
+    }
+
+    // a call with the int argument that the wiring gave it
+    internal sealed class IntCall
+    {
+        internal readonly UnityAction<int> call;
+        internal readonly int argument;
+
+        internal IntCall(UnityAction<int> call, int argument) { this.call = call; this.argument = argument; }
+
+        internal void Invoke() { call(argument); }
     }
 
     [Serializable]
@@ -32,6 +53,17 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
         public void Invoke(T0 arg0) { foreach (Delegate d in calls.ToArray()) ((UnityAction<T0>)d)(arg0); }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    public static class UnityEventTools
+    {
+        public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument)
+        {
+            unityEvent.calls.Add((UnityAction)new IntCall(call, argument).Invoke);
+        }
     }
 }
 
@@ -151,15 +183,35 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
+        public ToggleGroup group { get; set; }
+
         public bool isOn
         {
             get { return on; }
-            set { if (on == value) return; on = value; onValueChanged.Invoke(on); }
+            set
+            {
+                if (on == value) return;
+                on = value;
+                if (on && group != null) group.SwitchOffOthers(this);
+                onValueChanged.Invoke(on);
+            }
         }
 
+        // a tap switches it, unless it is its group's one toggle on
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && interactable) Engine.Guard(() => isOn = !isOn);
+            if (IsActive() && interactable && !(on && group != null)) Engine.Guard(() => isOn = !isOn);
+        }
+    }
+
+    // the toggles under it that name it as their group: one of them is on at a time
+    public class ToggleGroup : UIBehaviour
+    {
+        internal void SwitchOffOthers(Toggle on)
+        {
+            List<Component> toggles = new List<Component>();
+            Engine.CollectIn(go, typeof(Toggle), true, false, toggles);
+            foreach (Toggle t in toggles) if (t != on && t.group == this) t.isOn = false;
         }
     }
 

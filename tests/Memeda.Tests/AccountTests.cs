@@ -162,30 +162,39 @@ public class AccountTests : GameFixture
         return Top<AccountRegisterController>();
     }
 
-    // job 7: a bad number is refused; the code is sent with the countdown on the button; a wrong then the right code
+    // job 7, typed and tapped: a bad number is refused; the code is sent with the countdown on the button (a second tap
+    // does nothing); the commit button waits for six digits; a wrong then the right code
     [Fact]
     public void RegistrationSendsTheCodeAndChecksIt()
     {
         AccountRegisterController page = OpenRegister();
-        GameHost.Play("OnPhoneNumberEnd 1380013800");
-        GameHost.Play("OnCheckCodeClicked");
+        GameHost.Play("type PhoneNumberInput 1380013800");
+        GameHost.Play("tap CheckCodeBtn");
         Assert.Equal("手机号输入错误，请重新输入", GameHost.DialogText());
         GameHost.Play("sure");
+        Assert.Equal("", page.PhoneNumberInput.text);
 
-        GameHost.Play("OnPhoneNumberEnd 13800138000");
-        GameHost.Play("OnCheckCodeClicked");
+        GameHost.Play("type PhoneNumberInput 13800138000 ");   // the trailing space is trimmed
+        Assert.Equal("13800138000", page.PhoneNumberInput.text);
+        GameHost.Play("tap CheckCodeBtn");
         RunUntil(() => false, 2);
+        GameHost.Play("tap CheckCodeBtn");
+        Host.Frame(0.05f);
         Assert.False(page.CheckCodeBtn.enabled);
         Assert.Equal("58", page.CheckCodeTimerSeconds.text);
         Assert.True(Server.State.SmsCodes.ContainsKey("13800138000"));
 
-        GameHost.Play("OnCheckCodeEnd 000000");
-        GameHost.Play("OnLoginClicked");
+        GameHost.Play("type CheckCodeInput 00000");
+        GameHost.Play("tap CommitCodeBtn");
+        Assert.Throws<System.InvalidOperationException>(() => GameHost.Play("OnLoginClicked"));
+        GameHost.Play("type CheckCodeInput 000000");
+        GameHost.Play("tap CommitCodeBtn");
         Assert.True(RunUntil(() => GameHost.DialogText() != null, 1));
         Assert.Equal("验证码输入错误\n请重新输入", GameHost.DialogText());
         GameHost.Play("sure");
-        GameHost.Play("OnCheckCodeEnd " + Server.State.SmsCodes["13800138000"]);
-        GameHost.Play("OnLoginClicked");
+        Assert.False(page.CommitCodeBtn.interactable);
+        GameHost.Play("type CheckCodeInput " + Server.State.SmsCodes["13800138000"]);
+        GameHost.Play("tap CommitCodeBtn");
         Assert.True(RunUntil(() => TopPage == "PhoneRegisterConfirmPage", 1));
     }
 
@@ -195,7 +204,7 @@ public class AccountTests : GameFixture
         GameHost.Play("OnPhoneNumberEnd " + phone);
         GameHost.Play("OnCheckCodeClicked");
         Host.Frame(0.05f);
-        GameHost.Play("OnCheckCodeEnd " + Server.State.SmsCodes[phone]);
+        GameHost.Play("type CheckCodeInput " + Server.State.SmsCodes[phone]);
         GameHost.Play("OnLoginClicked");
         Assert.True(RunUntil(() => TopPage == "PhoneRegisterConfirmPage", 1));
         Host.Frame(0.05f);

@@ -16,12 +16,8 @@ public class ContributeTests : GameFixture
         return Top<StartSceneController>();
     }
 
-    // the player types into the field wired to the handler
-    static void Type(InputField field, string handler, string text)
-    {
-        field.text = text;
-        GameHost.Play(handler + " " + text);
-    }
+    // the player types into the field
+    static void Type(InputField field, string text) { GameHost.Play("type " + field.name + " " + text); }
 
     ContributeEditController EditPage()
     {
@@ -110,10 +106,9 @@ public class ContributeTests : GameFixture
         GameHost.Play("OnAddImageClicked");
         GameHost.Play("ChoosePictureFromAlbum");
         Assert.True(RunUntil(() => edit.ImageCloseBtn.activeSelf, 1));
-        Type(edit.QuestionInputField, "OnQuestionEditValueChange", "图中是什么动物？");
-        string[] handlers = { "OnAnswerOneValueChange", "OnAnswerTwoValueChange", "OnAnswerThreeValueChange", "OnAnswerFourValueChange" };
+        Type(edit.QuestionInputField, "图中是什么动物？");
         string[] options = { "猫", "狗", "兔", "鼠" };
-        for (int i = 0; i < 4; i++) Type(edit.AnswerOptionsInput[i], handlers[i], options[i]);
+        for (int i = 0; i < 4; i++) Type(edit.AnswerOptionsInput[i], options[i]);
 
         GameHost.Play("OnCommitClicked");
         Assert.True(RunUntil(() => GameHost.DialogText() == "提交成功，等待审核", 2));
@@ -244,14 +239,14 @@ public class ContributeTests : GameFixture
         GameHost.Play("OnCommitClicked");
         Assert.Equal("请填写题干", GameHost.DialogText());
         GameHost.Play("sure");
-        Type(edit.QuestionInputField, "OnQuestionEditValueChange", "辛亥革命发生在哪一年？");
-        Type(edit.AnswerOptionsInput[0], "OnAnswerOneValueChange", "1911年");
-        Type(edit.AnswerOptionsInput[1], "OnAnswerTwoValueChange", "1840年");
-        Type(edit.AnswerOptionsInput[2], "OnAnswerThreeValueChange", "1919年");
+        Type(edit.QuestionInputField, "辛亥革命发生在哪一年？");
+        Type(edit.AnswerOptionsInput[0], "1911年");
+        Type(edit.AnswerOptionsInput[1], "1840年");
+        Type(edit.AnswerOptionsInput[2], "1919年");
         GameHost.Play("OnCommitClicked");
         Assert.Equal("每一个选项都要填写\n请补充完整", GameHost.DialogText());
         GameHost.Play("sure");
-        Type(edit.AnswerOptionsInput[3], "OnAnswerFourValueChange", "   ");
+        Type(edit.AnswerOptionsInput[3], "   ");
         GameHost.Play("OnCommitClicked");
         Assert.Equal("每一个选项都要填写\n请补充完整", GameHost.DialogText());
         GameHost.Play("sure");
@@ -270,14 +265,14 @@ public class ContributeTests : GameFixture
         Home();
         ContributeEditController edit = EditPage();
         string question = new string('问', 50);
-        Type(edit.QuestionInputField, "OnQuestionEditValueChange", question);
+        Type(edit.QuestionInputField, question);
         Assert.Null(GameHost.DialogText());
-        Type(edit.QuestionInputField, "OnQuestionEditValueChange", question + "问");
+        Type(edit.QuestionInputField, question + "问");
         Assert.Equal("字数过多", GameHost.DialogText());
         Assert.Equal(question, edit.QuestionInputField.text);
         GameHost.Play("sure");
-        Type(edit.AnswerOptionsInput[0], "OnAnswerOneValueChange", new string('答', 12));
-        Type(edit.AnswerOptionsInput[0], "OnAnswerOneValueChange", new string('答', 13));
+        Type(edit.AnswerOptionsInput[0], new string('答', 12));
+        Type(edit.AnswerOptionsInput[0], new string('答', 13));
         Assert.Equal("选项不能多于12个字", GameHost.DialogText());
         Assert.Equal(new string('答', 12), edit.AnswerOptionsInput[0].text);
         GameHost.Play("sure");
@@ -286,12 +281,12 @@ public class ContributeTests : GameFixture
         Assert.Equal("字数过多", GameHost.DialogText());
         Assert.Equal("", edit.QuestionInputField.text);
         GameHost.Play("sure");
-        Type(edit.QuestionInputField, "OnQuestionEditValueChange", new string('问', 19));
+        Type(edit.QuestionInputField, new string('问', 19));
         Assert.Null(GameHost.DialogText());
-        Type(edit.QuestionInputField, "OnQuestionEditValueChange", new string('问', 20));
+        Type(edit.QuestionInputField, new string('问', 20));
         Assert.Equal("字数过多", GameHost.DialogText());
         GameHost.Play("sure");
-        Type(edit.AnswerOptionsInput[1], "OnAnswerTwoValueChange", new string('答', 8));
+        Type(edit.AnswerOptionsInput[1], new string('答', 8));
         Assert.Equal("选项不能多于7个字", GameHost.DialogText());
     }
 }

@@ -92,7 +92,7 @@ public class FriendTests : GameFixture
         GameHost.Play("OnCheckCodeClicked");
         string code = null;
         Assert.True(RunUntil(() => { lock (Server.State) return Server.State.SmsCodes.TryGetValue("13900000009", out code); }, 5));
-        GameHost.Play("OnCheckCodeEnd " + code);
+        GameHost.Play("type CheckCodeInput " + code);
         GameHost.Play("OnLoginClicked");
         Assert.True(RunUntil(() => TopPage == "PhoneRegisterConfirmPage", 5));
         Host.Frame(0.05f);
@@ -240,8 +240,8 @@ public class FriendTests : GameFixture
         GameHost.Play("sure");
         Assert.Equal("新玩家", me.Name);
 
-        GameHost.Play("NameEditEnd 小白");
-        GameHost.Play("setPlayerWomen true");
+        GameHost.Play("type NameInputField 小白");
+        GameHost.Play("tap womanTog");
         GameHost.Play("tap provinceItemPrefab 2");   // 上海市
         GameHost.Play("ChoosePictureFromAlbum");
         RunUntil(() => false, 0.5f);

@@ -252,7 +252,7 @@ public class HomeTests : GameFixture
         GameHost.Play("tap SignBtn 8");
         Assert.True(sign.ensureToSign.activeSelf);
         Assert.Equal("签到", sign.signOrResign.text);
-        sign.ensureToSignDay();
+        GameHost.Play("tap sureBtn");
         Assert.True(RunUntil(() => day.gottonImage.activeSelf, 1));
         Assert.False(day.btn.interactable);
         Assert.False(home.ani_SignButton.enabled);
@@ -264,7 +264,7 @@ public class HomeTests : GameFixture
         GameHost.Play("tap SignBtn 7");
         Assert.Equal("补签", sign.signOrResign.text);
         Assert.True(sign.sureBtn.GetComponent<Button>().interactable);
-        sign.ensureToSignDay();
+        GameHost.Play("tap sureBtn");
         Assert.True(RunUntil(() => yesterday.gottonImage.activeSelf, 1));
         Assert.Equal("2", sign.ResignCount.text);
         Assert.Equal(2, FromServer(me => me.Retroactive));

@@ -56,7 +56,7 @@ public class LadderTests : GameFixture
     {
         ArenaEventController question = Question();
         QuestionInfo shown = Shown(question);
-        question.onAnswerClicked((shown.rightAnswerIndex + (right ? 0 : 1)) % 4);
+        GameHost.Play("tap answerBtns" + (shown.rightAnswerIndex + (right ? 0 : 1)) % 4);
         return shown;
     }
 
@@ -281,8 +281,8 @@ public class LadderTests : GameFixture
     }
 
     // job 23: pass, remove two wrong answers and select the right one use a free card while one is left, else cost
-    // their gold (20, 50, 100, doubled per use in the round, on their buttons too), and do nothing when the gold is
-    // short; the prices start over in the next round
+    // their gold (20, 50, 100, doubled per use in the round, on their buttons too); removing two leaves no other prop
+    // for the question; with the gold short the button cannot be tapped; the prices start over in the next round
     [Fact]
     public void PropsUseAFreeCardElseGoldAndRefuseWhenTheGoldIsShort()
     {
@@ -291,26 +291,26 @@ public class LadderTests : GameFixture
         ArenaEventController question = Question();
         Assert.Equal(new[] { "20", "50", "100" }, Prices(question));
         string first = question.question.text;
-        question.onPassClick();
+        GameHost.Play("tap propBtns0");
         Assert.True(RunUntil(() => me.Items[22] == 0 && question.question.text != first, 2));
 
         question = Question();
         Assert.Equal(new[] { "40", "100", "200" }, Prices(question));
-        question.onRemoveTwoWrongAnswersClick();
+        GameHost.Play("tap propBtns1");
         Assert.Equal(2, question.answerBtns.Take(4).Count(b => b.gameObject.activeSelf));
         Assert.True(question.answerBtns[Shown(question).rightAnswerIndex].gameObject.activeSelf);
-        question.onSelectRightAnswerClick();
-        Assert.True(RunUntil(() => me.Money == 0, 2));
-        Assert.Equal(0, Variables.UserInfo.money);
+        Assert.Throws<InvalidOperationException>(() => GameHost.Play("onSelectRightAnswerClick"));
+        Answer(true);
 
         question = Question();
-        string last = question.question.text;
-        question.onPassClick();
-        RunUntil(() => false, 1);
-        Assert.Equal(last, question.question.text);
+        Assert.Equal(new[] { "80", "200", "400" }, Prices(question));
+        GameHost.Play("tap propBtns2");
+        Assert.True(RunUntil(() => me.Money == 0, 2));
+        Assert.Equal(0, Variables.UserInfo.money);
         Assert.Equal(3, Variables.usePropCount);
         Assert.True(RunUntil(() => TopPage == "HighLadderSelectTopicPage", 40));
         Assert.Equal(new[] { "20", "50", "100" }, Prices(Question()));
+        Assert.Throws<InvalidOperationException>(() => GameHost.Play("onPassClick"));
     }
 
     // job 24: a won match against a robot: the result, reported to the server (ladder/updateData, ladder/updateRobot,

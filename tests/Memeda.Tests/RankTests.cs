@@ -57,11 +57,11 @@ public class RankTests : GameFixture
         GameHost.Play("onCountryTabChoose True");
         Assert.True(RunUntil(() => Rows(rank.RankCountryPage).Length == 3, 1));
         Assert.Equal(new[] { "1 糖糖", "2 小鱼儿", "<color=#fca22a>3</color> " + Me }, Rows(rank.RankCountryPage));
-        GameHost.Play("onSTrigger True");
+        GameHost.Play("tap SegmentOptions0");
         Assert.True(RunUntil(() => Rows(rank.RankCountryPage).SequenceEqual(new[] { "1 知识帝" }), 1));
         GameHost.Play("onTimeBtnClick");
         Host.Frame(0.05f);
-        GameHost.Play("onDTrigger True");
+        GameHost.Play("tap SegmentOptions4");
         Assert.Equal("2 小鱼儿", Rows(rank.RankCountryPage)[1]);   // kept: shown at once
         GameHost.Play("OnBtnShareClicked");
         GameHost.Play("shareByQQ");

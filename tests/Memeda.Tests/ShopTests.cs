@@ -31,7 +31,7 @@ public class ShopTests : GameFixture
     {
         GameHost.Play("onBuyGoldClick");
         Assert.True(Top<ShopController>().payRmbPnl.activeSelf);
-        GameHost.Play("PayForGold 2");
+        GameHost.Play("tap ChinaUnicom");
         Assert.True(RunUntil(() => AndroidDevice.PendingOrder != null, 2));
         RunUntil(() => false, 0.5f);
     }

@@ -71,7 +71,7 @@ public class TeamTests : GameFixture
     void Answer(TeamBattleAnswerController answers, bool right)
     {
         int index = Server.State.Questions.First(q => q.Title == answers.QuextionText.text).Answer;
-        answers.onAnswerClicked(right ? index : (index + 1) % 4);
+        GameHost.Play("tap answerBtns" + (right ? index : (index + 1) % 4));
         RunUntil(() => false, 0.7f);
     }
 
@@ -140,10 +140,11 @@ public class TeamTests : GameFixture
         List<Transform> rows = Rows(invite.FriendListArea);
         Assert.Equal(friends.Select(f => f.Name), rows.Select(r => Text(r, "TeamBattleChallengeInfoArea/InviteFriendName")));
         Assert.False(invite.challenge.interactable);
+        Assert.Throws<InvalidOperationException>(() => GameHost.Play("ChooseChallengers"));   // no friend ticked
 
         rows.ForEach(Tap);
         Assert.True(invite.challenge.interactable);
-        GameHost.Play("ChooseChallengers");
+        GameHost.Play("tap challenge");
         Assert.Equal("TeamBattleMatchPage", TopPage);
         Assert.Equal(friends.Select(f => f.Id), (long[])GameHost.Top().GetParams("friendId_list"));
         Open("TeamBattleAnswerPage");
@@ -431,10 +432,10 @@ public class TeamTests : GameFixture
         Host.Frame(0.05f);
         Assert.Equal(new[] { "50", "100", "500" }, answers.propTexts.Take(3).Select(t => t.text));
 
-        answers.onPassClick();
+        GameHost.Play("tap PropBtns0");
         Assert.True(RunUntil(() => Me.Money == 450, 1));
         Assert.True(RunUntil(() => answers.propTexts[1].text == "200", 1));
-        answers.onRemoveTwoWrongAnswersClick();
+        GameHost.Play("tap PropBtns1");
         Assert.True(RunUntil(() => Me.Money == 250, 1));
         Assert.Equal(2, answers.QuestionAreaObject.GetComponentsInChildren<Button>().Take(4).Count(b => !b.gameObject.activeSelf));
 
