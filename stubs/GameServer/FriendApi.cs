@@ -1,6 +1,6 @@
 // Server stand-in, friends and players: friend list, add and delete, search, friends from a platform
 // or the address book (contacts as [{"name","phone"}]), challenge pushes (kept in State.Pushes, handed to the push
-// service's stand-in per receiver), a player's record.
+// service's stand-in per receiver; a team invitation's receivers join its battle), a player's record.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -23,7 +23,16 @@ public partial class MemedaServer
         Route("user/addresslist", r => { r.Me.AddressBook = r.Array("address"); return Ok(new { inviteList = Invites(r.Me, 3) }); });
         Route("user/searchInPlatform", r => Ok(new { inviteList = Invites(r.Me, r.Int("user_type")).Where(i => ((string)i["user_name"]).Contains(r.Str("keyword"))) }));
         Route("push/usePush", r => { State.Pushes.Add(r.P); return Ok(); }, true);
-        Route("push/batchUsesPush", r => { State.Pushes.Add(r.P); return Ok(); }, true);
+        Route("push/batchUsesPush", r =>
+        {
+            State.Pushes.Add(r.P);
+            // a team friend challenge's invitation ("1|name|challengerId|roomId"): its receivers are members of the battle
+            string[] f = ((string)r.P["params"]["params"]).Split('|');
+            TeamBattle b;
+            if (f[0] == "1" && State.TeamBattles.TryGetValue(long.Parse(f[3]), out b))
+                b.Members.AddRange(r.P["bachUsersId"].Values<long>().Except(b.Members).ToList());
+            return Ok();
+        }, true);
         Route("user/userrecord", UserRecord);
     }
 

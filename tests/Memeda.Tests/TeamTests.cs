@@ -127,9 +127,9 @@ public class TeamTests : GameFixture
         Assert.Equal(0, GameHost.Top().GetParams("type"));
     }
 
-    // job 27, and job 28's friend challenge
+    // job 27, and job 28's friend challenge: the invited friends are members of its battle, which runs until they play
     [Fact]
-    public void InvitedFriendsGetTheChallengeRoomsInvitation()
+    public void InvitedFriendsGetTheChallengeRoomsInvitationAndJoinItsBattle()
     {
         NewPlayerAtHome();
         List<Player> friends = Friends(2);
@@ -153,6 +153,26 @@ public class TeamTests : GameFixture
         Newtonsoft.Json.Linq.JObject push = Server.State.Pushes.Single();
         Assert.Equal(friends.Select(f => f.Id), push["bachUsersId"].Select(id => (long)id));
         Assert.Equal("1|新玩家|" + Me.Id + "|" + room.ExamId, (string)push["params"]["params"]);
+
+        // the challenger leaves early: the battle runs on, the invited friends in it without a score
+        GameHost.Play("back");
+        Host.Frame(0.05f);
+        GameHost.Play("sure");
+        Assert.True(RunUntil(() => room.Scores.ContainsKey(Me.Id), 2));
+        GameHost.Play("back");
+        Open("GameMainPage");
+        GameHost.Play("ShowTeamBattleRunning");
+        Open("TeamBattleRunningPage");
+        BattleUnderwayController running = Top<BattleUnderwayController>();
+        Assert.True(RunUntil(() => Rows(running.BattleListObject).Count == 1, 5));
+        List<Transform> battles = Rows(running.BattleListObject);
+        Assert.Equal(new[] { "挑战好友", "剩余时间：10分钟" }, new[] { Text(battles[0], "TeamBattleUnderwayName"), Text(battles[0], "TeamBattleUnderwayRestTime") });
+        Tap(battles[0]);
+        Open("TeamBattleDetailPage");
+        BattleDetailPageController detail = Top<BattleDetailPageController>();
+        Assert.True(RunUntil(() => Rows(detail.ListviewAreaObject).Count == 3, 5));
+        Assert.Equal(friends.Select(f => f.Name + " 0"), Rows(detail.ListviewAreaObject).Skip(1).Select(r => Text(r, "TeamBattleDetailName") + " " + Text(r, "TeamBattleDetailScore")));
+        Assert.Equal("正在进行", detail.DetailPageTitle.text);
     }
 
     // job 28 (and issue 7: two devices paired on 6001, the first through the pages' own handlers)
