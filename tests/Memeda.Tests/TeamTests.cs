@@ -85,6 +85,16 @@ public class TeamTests : GameFixture
     // the player taps the row: the n-th showing row of its list
     static void Tap(Transform row) { GameHost.Play("tap ItemPrefab " + (row.parent.Cast<Transform>().Where(r => r.name == row.name).ToList().IndexOf(row) + 1)); }
 
+    // from home, the running battles page's rows once it lists this many
+    static List<Transform> RunningBattles(int count)
+    {
+        GameHost.Play("ShowTeamBattleRunning");
+        Open("TeamBattleRunningPage");
+        BattleUnderwayController running = Top<BattleUnderwayController>();
+        Assert.True(RunUntil(() => Rows(running.BattleListObject).Count == count, 5));
+        return Rows(running.BattleListObject);
+    }
+
     List<Player> Friends(int count)
     {
         List<Player> friends = Enumerable.Range(0, count).Select(i => Server.State.NewUser(1)).ToList();
@@ -161,11 +171,7 @@ public class TeamTests : GameFixture
         Assert.True(RunUntil(() => room.Scores.ContainsKey(Me.Id), 2));
         GameHost.Play("back");
         Open("GameMainPage");
-        GameHost.Play("ShowTeamBattleRunning");
-        Open("TeamBattleRunningPage");
-        BattleUnderwayController running = Top<BattleUnderwayController>();
-        Assert.True(RunUntil(() => Rows(running.BattleListObject).Count == 1, 5));
-        List<Transform> battles = Rows(running.BattleListObject);
+        List<Transform> battles = RunningBattles(1);
         Assert.Equal(new[] { "挑战好友", "剩余时间：10分钟" }, new[] { Text(battles[0], "TeamBattleUnderwayName"), Text(battles[0], "TeamBattleUnderwayRestTime") });
         Tap(battles[0]);
         Open("TeamBattleDetailPage");
@@ -257,11 +263,7 @@ public class TeamTests : GameFixture
         TeamBattle waiting = Exam(3, null);
         waiting.CreateTime -= 11 * 60 * 1000;
         TeamBattle fresh = Exam(1, null, 300);
-        GameHost.Play("ShowTeamBattleRunning");
-        Open("TeamBattleRunningPage");
-        BattleUnderwayController running = Top<BattleUnderwayController>();
-        Assert.True(RunUntil(() => Rows(running.BattleListObject).Count == 2, 5));
-        List<Transform> rows = Rows(running.BattleListObject);
+        List<Transform> rows = RunningBattles(2);
 
         Assert.Equal(new[] { "学神场", "剩余时间：10分钟", "开始时间:" + Methods.FormatTimeByMillisecond(fresh.CreateTime) },
             new[] { "TeamBattleUnderwayName", "TeamBattleUnderwayRestTime", "TeamBattleUnderwayCreateTime" }.Select(p => Text(rows[0], p)));
@@ -341,11 +343,7 @@ public class TeamTests : GameFixture
         NewPlayerAtHome();
         TeamBattle exam = Exam(0, null, 300);
         exam.CreateTime -= (10 * 60 - 3) * 1000;
-        GameHost.Play("ShowTeamBattleRunning");
-        Open("TeamBattleRunningPage");
-        BattleUnderwayController running = Top<BattleUnderwayController>();
-        Assert.True(RunUntil(() => Rows(running.BattleListObject).Count == 1, 5));
-        Tap(Rows(running.BattleListObject)[0]);
+        Tap(RunningBattles(1)[0]);
         Open("TeamBattleDetailPage");
         BattleDetailPageController detail = Top<BattleDetailPageController>();
         Assert.True(RunUntil(() => detail.RestTimeText.gameObject.activeSelf, 1));
