@@ -1,4 +1,9 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -268,6 +273,65 @@ public class AccountTests : GameFixture
         GameHost.Play("OnLoginClicked");
         Assert.True(RunUntil(() => GameHost.DialogText() != null, 1));
         Assert.Equal("手机号已经注册，请重新选择", GameHost.DialogText());
+    }
+
+    // the requests (method, address, body) that play sends, to an API host of its own that answers errorCode 1
+    List<string[]> Requests(System.Action play)
+    {
+        List<string[]> seen = new List<string[]>();
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+        free.Stop();
+        HttpListener host = new HttpListener();
+        host.Prefixes.Add(url);
+        host.Start();
+        new System.Threading.Thread(() => {
+            try
+            {
+                while (true)
+                {
+                    HttpListenerContext ctx = host.GetContext();
+                    string body = WebUtility.UrlDecode(new StreamReader(ctx.Request.InputStream).ReadToEnd());
+                    lock (seen) seen.Add(new[] { ctx.Request.HttpMethod, WebUtility.UrlDecode(ctx.Request.RawUrl), body });
+                    byte[] reply = Encoding.UTF8.GetBytes("{\"errorCode\":1,\"errorMsg\":\"\"}");
+                    ctx.Response.OutputStream.Write(reply, 0, reply.Length);
+                    ctx.Response.Close();
+                }
+            }
+            catch (System.Exception) { }
+        }) { IsBackground = true }.Start();
+        System.Environment.SetEnvironmentVariable("MEMEDA_API_HOST", url);
+        play();
+        RunUntil(() => { lock (seen) return seen.Count > 0; }, 2);
+        System.Environment.SetEnvironmentVariable("MEMEDA_API_HOST", Server.BaseUrl);
+        host.Close();
+        return seen;
+    }
+
+    // jobs 5 and 8: the phone login and the registration send the password in the request's body, not in its address
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ThePasswordGoesInTheRequestsBodyNotItsAddress(bool register)
+    {
+        if (register)
+        {
+            OpenRegister();
+            PassSmsStep("13800138000");
+            GameHost.Play("PasswordInputEnd secret1");
+            GameHost.Play("PasswordConfirmInputEnd secret1");
+        }
+        else
+        {
+            OpenPhoneLogin();
+            GameHost.Play("OnUserNameEnd 13800138000");
+            GameHost.Play("OnPasswordEnd secret1");
+        }
+        string[] sent = Requests(() => GameHost.Play("OnLoginClicked")).Single();
+        Assert.Equal("POST", sent[0]);
+        Assert.DoesNotContain("secret1", sent[1]);
+        Assert.Contains("\"password\":\"secret1\"", sent[2]);
     }
 
     // job 9: the checks in the code's order, the head picture picked and uploaded, a sensitive name refused, then saved

@@ -351,7 +351,7 @@ public class ServiceProvider
         string actionUrl = "memeda2-api/user/userLogin";
         Dictionary<string, string> requestParameters = new Dictionary<string, string>();
         requestParameters.Add("para", parameters.toJson());
-        return HttpManager.Get(actionUrl, requestParameters, response);
+        return HttpManager.POST(actionUrl, requestParameters, response);
     }
 
     public static IEnumerator Register(string phoneNumber, string password, OnReceiveJson response)
@@ -364,7 +364,7 @@ public class ServiceProvider
         string actionUrl = "memeda2-api/user/registPhoneUser";
         Dictionary<string, string> requestParameters = new Dictionary<string, string>();
         requestParameters.Add("para", parameters.toJson());
-        return HttpManager.Get(actionUrl, requestParameters, response);
+        return HttpManager.POST(actionUrl, requestParameters, response);
     }
 
     public static IEnumerator ForgetPassword(string phoneNum, OnReceiveJson response)
@@ -729,7 +729,7 @@ public class ServiceProvider
         string actionUrl = "memeda2-api/user/bindUser";
         Dictionary<string, string> requestParameters = new Dictionary<string, string>();
         requestParameters.Add("para", parameters.toJson());
-        return HttpManager.Get(actionUrl, requestParameters, response);
+        return HttpManager.POST(actionUrl, requestParameters, response);
     }
 
     public static IEnumerator BindThirdPartAccount(long platformId, int userType, string userName, string headUrl, OnReceiveJson response)
