@@ -55,7 +55,6 @@ public class ShareController
 		checkSetup ();
 		AuthResultEvent authResultEvent = new AuthResultEvent (AuthResultHandler);
 		ShareSDK.authorize (PlatformType.Mondial, authResultEvent);
-		LightDataRefrence.SaveLoginType(3);
 	}
 	
 	public static void onClickBindFenteVan (AccountAuthHander handler)
@@ -299,6 +298,7 @@ public class ShareController
 	{
 		if (state == ResponseState.Success) {
 			Debug.Log ("success !");
+			LightDataRefrence.SaveLoginType(3);
 		} else if (state == ResponseState.Fail) {
 			Debug.Log ("fail! error code = " + error ["error_code"] + 
 				     "; error msg = " + error ["error_msg"]);

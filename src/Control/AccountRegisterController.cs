@@ -77,7 +77,8 @@ public class AccountRegisterController : BaseLevelBehaviour {
         CheckCodeImage.sprite = TimerBg;
         CheckCodeTimerSeconds.gameObject.SetActive(true);
         InvokeRepeating("UpdateRestTime", 0, 1);
-		StartCoroutine(TenMinuteOutOfTime());
+		StopCoroutine("TenMinuteOutOfTime");
+		StartCoroutine("TenMinuteOutOfTime");
 		StartCoroutine(ServiceProvider.GetCheckCode(PhoneNumber, onResponse));
     }//end void
 

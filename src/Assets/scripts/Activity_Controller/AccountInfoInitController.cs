@@ -117,6 +117,8 @@ public class AccountInfoInitController : BaseLevelBehaviour {
 				Umeng.GA.SetUserLevel(1);
              } else if(errorCode == -2) {
 				ShowWrongWordError();
+			} else {
+				ShowErrorMessage(errorMsg);
 			}
       	})));
       	Umeng.Analytics.Event("submitBtnInLoginInfoInput");

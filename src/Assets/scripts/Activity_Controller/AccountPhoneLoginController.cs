@@ -137,14 +137,13 @@ public class AccountPhoneLoginController : BaseLevelBehaviour {
 			return;
 		}
         
-        StartCoroutine(ServiceProvider.UploadContacts((JsonData)phonelist, new OnReceiveJson(delegate(JsonData result){
+        StartCoroutine(ServiceProvider.UploadContacts(jsonData, new OnReceiveJson(delegate(JsonData result){
 			int errorCode = int.Parse(result["errorCode"].ToString());
 			if(errorCode == 0){
 				LightDataRefrence.SaveUploadPhoneContact();
 			}
 			GoGameHomePage();
 		})));
-        GoGameHomePage();
 	}
 
 	private void GoGameHomePage(){
