@@ -192,6 +192,26 @@ public class FriendTests : GameFixture
         Assert.Equal("上海市", GameHost.Top().GetParams("region_name"));
     }
 
+    // job 38 offline: another player's profile does not show the player's own saved info as the other's
+    [Fact]
+    public void OfflineAnotherPlayersProfileDoesNotShowTheOwnInfo()
+    {
+        NewPlayerAtHome();
+        OtherUser("小红");
+        GameHost.Play("onShowFriend");
+        FriendController friends = Top<FriendController>();
+        Host.Frame(0.05f);
+        GameHost.Play("type Inp_searchKey 小红");
+        GameHost.Play("onViewChangeToSearch");
+        Assert.True(RunUntil(() => Rows(friends).Count == 1, 5));
+        AndroidDevice.NetworkAvailable = false;
+        GameHost.Play("tap HeadImage");
+        RunUntil(() => false, 0.5f);
+        BasicInfoController info = Top<PlayerCenterController>().BasicInfoObject.GetComponent<BasicInfoController>();
+        Assert.NotEqual("新玩家", info.PlayerName.text);
+        Assert.NotEqual("ID: " + Variables.UserInfo.userId, info.PlayerId.text);
+    }
+
     // job 38: a robot's profile (ladder/getRobot), found by the friend search; challenging it from there
     [Fact]
     public void ARobotsProfileShowsItsRecordAndChallengesIt()
@@ -267,6 +287,28 @@ public class FriendTests : GameFixture
             Assert.Equal(Server.State.PictureUrl(2), me.HeadUrl);
         }
         Assert.True(RunUntil(() => Top<PlayerCenterController>().BasicInfoObject.GetComponent<BasicInfoController>().PlayerName.text == "小白", 5));
+    }
+
+    // job 39: a head picture whose upload fails leaves the old one, and the rest of the edit is still saved
+    [Fact]
+    public void AFailedHeadPictureUploadKeepsTheOldOneAndTheEditIsSaved()
+    {
+        OpenProfileEdit();
+        Player me = Server.State.Find(Variables.UserInfo.userId);
+        string head = me.HeadUrl;
+        System.Environment.SetEnvironmentVariable("MEMEDA_API_HOST", "http://127.0.0.1:1/");   // the upload finds no server
+        GameHost.Play("ChoosePictureFromAlbum");
+        Assert.True(RunUntil(() => GameHost.DialogText() == "上传图像失败，请检查网络连接", 5));
+        System.Environment.SetEnvironmentVariable("MEMEDA_API_HOST", Server.BaseUrl);
+        GameHost.Play("sure");
+        GameHost.Play("type NameInputField 小白");
+        GameHost.Play("onEditFinish");
+        Assert.True(RunUntil(() => TopPage == "PersonalCenterPage", 5));
+        lock (Server.State)
+        {
+            Assert.Equal("小白", me.Name);
+            Assert.Equal(head, me.HeadUrl);
+        }
     }
 
     // the name's rules: 1-16 bytes (a Chinese character is 2), not blank, no emoji

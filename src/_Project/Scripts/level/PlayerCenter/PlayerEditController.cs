@@ -273,6 +273,7 @@ public class PlayerEditController : BaseLevelBehaviour
             }
             else
             {
+                HeadUrl = Variables.UserInfo.headerURL;
                 ShowErrorMessage("上传图像失败，请检查网络连接");
             }
         }));
