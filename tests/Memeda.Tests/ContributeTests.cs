@@ -129,6 +129,33 @@ public class ContributeTests : GameFixture
         Assert.Equal("审核中", rows.GetChild(0).Find("Content/AuditState").GetComponent<Text>().text);
     }
 
+    // a picture uploaded for a commit that the checks refused, then another picture chosen: the new one is uploaded and sent
+    [Fact]
+    public void APictureChosenAfterARefusedCommitIsUploadedInItsPlace()
+    {
+        Home();
+        ContributeEditController edit = EditPage();
+        PickTopics(3, 0);
+        GameHost.Play("OnImageTogglechoosed True");
+        GameHost.Play("OnAddImageClicked");
+        GameHost.Play("ChoosePictureFromAlbum");
+        Assert.True(RunUntil(() => edit.ImageCloseBtn.activeSelf, 1));
+        Type(edit.QuestionInputField, "这是哪座城市？");
+        string[] options = { "北京", "上海", "广州", "深圳" };
+        for (int i = 0; i < 3; i++) Type(edit.AnswerOptionsInput[i], options[i]);
+        GameHost.Play("OnCommitClicked");
+        Assert.True(RunUntil(() => GameHost.DialogText() == "每一个选项都要填写\n请补充完整", 2));
+        GameHost.Play("sure");
+
+        GameHost.Play("OnAddImageClicked");
+        GameHost.Play("ChoosePictureFromAlbum");
+        RunUntil(() => false, 0.5f);
+        Type(edit.AnswerOptionsInput[3], options[3]);
+        GameHost.Play("OnCommitClicked");
+        Assert.True(RunUntil(() => GameHost.DialogText() == "提交成功，等待审核", 2));
+        Assert.Equal(Server.State.PictureUrl(3), (string)Server.State.Contributions.Single().Details["imageUrl"]);
+    }
+
     // job 50: the notebook filled the way a ladder result fills it (ShowResult → ServiceProvider.updateErrorQuestion)
     [Fact]
     public void TheNotebookShowsTheWrongAnswersWithTheRightOneMarkedAndRemovesThem()

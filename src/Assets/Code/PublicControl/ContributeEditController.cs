@@ -55,7 +55,7 @@ public class ContributeEditController : BaseLevelBehaviour
 
 	bool EnableNetWorkStatus = true;
 
-	Hashtable jsonRegist = null;
+	string jsonRegist = null;
 
 	void Start()
 	{
@@ -296,6 +296,7 @@ public class ContributeEditController : BaseLevelBehaviour
 	void onPhotoChoosed(string fileName)
 	{
 		ImageName = fileName;
+		sImageUrl = string.Empty;
 		StartCoroutine (LoadTexture (fileName));
 	}
 	
@@ -310,28 +311,29 @@ public class ContributeEditController : BaseLevelBehaviour
 		}
 		yield return www;
 
+        Texture2D texture = www.texture;
         //设置显示图片的宽度
-        int newWidth = www.texture.width;
-        int newHeight = www.texture.height;
+        int newWidth = texture.width;
+        int newHeight = texture.height;
         //如果图片的宽比高大，那么根据大的值的宽度计算比值
-        if (www.texture.width > www.texture.height)
+        if (texture.width > texture.height)
         {
             newWidth = (int)RawImageWidth;
-            newHeight = (int)(RawImageWidth / www.texture.width * www.texture.height);
+            newHeight = (int)(RawImageWidth / texture.width * texture.height);
         }
         else//如果图片的宽小于高，那么根据大的值为高的值，计算比值
         {
             newHeight = (int)RawImageHeight;
-            newWidth = (int)(RawImageHeight / www.texture.height * www.texture.width);
+            newWidth = (int)(RawImageHeight / texture.height * texture.width);
         }
         //设置缩放的大小
         QuestionImage.gameObject.transform.localScale = new Vector3(newWidth * 1.0f / RawImageWidth, newHeight * 1.0f / RawImageHeight, 1);
         //设置采图区域内的照片
-        QuestionImage.texture = www.texture;
+        QuestionImage.texture = texture;
         //出现批量X删除图片的按钮
         ImageCloseBtn.SetActive(true);
         //记录这个png文件
-        QuestionImageData = www.texture.EncodeToPNG ();
+        QuestionImageData = texture.EncodeToPNG ();
 	}
 
 	public void OnDialogDismiss()
@@ -496,7 +498,7 @@ public class ContributeEditController : BaseLevelBehaviour
 		
 		jsonData["contributerName"] = Variables.UserInfo != null ? Variables.UserInfo.name : string.Empty;
 
-		if ( jsonRegist !=  jsonData  ) {
+		if ( jsonRegist !=  MiniJsonExtensions.toJson(jsonData)  ) {
 			StartCoroutine (ServiceProvider.SubmitContributeSubject (MiniJsonExtensions.toJson(jsonData), TopTopicId, TopTopicName, SecondTopicId, SecondTopicName, response => {
 				int errorCode = int.Parse (response ["errorCode"].ToString ());
 				string errorMessage = response ["errorMsg"].ToString ();
@@ -507,10 +509,12 @@ public class ContributeEditController : BaseLevelBehaviour
 							AudioClickSound ();
 							clearInputs ();
 						}).Show ();
+				} else {
+					jsonRegist = null;
 				}
 			}));
 		}
-		jsonRegist = jsonData;
+		jsonRegist = MiniJsonExtensions.toJson(jsonData);
         //提交之后，无论成功与否都消除图片
         setNoPicture();
         ImageCloseBtn.SetActive(false);
