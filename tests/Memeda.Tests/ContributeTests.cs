@@ -156,6 +156,27 @@ public class ContributeTests : GameFixture
         Assert.Equal(Server.State.PictureUrl(3), (string)Server.State.Contributions.Single().Details["imageUrl"]);
     }
 
+    // on a screen of three rows, the topic list scrolled: the row that comes into view for another topic opens only that one
+    [Fact]
+    public void ATopicRowScrolledIntoViewOpensOnlyItsOwnTopic()
+    {
+        Home();
+        ContributeEditController edit = EditPage();
+        GameHost.Play("OnTopTopicChooseClicked");
+        ListView list = Top<TopTopicController>().TopTopicListview;
+        ((RectTransform)list.transform).sizeDelta = new Vector2(720, 480);
+        Assert.True(RunUntil(() => list.ListviewContent.transform.childCount == 3, 2));
+        list.mScrollRect.verticalNormalizedPosition = 0.6f;   // the first row out, the fourth (地理) in
+        GameHost.Play("tap TopicContent 3");
+        Host.Frame(0.05f);
+        Assert.Equal("地理", Top<SecondTopicController>().txtTopTopic.text);
+        Transform seconds = Top<SecondTopicController>().secondClassThemeListview.ListviewContent.transform;
+        Assert.True(RunUntil(() => seconds.childCount == 3, 2));
+        GameHost.Play("tap TopicContent 1");
+        Assert.True(RunUntil(() => TopPage == "ContributeEditPage", 1));
+        Assert.Equal("地理", edit.TopTopicNameText.text);
+    }
+
     // job 50: the notebook filled the way a ladder result fills it (ShowResult → ServiceProvider.updateErrorQuestion)
     [Fact]
     public void TheNotebookShowsTheWrongAnswersWithTheRightOneMarkedAndRemovesThem()

@@ -73,6 +73,7 @@ public class ThemeSelectItemsAdapter : BaseAdapter
         args.TopicId = data.TopicId;
         args.TopicName = data.TopicName;
         UnityAction eventCallback = () => { ItemClicked(this, args); };
+        holder.responseArea.onClick.RemoveAllListeners();
         holder.responseArea.onClick.AddListener(eventCallback);
         holder.topicName.text = data.TopicName;
         if (holder.topicPhoto != null)
