@@ -211,6 +211,27 @@ public class ContributeTests : GameFixture
         Assert.True(page.noQuestionAttion.activeSelf);
     }
 
+    // the first of two wrong answers removed: the other one shows, at a scroll position of the cards
+    [Fact]
+    public void RemovingTheFirstOfTwoWrongAnswersLeavesTheOtherInView()
+    {
+        StartSceneController home = Home();
+        FightResult.mWrongQuestionIdArray.Add(1L);
+        FightResult.mWrongQuestionIdArray.Add(6L);
+        home.StartCoroutine(ServiceProvider.updateErrorQuestion(r => { }));
+        Player me = Server.State.Find(LightDataRefrence.GetUserId());
+        Assert.True(RunUntil(() => me.NoteBook.Count == 2, 1));
+
+        GameHost.Play("onerrorBtnTrapped");
+        errorQuestionController page = Top<errorQuestionController>();
+        Assert.True(RunUntil(() => page.errorHolderList != null && page.errorHolderList.Count == 2, 2));
+        GameHost.Play("onDelete");
+        Assert.True(RunUntil(() => page.deleteButton.interactable, 2));
+        Assert.Equal(new long[] { 6 }, me.NoteBook);
+        Assert.Equal("三角形的内角和是多少度？", page.errorHolderList.Single().question.text);
+        Assert.InRange(page.sRect.horizontalNormalizedPosition, 0f, 1f);
+    }
+
     // job 51
     [Fact]
     public void AnActivityKeepsItsRedDotUntilOpenedInTheWebViewAndIsSharedFromThere()

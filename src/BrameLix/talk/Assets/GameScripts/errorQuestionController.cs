@@ -160,6 +160,7 @@ public class errorQuestionController : BaseLevelBehaviour,OnScrollListener {
     IEnumerator DisMissProssBar() {
         yield return new WaitForSeconds(5);
         ProgressBar.Dismiss();
+        while (!isNetWorkError) yield return null;
         if (isNetWorkError) {
             isNetWorkError = false;
             Dialog.Create(this).setDialogActionType(false).SetContent("和服务器的联系断开了，请重试").Show();
@@ -219,6 +220,7 @@ public class errorQuestionController : BaseLevelBehaviour,OnScrollListener {
                 ErrorQuestionInfo errorInfo = new ErrorQuestionInfo(item);
                 errorDataList.Add(errorInfo);
             }
+            StopCoroutine("DisMissProssBar");
             setGameItem();
         }
         else{
@@ -654,7 +656,7 @@ public class errorQuestionController : BaseLevelBehaviour,OnScrollListener {
                 replaceObject = null;
             }
 
-            if (Index != arraySize)
+            if (Index != arraySize && arraySize > 1)
             {
                 sRect.horizontalNormalizedPosition =1.0f* Index / (arraySize - 1);
             }
