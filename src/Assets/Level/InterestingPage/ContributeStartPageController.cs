@@ -37,7 +37,7 @@ public class ContributeStartPageController : BaseLevelBehaviour {
                 if (scrollRect != null)
                 {
                     scrollRect.verticalNormalizedPosition = 1f;
-                    Adapter.notifyDataSetChanged();
+                    if (Adapter != null) Adapter.notifyDataSetChanged();
                 }
 
                 isDoubleClicked = false;

@@ -58,9 +58,11 @@ public class SettingAboutController : BaseLevelBehaviour
 	{
 		AudioClickSound();
 		ProgressBar.Show(this);
-		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");  
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");     
-        jo.Call("unityCheckUpdate", gameObject.name,"onUpgradeResult");                       
+		using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            jo.Call("unityCheckUpdate", gameObject.name,"onUpgradeResult");
+        }
 	}
 	
 	// 回调
