@@ -884,12 +884,12 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
                     }
                     UpgradeAwardAnimationController temp = new UpgradeAwardAnimationController(curLevel + 1, true);
                 }
-                else if (Variables.isLadderAdDelay)
+                else if (Variables.isLadderAdDelay && mAdvertController != null)
                 {
                     Variables.isLadderAdDelay = false;
                     mAdvertController.ShowInstl();
                 }
-                else if(Variables.LadderCount % 3 == 1 && !Variables.isLadderAdShowed)
+                else if(Variables.LadderCount % 3 == 1 && !Variables.isLadderAdShowed && mAdvertController != null)
                 {
                     Variables.isLadderAdShowed = true;
                     mAdvertController.ShowInstl();

@@ -362,6 +362,20 @@ public class HomeTests : GameFixture
         Assert.True(ads.InstlShown);
     }
 
+    // job 17, a scene without the ads' controller (the pages look for it in their parents): after a level-up, the
+    // home page's next reading of the user, whose interstitial waited for it, still fills the page
+    [Fact]
+    public void WithoutTheAdsControllerHomeStillReadsTheUserAfterALevelUp()
+    {
+        UnityEngine.Object.DestroyImmediate(GameObject.Find("Canvas").GetComponent<AdvertController>());
+        StartSceneController home = NewGuestAtHome();
+        OnServer(me => { me.Level = 1; me.Money += State.Award(1); });
+        ToSettingsAndBack();
+        OnServer(me => me.Physical = 3);
+        ToSettingsAndBack();
+        Assert.Equal("X 3", home.txtPhysicalCount.text);
+    }
+
     // job 18: the settings page's switches stop the music and the sounds, and are kept for the next start
     [Fact]
     public void TheMusicAndSoundSwitchesOfTheSettingsPageAreKeptForTheNextStart()
