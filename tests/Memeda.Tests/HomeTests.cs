@@ -199,7 +199,9 @@ public class HomeTests : GameFixture
         StartSceneController home = Home();
         Assert.Equal("X 4", home.txtPhysicalCount.text);
         Assert.StartsWith("00:0", home.txtPhysicalCounterClock.text);
-        Assert.True(RunUntilReal(() => home.txtPhysicalCount.text == "X 5", 8));
+        Assert.True(RunUntilReal(() => home.txtPhysicalCounterClock.text == "00:01", 6));
+        Thread.Sleep(2500);   // no frame while the last second ends (the phone busy): the next one shows 5, at 00:00
+        Assert.True(RunUntilReal(() => home.txtPhysicalCount.text == "X 5", 2));
         Assert.True(RunUntilReal(() => FromServer(me => me.Physical) == 5, 2));
         Assert.Equal(0, FromServer(me => me.CountDown));
         Assert.Equal("00:00", home.txtPhysicalCounterClock.text);

@@ -157,6 +157,7 @@ public class PowerController : MonoBehaviour
 				mPowerCount++;
 				isPowerNeedUpdate = true;
 				if (mPowerCount >= 5) {
+					mRestTimeInSecond = 0;
 					mTimerThread.Abort();
 				}
 			}
