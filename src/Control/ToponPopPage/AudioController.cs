@@ -87,9 +87,16 @@ public class AudioController : MonoBehaviour {
     }//end void
 
     public void setMusicStatus(bool isOpen) {
+        if (!isOpen) {
+            StopMusic2();
+        }//end if
         isMusicOpen = isOpen;
         if (isOpen) {
-            PlayMusic1();
+            if (isInGame) {
+                PlayMusic2();
+            } else {
+                PlayMusic1();
+            }//end if else
         } else {
             StopMusic1();
         }//end if else
