@@ -86,6 +86,8 @@ public class RadarController:MonoBehaviour
 	
 	public static RadarController createRadarChartInsidePanel(GameObject parent,Transform TopParent)
 	{
+		mNeedScreenCap = false;
+		
 		GameObject radarObject = UnityEngine.Object.Instantiate(tmpl_RadarPanel) as GameObject;
 		radarObject.transform.SetParent(parent.transform);
 		
@@ -197,6 +199,9 @@ public class RadarController:MonoBehaviour
 				
 		radarFlexibleLength1 = 0;
 		radarFlexibleLength2 = 0;
+		
+		isFirstRadarOver = false;
+		isSecondRadarOver = false;
 		
 		radarAnimator.SetTrigger("triShowFirstRadar");
 		radarAnimator.SetTrigger("triShowSecondRadar");
@@ -366,6 +371,7 @@ public class RadarController:MonoBehaviour
 		mesh.RecalculateNormals();
 		
 		// 将mesh赋值给当前的mesh组件
+		Destroy(radarArea.GetComponent<MeshFilter>().mesh);
 		radarArea.GetComponent<MeshFilter>().mesh = mesh;
 		
 		// 绑定材质
