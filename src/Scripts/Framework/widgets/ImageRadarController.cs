@@ -93,8 +93,9 @@ public class ImageRadarController : MonoBehaviour {
     public void drawSecondRaderChart(string imageStr) {
         byte[] tmpImageBytes = Convert.FromBase64String(imageStr);
         radarImageSecond = transform.Find("RadarAreaSecond").GetComponent<RawImage>();
-        radarImageFirst.color = new Color(0, 0, 0, 255);
+        radarImageSecond.color = new Color(0, 0, 0, 255);
         imageDataSecond = tmpImageBytes;
+        drawRadarPolyRegion(radarImageSecond, imageDataSecond);
         radarAnimator.SetTrigger("triShowSecondRadar");
     }
 
@@ -111,6 +112,7 @@ public class ImageRadarController : MonoBehaviour {
         if (null == radarArea || imageData == null) return;
         Texture2D mTexture = new Texture2D(600, 600, TextureFormat.ARGB32, false);
         mTexture.LoadImage(imageData);
+        Destroy(radarArea.texture);
         radarArea.texture = mTexture;
         Color color1 = radarArea.color;
         color1.a = 1.0f;
