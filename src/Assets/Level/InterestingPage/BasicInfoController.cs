@@ -163,7 +163,7 @@ public class BasicInfoController : MonoBehaviour {
         }
         if (user.region != null)
         {
-            PlayerArea.text = PublicDataType.getProvinceshort[user.region];
+            PlayerArea.text = PublicDataType.getProvinceshort.ContainsKey(user.region) ? PublicDataType.getProvinceshort[user.region] : user.region;
         }
         else
         {

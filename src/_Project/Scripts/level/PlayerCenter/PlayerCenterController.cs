@@ -265,11 +265,11 @@ public class PlayerCenterController : BaseLevelBehaviour
                 setScoreRecord(1);
             }
         }
-        if (isSelfInfo)
+        if (isChoose && isSelfInfo)
         {
             Umeng.Analytics.Event("LastWeekTabChooseOnPersonPage");
         }
-        else
+        else if (isChoose)
         {
             Umeng.Analytics.Event("LastWeekTabChooseOnOtherPage");
         }
@@ -290,11 +290,11 @@ public class PlayerCenterController : BaseLevelBehaviour
                 setScoreRecord(2);
             }
         }
-        if (isSelfInfo)
+        if (isChoose && isSelfInfo)
         {
             Umeng.Analytics.Event("TotalTabChooseOnPersonPage");
         }
-        else
+        else if (isChoose)
         {
             Umeng.Analytics.Event("TotalTabChooseOnOtherPage");
         }

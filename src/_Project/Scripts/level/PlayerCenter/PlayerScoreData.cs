@@ -64,7 +64,7 @@ public class PlayerScoreData
         {
             isRandom = true;
         }
-        TopicList = RandomTopicList(data.minTopic);
+        TopicList = RandomTopicList(data.TopicList.Count > 0 ? data.minTopic : 0);
         if (TopicList != null && TopicList.Count > 0)
         {
             for (int i = 0; i < TopicList.Count; i++)
@@ -103,7 +103,7 @@ public class PlayerScoreData
         {
             isRandom = true;
         }
-        TopicList = RandomTopicList(totalData.minTopic);
+        TopicList = RandomTopicList(totalData.TopicList.Count > 0 ? totalData.minTopic : 0);
         if (TopicList != null && TopicList.Count > 0)
         {
             for (int i = 0; i < TopicList.Count; i++)

@@ -489,7 +489,7 @@ public class AddFriendController : BaseLevelBehaviour
     /// </summary>
     public void onViewChangeToSearch()
     {
-        if (txtSearchKey.text.Trim() != null)
+        if (txtSearchKey.text.Trim() != string.Empty)
         {
             searchFriendItemList.Clear();
             int loginType = LightDataRefrence.GetLoginType();
