@@ -229,6 +229,33 @@ public class TeamTests : GameFixture
         Assert.Equal("TeamBattleResultPage", TopPage);
     }
 
+    // job 29: back after just the round's time left away, the battle is left as after a longer time
+    [Fact]
+    public void AwayForJustTheRoundsTimeLeftTheBattleIsLeft()
+    {
+        TeamBattleQuestionController battle = Battle();
+        TeamBattleAnswerHeadController head = battle.HeadObject.GetComponent<TeamBattleAnswerHeadController>();
+        Assert.True(RunUntil(() => head.RestTimeText.text == "1", 25));
+        Host.Pause(true);
+        System.Threading.Thread.Sleep(1300);
+        Host.Pause(false);
+        Assert.True(RunUntil(() => GameHost.DialogText() != null, 2));
+        Assert.Equal("由于您中途离开了团战, 即将退出", GameHost.DialogText());
+    }
+
+    // job 29: the network down when a round's questions are due and back within five seconds, the round comes
+    [Fact]
+    public void TheNetworkBackWithinFiveSecondsTheRoundComes()
+    {
+        TeamBattleQuestionController battle = Battle();
+        Assert.True(RunUntil(() => battle.AnswerContentObject.activeSelf, 3));
+        AndroidDevice.NetworkAvailable = false;
+        Assert.True(RunUntil(() => battle.RoundCount == 2, 23));
+        RunUntil(() => false, 2);
+        AndroidDevice.NetworkAvailable = true;
+        Assert.True(RunUntil(() => battle.AnswerContentObject.activeSelf, 6));
+    }
+
     // job 30
     [Fact]
     public void TheResultShowsEachRoundAndTheTotalsSendsTheScoreAndOpensTheRank()
@@ -463,6 +490,31 @@ public class TeamTests : GameFixture
         answers.onSelectRightAnswerClick();
         Assert.Equal(0, Variables.SelectRightAnswerCount);
         Assert.Equal(250, Variables.UserInfo.money);
+    }
+
+    // job 29: an answer or a prop ends the question: no other prop or answer counts until the next one shows
+    [Fact]
+    public void AnAnswerOrAPropEndsTheQuestionsAnswersAndProps()
+    {
+        TeamBattleQuestionController battle = Battle();
+        TeamBattleAnswerController answers = Answers(battle);
+        Me.Money = 5000;
+        Variables.UserInfo.money = 5000;
+        Assert.True(RunUntil(() => battle.AnswerContentObject.activeSelf, 3));
+        Host.Frame(0.05f);
+        GameHost.Play("tap PropBtns2");   // the right answer, 500
+        GameHost.Play("tap PropBtns2");
+        RunUntil(() => false, 0.7f);
+        GameHost.Play("tap answerBtns" + Server.State.Questions.First(q => q.Title == answers.QuextionText.text).Answer);
+        GameHost.Play("tap PropBtns2");
+        RunUntil(() => false, 0.7f);
+        GameHost.Play("tap PropBtns0");   // pass, 100 after one prop
+        GameHost.Play("tap PropBtns0");
+        GameHost.Play("tap answerBtns" + Server.State.Questions.First(q => q.Title == answers.QuextionText.text).Answer);
+        RunUntil(() => false, 0.7f);
+
+        Assert.Equal(4400, Variables.UserInfo.money);
+        Assert.Equal("45", battle.HeadObject.GetComponent<TeamBattleAnswerHeadController>().PlayerScoreText.text);   // +20, +20+5
     }
 
     // job 27: at most 11 friends, at least one to challenge

@@ -262,6 +262,7 @@ public class TeamBattleAnswerController : MonoBehaviour
 	{
 		QuestionController.AudioClickSound();
         setAnswerClickable (false);
+        setPropButtonsClickable (false);
 
 		if (index == CurrentQuestion.AnswerIndex) {
 			QuestionController.AudioAnswerRight();
@@ -355,6 +356,8 @@ public class TeamBattleAnswerController : MonoBehaviour
 			StartCoroutine (ServiceProvider.usePackgeItem (22, (int)needToPay(1), onResponse));
 			Variables.PassCardCount -= (int)needToPay(1);
 		}
+		setAnswerClickable(false);
+		setPropButtonsClickable(false);
 		StartCoroutine (answerOptionDismiss ());
 		Variables.usePropCount ++;
 		Umeng.Analytics.Event ("passClickOnTermBattle");
@@ -387,7 +390,7 @@ public class TeamBattleAnswerController : MonoBehaviour
 		int rightIndex = 0;
 		while (true)
 		{
-            rightIndex = (int)UnityEngine.Random.Range(0, 3);
+            rightIndex = (int)UnityEngine.Random.Range(0, 4);
 			if (rightIndex != CurrentQuestion.AnswerIndex)
                 break;            
         }
@@ -427,6 +430,7 @@ public class TeamBattleAnswerController : MonoBehaviour
 			Variables.SelectRightAnswerCount -= (int)needToPay(1);
 		}
 		setAnswerClickable(false);
+		setPropButtonsClickable(false);
         if (isWinnerFirst == true)
         {
             ConWinnerAward += RIGHT_CONTINUE_AWARD;

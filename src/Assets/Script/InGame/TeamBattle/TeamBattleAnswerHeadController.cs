@@ -47,7 +47,7 @@ public class TeamBattleAnswerHeadController : MonoBehaviour {
             exitTime = System.DateTime.Now;
         } else {
             registerRestTime = (int)(System.DateTime.Now-exitTime).TotalSeconds;
-            if (this.RestTime < registerRestTime) {
+            if (this.RestTime <= registerRestTime) {
                 this.CancelInvoke("UpdateRestTime");
                 QuestionAreaController.ExitDialogDisPlayForTimeSpan();
             } else {
@@ -136,8 +136,8 @@ public class TeamBattleAnswerHeadController : MonoBehaviour {
             SingleQuestionScoreText.color = RedColor;
         }
 
-        StopCoroutine(AddScoreAnimation());
-        StartCoroutine(AddScoreAnimation());
+        StopCoroutine("AddScoreAnimation");
+        StartCoroutine("AddScoreAnimation");
     }
 
     IEnumerator AddScoreAnimation() {

@@ -47,14 +47,16 @@ public class TeamBattlePreviewController : MonoBehaviour {
         if (DeviceUtils.IsNetworkAvailable()) {
             StartCoroutine(ServiceProvider.GetExamineQuestionList(TeamBattleRecord.CurrentRoomId, order, onResponse));
         } else {
-            StartCoroutine(WaitToExitByNetWork());
+            StartCoroutine(WaitToExitByNetWork(order));
         }
     }
 
-    IEnumerator WaitToExitByNetWork() {
+    IEnumerator WaitToExitByNetWork(int order) {
         yield return new WaitForSeconds(5.0f);
         if (!DeviceUtils.IsNetworkAvailable()) {
             QuestionController.ExitDialogDisPlay();
+        } else {
+            RequestNextRoundQuestions(order);
         }
     }
 

@@ -116,7 +116,8 @@ public class TeamBattleQuestionController : BaseLevelBehaviour {
 
         if (!this.EnableNetWorkStatus) {
             NetWorkAttention.Create().Show();
-        } else if (!IsInvoking("GetNetWorkStatusByTimeSpan")) {
+        }
+        if (!IsInvoking("GetNetWorkStatusByTimeSpan")) {
             InvokeRepeating("GetNetWorkStatusByTimeSpan", 1, 1);
         }
     }
