@@ -146,6 +146,7 @@ public class BattleUnderwayController : BaseLevelBehaviour {
 			this.Adapter.SetData(beginList);
 		}else if(errCode == -1) {
 			this.NoExamHint.SetActive(true);
+			this.Adapter.SetData(null);
 		}
 		
 	}

@@ -383,6 +383,32 @@ public class TeamTests : GameFixture
         Assert.Equal("已完成", detail.DetailPageTitle.text);
     }
 
+    // job 33: a running battle's detail opened after its countdown, waiting or not as the list last showed it, learns when the room closes
+    [Fact]
+    public void ARunningBattlesDetailOpenedAfterItsCountdownShowsTheRoomClosed()
+    {
+        NewPlayerAtHome();
+        TeamBattle waiting = Exam(0, null, 300);
+        waiting.CreateTime -= 11 * 60 * 1000;
+        TeamBattle ending = Exam(1, null, 300);
+        ending.CreateTime -= (10 * 60 - 30) * 1000;
+        foreach (TeamBattle exam in new[] { waiting, ending })
+        {
+            List<Transform> rows = RunningBattles(exam == waiting ? 2 : 1);
+            ending.CreateTime -= exam == ending ? 60 * 1000 : 0;   // its countdown over since the list showed it
+            Tap(rows.Last());
+            Open("TeamBattleDetailPage");
+            BattleDetailPageController detail = Top<BattleDetailPageController>();
+            Assert.True(RunUntil(() => detail.BattleWaitOpponent.activeSelf, 2));
+            exam.Scores[Me.Id] = 100;
+            Assert.True(RunUntil(() => detail.CommonBattleState.gameObject.activeSelf, 200));
+            GameHost.Play("back");
+            Open("TeamBattleRunningPage");
+            GameHost.Play("back");
+            Open("GameMainPage");
+        }
+    }
+
     // job 34
     [Fact]
     public void TheTeamTutorialEndsOnTheRoomChoiceAndComesOnce()
@@ -573,6 +599,9 @@ public class TeamTests : GameFixture
         GameHost.Play("onDeleteCancel");
         GameHost.Play("onDelete");
         Tap(rows[1]);
+        Assert.Equal("TeamBattle_DeleteActiveState", keptBackground.sprite.name);
+        GameHost.Play("setRectToTop");   // the title tapped twice: the list drawn again
+        GameHost.Play("setRectToTop");
         Assert.Equal("TeamBattle_DeleteActiveState", keptBackground.sprite.name);
         Tap(rows[1]);
         Tap(rows[0]);

@@ -98,6 +98,7 @@ public class BattleDetailPageController : BaseLevelBehaviour
         if (this.ExamineStatus == 0 && this.IsWaittingOpponent)
         {
             this.BattleWaitOpponent.SetActive(true);  
+            mTimerThread.Start();
         }
         else
         {
@@ -216,6 +217,10 @@ public class BattleDetailPageController : BaseLevelBehaviour
                     if (restSeconds <= 0)
                     {
                         this.BattleWaitOpponent.SetActive(true);
+                        if (mTimerThread.ThreadState == ThreadState.Unstarted)
+                        {
+                            mTimerThread.Start();
+                        }
                     }
                     else
                     {
@@ -357,6 +362,12 @@ public class BattleDetailPageController : BaseLevelBehaviour
             //友盟统计 任务奖励
             Umeng.GA.Bonus(AwardGoldCount, Umeng.GA.BonusSource.Source9);
         }
+        else
+        {
+            ReceiveAwardBtnObject.SetActive(true);
+            ReceivedAwardBtnObject.SetActive(false);
+            Toast.Show(errorMsg);
+        }
     }
 
     public void OnFriendCenterClicked(long userId, string userName)
@@ -433,7 +444,7 @@ public class BattleFinishAdapter : BaseAdapter
     {
         if (isDeleteMode)
         {
-            holder.ItemBackGround.sprite = DeleteModeItemBg;
+            holder.ItemBackGround.sprite = data.IsChoosed ? ChooseItemBg : DeleteModeItemBg;
         }
         else
         {
