@@ -245,7 +245,7 @@ public class InviteFriendsAdapter : BaseAdapter
     /// <param name="dataList">Data list.</param>
     public void setData(ArrayList dataList)
     {
-        this.controller.SetChooseList(dataList.Count);
+        this.controller.SetChooseList(dataList == null ? 0 : dataList.Count);
         if (dataList != null && dataList.Count > 0)
         {
             this.ChallengeFriendList = dataList;

@@ -193,6 +193,7 @@ public class BattleMatchController : BaseLevelBehaviour
                 Dialog.Create(this).setDialogActionType(true).SetContent("小伙伴可能在吃饭。。睡觉。。打豆豆。。。要继续等待吗？").SetPositiveText("等待").SetNegativeText("算了").SetPositiveAction(() =>
                 {
                     RestartTimer();
+                    isClear = false;
                 }).SetNegativeAction(() =>
                 {
                     OnBackClicked();
