@@ -184,6 +184,7 @@ public class AreaRankDetailController : BaseLevelBehaviour {
 		
 		if (tmpDatas == null) 
 		{
+			RegionAdapter.setData (new ArrayList ());
 			return;
 		}
 		

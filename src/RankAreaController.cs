@@ -189,6 +189,7 @@ public class RankAreaController : MonoBehaviour {
 		else if (timeCode == 0) 
 		{
 			ThisWeekRankData = tmpData;
+			mRank = 0;
 			if(tmpData!=null)
 			{
 				for(int i=0;i<tmpData.Count;i++)

@@ -129,6 +129,25 @@ public class RankTests : GameFixture
         Assert.Equal("1 小鱼儿", Rows(list)[0]);
     }
 
+    // a week whose ranking comes back empty (its players have left the province) shows no rows, not the other week's
+    [Fact]
+    public void RegionRankPageShowsNoRowsForAWeekWithAnEmptyRanking()
+    {
+        RankMainController rank = OpenRanks();
+        GameHost.Play("onAreaTabChoose True");
+        Assert.True(RunUntil(() => Rows(rank.RankAreaPage).Length > 0, 1));
+        GameHost.Play("tap EntryButton 6");   // 湖北省
+        GameObject list = Top<AreaRankDetailController>().AreaListView.gameObject;
+        Assert.True(RunUntil(() => Rows(list).Length == 2, 1));
+        lock (Server.State)
+        {
+            int hubei = Server.State.Find(Variables.UserInfo.userId).RegionId;
+            foreach (Player p in Server.State.Players.Values.Where(p => p.RegionId == hubei)) p.RegionId = 0;
+        }
+        GameHost.Play("onTimeBtnClick");
+        Assert.True(RunUntil(() => Rows(list).Length == 0, 1));
+    }
+
     // job 42: each platform button shares the text through com.fentevan.ShareSdk, "分享成功" closes the dialog; the
     // phone through ShareController and ShareSDK; the back key closes the dialog and not the page
     [Fact]

@@ -89,10 +89,12 @@ public class RegionDetailRankAdapter : BaseAdapter
 
         if(data.playerGender == 1)
         {
+            holder.SexIcon.gameObject.SetActive(true);
             holder.SexIcon.sprite = manSprite;
         }
         else if (data.playerGender == 0)
         {
+            holder.SexIcon.gameObject.SetActive(true);
             holder.SexIcon.sprite = womanSprite;
         }
         else

@@ -282,7 +282,7 @@ public class RankCountryController : BaseLevelBehaviour
         {
             return list;
         }
-        int targetIndex = 0;
+        int targetIndex = -1;
         for (int i = 0; i < data.Count; i++)
         {
             RankItemData item = new RankItemData(data[i]);
@@ -295,7 +295,7 @@ public class RankCountryController : BaseLevelBehaviour
 
 
            
-        if (Variables.UserInfo.rankNum < data.Count && ((RankItemData)list[(Variables.UserInfo.rankNum)]).PlayerScore == (int)Variables.UserInfo.rankscore)
+        if (targetIndex != -1 && Variables.UserInfo.rankNum < data.Count && ((RankItemData)list[(Variables.UserInfo.rankNum)]).PlayerScore == (int)Variables.UserInfo.rankscore)
         {
             RankItemData temp = (RankItemData)list[targetIndex];
             temp.PlayerRank = Variables.UserInfo.rankNum + 1;
@@ -688,7 +688,7 @@ public class RankListAdapter : BaseAdapter
             else if (CurrentDataType.CurrentType == 1)
             {
                 holder.HighestScore.text = "<color=#fca22a>综合分：" + data.PlayerScore.ToString() + "</color>";
-                RankCountryController.mCountryRank = data.PlayerScore;
+                RankCountryController.mCountryRank = data.PlayerRank;
             }
             else
             {
