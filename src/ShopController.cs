@@ -80,7 +80,7 @@ public class ShopController : BaseLevelBehaviour
 		}else
 			if(payRmbPnl != null && payRmbPnl.activeSelf)
 		{
-			payRmbPnl.SetActive(false);
+			hidePayRmbPnl();
 		}else
 			if(successGoToBag != null && successGoToBag.activeSelf)
 		{
@@ -133,9 +133,8 @@ public class ShopController : BaseLevelBehaviour
 		if (!DeviceUtils.IsNetworkAvailable())
 		{
 			NetWorkAttention.Create().Show();
-			return;
 		}
-		if (shopType == 0) {
+		else if (shopType == 0) {
 			StartCoroutine(ServiceProvider.GetStrengthStoreList(onResponse));
 		}
 		else if(shopType == 1)

@@ -92,6 +92,7 @@ public class ShopListAdapter : BaseAdapter
 			holder.FirstPhase.gameObject.SetActive(false);
 		}
 
+		holder.strengthIcon.enabled = true;
 		if (shopType == 0) {
 			switch (data.attachNum) {
 			case "0":holder.strengthIcon.enabled = false;break;

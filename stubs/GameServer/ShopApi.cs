@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 public partial class MemedaServer
 {
     // product_id, count, total_price (gold), discount (in tenths, 0 for none)
-    static readonly int[][] StrengthShop = { new[] { 1, 1, 20, 0 }, new[] { 2, 5, 90, 9 }, new[] { 3, 10, 160, 8 },
+    public static readonly int[][] StrengthShop = { new[] { 1, 1, 20, 0 }, new[] { 2, 5, 90, 9 }, new[] { 3, 10, 160, 8 },
         new[] { 4, 20, 280, 7 }, new[] { 5, 50, 600, 6 }, new[] { 6, 100, 1000, 5 } };
     // product_id, gold, total_price (yuan); the last three rows are the VIP cards.
     static readonly int[][] GoldShop = { new[] { 7, 20, 1 }, new[] { 8, 130, 6 }, new[] { 9, 270, 12 }, new[] { 10, 620, 25 },

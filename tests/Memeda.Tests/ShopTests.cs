@@ -65,6 +65,22 @@ public class ShopTests : GameFixture
         Assert.Equal(6, Rows().Length);
     }
 
+    // a row shown without a discount badge shows the badge once the reloaded list gives it a discount
+    [Fact]
+    public void StaminaShopRowShowsTheDiscountBadgeAReloadGivesIt()
+    {
+        Home();
+        GameHost.Play("onBuyStrengthClick");
+        Image badge = Rows()[0].GetComponentsInChildren<Image>()[5];
+        Assert.False(badge.enabled);
+        MemedaServer.StrengthShop[0][3] = 9;
+        GameHost.Play("Reload");
+        bool shown = RunUntil(() => badge.enabled, 2);
+        MemedaServer.StrengthShop[0][3] = 0;
+        Assert.True(shown);
+        Assert.Same(Top<ShopController>().discount_9, badge.sprite);
+    }
+
     // job 44
     [Fact]
     public void GoldShopAddsNoGoldUntilTheTestPaysThenAddsItAndTellsTheServer()
@@ -129,9 +145,11 @@ public class ShopTests : GameFixture
     public void ToolShopCardsBoughtWithGoldLandInTheItemTableWithTheirTypeThenTheBag()
     {
         Player me = Home(p => p.Money = 2000);
+        AndroidDevice.NetworkAvailable = false;   // opened offline: its buttons still work once the network is back
         GameHost.Play("onShowShopPage");
         ShopController shop = Top<ShopController>();
         Host.Frame(0.05f);
+        AndroidDevice.NetworkAvailable = true;
         foreach (string buy in new[] { "onExp120perBuy", "onExp150perBuy", "onExp200perBuy", "onRadar120perBuy", "onRadar150perBuy", "onRadar200perBuy" })
         {
             GameHost.Play(buy);
