@@ -444,4 +444,20 @@ public class AccountTests : GameFixture
         Assert.Equal("AccountLoginPage", TopPage);
         Assert.False(LightDataRefrence.GetLoginStatus());
     }
+
+    // a dialog's button whose action shows the next dialog (a question, then a notice): the notice stays, with its button
+    [Fact]
+    public void ADialogsActionShowsTheNextDialog()
+    {
+        Assert.True(RunUntil(() => TopPage == "AccountLoginPage", 5));
+        BaseLevelBehaviour page = GameHost.Top().BaseBehaviour;
+        bool noticed = false;
+        Dialog.Create(page).setDialogActionType(true).SetContent("是否继续？").SetPositiveAction(() =>
+            Dialog.Create(page).SetContent("已完成").SetPositiveAction(() => noticed = true).Show()).Show();
+        GameHost.Play("sure");
+        Assert.Equal("已完成", GameHost.DialogText());
+        GameHost.Play("sure");
+        Assert.True(noticed);
+        Assert.Null(GameHost.DialogText());
+    }
 }

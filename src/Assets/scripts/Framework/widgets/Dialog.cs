@@ -149,9 +149,10 @@ public class Dialog{
 			DialogDoubleCancelObject.GetComponent<Button>().onClick.RemoveAllListeners();
 			DialogDoubleCancelObject.GetComponent<Button>().onClick.AddListener(() =>
 			{
-				if(NegativeAction !=null)       {
-					NegativeAction();         }
+				Action action = NegativeAction;
 				Dismiss();
+				if(action !=null)       {
+					action();         }
 			});
 
 			
@@ -159,9 +160,10 @@ public class Dialog{
 			DialogDoubleSureObject.GetComponent<Button>().onClick.RemoveAllListeners();
 			DialogDoubleSureObject.GetComponent<Button>().onClick.AddListener(() =>
 			{
-				if(PositiveAction !=null)      {
-					PositiveAction();         }
+				Action action = PositiveAction;
 				Dismiss();
+				if(action !=null)      {
+					action();         }
 				
 			});
 			
@@ -175,9 +177,10 @@ public class Dialog{
 			DialogSingleSureObject.GetComponent<Button>().onClick.RemoveAllListeners();
 			DialogSingleSureObject.GetComponent<Button>().onClick.AddListener(() =>
 			{
-				if(PositiveAction !=null)        {
-					PositiveAction();           }
+				Action action = PositiveAction;
 				Dismiss();
+				if(action !=null)        {
+					action();           }
 			});
 			
 		}
@@ -192,12 +195,9 @@ public class Dialog{
 	}
 	
 	public void doActionWhenPressEsc(){
-		if (isDoubleAction) {
-			if (NegativeAction != null) NegativeAction ();
-		} else {
-			if (PositiveAction != null) PositiveAction ();
-		}
+		Action action = isDoubleAction ? NegativeAction : PositiveAction;
 		Dismiss ();
+		if (action != null) action ();
 	}
 	
 	public void Dismiss()
