@@ -214,4 +214,17 @@ public class RankTests : GameFixture
         Assert.Contains("剩余时间：0天", restTime.text);
         Assert.True(noData.activeSelf);
     }
+
+    // the province list flung to its middle in one move: the rows of the whole screen there show, none missing
+    [Fact]
+    public void AProvinceListFlungFarShowsEveryRowOnTheScreen()
+    {
+        RankMainController rank = OpenRanks();
+        GameHost.Play("onAreaTabChoose True");
+        Assert.True(RunUntil(() => Rows(rank.RankAreaPage).Length == 9, 1));
+        rank.RankAreaPage.GetComponent<ListView>().mScrollRect.verticalNormalizedPosition = 0.5f;   // 1540 of 3080 down
+        string[] rows = Rows(rank.RankAreaPage);
+        Assert.StartsWith("22 ", rows.Last());
+        Assert.All(Enumerable.Range(12, 11), order => Assert.Contains(rows, r => r.StartsWith(order + " ")));
+    }
 }

@@ -66,7 +66,7 @@ public class ListView : MonoBehaviour,IDataSetObserver {
 		mScrollRect.onValueChanged.AddListener (onScrollViewChange);
 	}
 
-    void onDestroy() {
+    void OnDestroy() {
         mScrollRect.onValueChanged.RemoveAllListeners();
     }
 	
@@ -173,21 +173,23 @@ public class ListView : MonoBehaviour,IDataSetObserver {
 		if(ItemCount <= 0)  return;
 		float offset = (1 - positionVector.y) * ScrollTotalHeight;
 		float bottomOffset = offset + ShowAreaHeight;
-		if(offset >= getItemBottomHeight(FirstVisiblePosition)) {
+		while(offset >= getItemBottomHeight(FirstVisiblePosition)) {
 			FentevanGameObject hideObject = mRecylerBin.PopActiveGameObject(FirstVisiblePosition);
 			mRecylerBin.addRecycleGameObject(FirstVisiblePosition, hideObject);
 			FirstVisiblePosition++;
-		} else if(offset < getItemBottomHeight(FirstVisiblePosition - 1) && FirstVisiblePosition != 0) {
+		}
+		while(offset < getItemBottomHeight(FirstVisiblePosition - 1) && FirstVisiblePosition != 0) {
 			FirstVisiblePosition--;
 			if(FirstVisiblePosition >= 0) obtainGameObject(FirstVisiblePosition);
 			else FirstVisiblePosition = 0;
 		}
 			
-		if(bottomOffset <= getItemTopHeight(LastVisiblePosition)) {
+		while(bottomOffset <= getItemTopHeight(LastVisiblePosition)) {
 			FentevanGameObject hideObject = mRecylerBin.PopActiveGameObject(LastVisiblePosition);
 			mRecylerBin.addRecycleGameObject(LastVisiblePosition, hideObject);
 			LastVisiblePosition--;
-		} else if(bottomOffset > getItemTopHeight(LastVisiblePosition + 1))  {
+		}
+		while(bottomOffset > getItemTopHeight(LastVisiblePosition + 1) && LastVisiblePosition + 1 < ItemCount)  {
 			LastVisiblePosition++;
 			if(LastVisiblePosition < ItemCount) obtainGameObject(LastVisiblePosition);
 			else LastVisiblePosition = ItemCount - 1;
