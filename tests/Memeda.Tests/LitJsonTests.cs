@@ -69,4 +69,12 @@ public class LitJsonTests
         Assert.Throws<JsonException>(() => JsonMapper.ToObject("{\"errorCode\":0,"));
         Assert.Throws<JsonException>(() => JsonMapper.ToObject("<html>502</html>"));
     }
+
+    // a message holding a date, built as LongConnectionParamsUtils builds its messages
+    [Fact]
+    public void ObjectWithADateWritesJson()
+    {
+        Assert.Equal("{\"type\":201,\"time\":\"2026-12-11T08:30:00.0000000\"}",
+            JsonMapper.ToJson(new { type = 201, time = new System.DateTime(2026, 12, 11, 8, 30, 0) }));
+    }
 }

@@ -97,6 +97,10 @@ namespace LitJson
 			{
 				writer.Write(obj);
 			}
+			else if (obj is DateTime)
+			{
+				writer.Write(((DateTime)obj).ToString("o", CultureInfo.InvariantCulture));
+			}
 			else if (obj is IEnumerable)
 			{
 				writer.WriteArrayStart();
