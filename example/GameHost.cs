@@ -554,14 +554,17 @@ public static class GameHost
         return i;
     }
 
-    // the part's events (a button's click, a toggle's change, a field's end-edit and change) call the handler
+    // the part's events (a button's click, a toggle's change, a field's end-edit and change) call the handler, by the
+    // prefab's wiring or by a listener the scripts added
     static bool Wired(Selectable part, string handler)
     {
         UnityEventBase[] events = part is Button ? new UnityEventBase[] { ((Button)part).onClick }
             : part is Toggle ? new UnityEventBase[] { ((Toggle)part).onValueChanged }
             : part is InputField ? new UnityEventBase[] { ((InputField)part).onEndEdit, ((InputField)part).onValueChanged } : new UnityEventBase[0];
-        return events.Any(e => Enumerable.Range(0, e.GetPersistentEventCount()).Any(i => e.GetPersistentMethodName(i) == handler));
+        return events.Any(e => Enumerable.Range(0, ((System.Collections.IList)Calls.GetValue(e)).Count).Any(i => e.GetPersistentMethodName(i) == handler));
     }
+
+    static readonly FieldInfo Calls = typeof(UnityEventBase).GetField("calls", BindingFlags.Instance | BindingFlags.NonPublic);
 
     static MethodInfo[] Handlers(MonoBehaviour script, string name)
     {
