@@ -8,7 +8,9 @@ public class OnClickListner : MonoBehaviour, IPointerClickHandler
 
 	public static OnClickListner get(GameObject gameObject)
 	{
-		return gameObject.AddComponent<OnClickListner>();
+		OnClickListner listener = gameObject.GetComponent<OnClickListner>();
+		if (listener == null) listener = gameObject.AddComponent<OnClickListner>();
+		return listener;
 	}
 
 	#region IPointerClickHandler implementation

@@ -7,15 +7,17 @@ using cn.sharesdk.unity3d;
 
 public class AuthAndGetFriendTest : BaseLevelBehaviour {
 
-    int screen_width = Screen.width;
+    int screen_width;
 
-    int screen_height = Screen.height;
+    int screen_height;
 
     // Use this for initialization
 
     void Awake()
     {
         base.Awake();
+        screen_width = Screen.width;
+        screen_height = Screen.height;
         ShareController.checkSetupAndScript(gameObject);
     }
 

@@ -7,15 +7,17 @@ public class CommonControlTester : BaseLevelBehaviour {
 	public static long 	_challengerId=112;
 	public static long	_friendId=1315;
 
-	int screen_width = Screen.width;
+	int screen_width;
 	
-	int screen_height = Screen.height;
+	int screen_height;
 	
 	// Use this for initialization
 	
 	void Awake()
 	{
 		base.Awake();
+		screen_width = Screen.width;
+		screen_height = Screen.height;
 
 	}
 	void OnGUI()

@@ -36,6 +36,7 @@ public class NetWorkAttention{
 		if (NAObject != null) {
 			NAObject.SetActive (false);
 			AttentionTransform.SetParent(null);
+			GameObject.Destroy(NAObject);
 			NAObject = null;
 			Resources.UnloadUnusedAssets();
 		}

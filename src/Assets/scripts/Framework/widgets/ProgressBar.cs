@@ -48,7 +48,7 @@ public class ProgressBar {
 	}
 	
 	private void InnerDismiss(){
-		if (ProgressBarObject.activeSelf) {
+		if (ProgressBarObject != null && ProgressBarObject.activeSelf) {
 			ProgressBarObject.SetActive(false);
 		}
 	}
