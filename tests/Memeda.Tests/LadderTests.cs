@@ -250,6 +250,29 @@ public class LadderTests : GameFixture
         Assert.Equal(theirs.TopicName, (string)other.Wait(210)["subjectGroup"][0]["topicName"]);
     }
 
+    // job 21 against a player: a topic picked when the time runs out that has no questions (-1) is sent again with
+    // another topic, whose questions open the answer page
+    [Fact]
+    public void ATopicPickWithoutQuestionsIsSentAgainWithAnotherTopic()
+    {
+        Home();
+        Device other = new Device(OtherUser("对手"), 5001);
+        Match(other);
+        int[] topics = ArenaRecord.BattleTopics.Cast<TopicInfo>().Take(6).Select(t => t.TopicId).ToArray();
+        List<Question> removed;
+        lock (Server.State)
+        {
+            removed = Server.State.Questions.FindAll(q => topics.Contains(q.SubTopicId));
+            Server.State.Questions.RemoveAll(removed.Contains);
+        }
+        Assert.Equal(-1, (int)other.Wait(210)["errorCode"]);
+        lock (Server.State) Server.State.Questions.AddRange(removed);
+        Assert.True(RunUntil(() => TopPage == "HighLadderAnswerPage", 15));
+        JsonData answered = other.Got(210).Last();
+        Assert.Equal(0, (int)answered["errorCode"]);
+        Assert.All(ArenaRecord.RoundQuestionList.Cast<QuestionInfo>(), q => Assert.Equal((string)answered["subjectGroup"][0]["topicName"], q.sub_type));
+    }
+
     // job 22: faces go to the opponent; each answer's score moves on both screens (a right one 20 + 5 per streak,
     // a wrong one -8); after three rounds the result page opens
     [Fact]

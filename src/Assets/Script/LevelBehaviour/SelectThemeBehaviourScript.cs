@@ -559,8 +559,8 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
                         if (IsInvoking("GetNetWorkStatusByTimeSpan")) {
                             CancelInvoke("GetNetWorkStatusByTimeSpan");
                         }
+                        StartCoroutine("WaitForNetWordExit");
                     }
-                    StartCoroutine(WaitForNetWordExit());
                 } else {
                     StartCoroutine(WaitForOtherSideNetWork());
                 }
@@ -647,7 +647,9 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
                 }
                 ReQuestTopicId = ChoosedIndex;
             } else {
-                StaticInfo.TopicHadChosed.RemoveAt(StaticInfo.TopicHadChosed.Count - 1);
+                if (ArenaRecord.IsRobotMode || ReQuestNum > 1) {
+                    StaticInfo.TopicHadChosed.RemoveAt(StaticInfo.TopicHadChosed.Count - 1);
+                }
                 while (StaticInfo.TopicHadChosed.Contains(ChoosedIndex) || ChoosedIndex == ReQuestTopicId) {
                     ChoosedIndex = UnityEngine.Random.Range(0, 6);
                 }
@@ -668,7 +670,7 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
         #region LongConnection
         string param = LongConnectionParamsUtils.BuildTopicSelectParam(ParenttopicId, topicNum, opponentCid);
         ConnectManager.Send(param);
-        StartCoroutine(WaitForNetWordExit());
+        StartCoroutine("WaitForNetWordExit");
         if (!DeviceUtils.IsNetworkAvailable()) {
             NetWorkAttention.Create().Show();
         }
@@ -773,7 +775,7 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
         lock (LockStopReycle) {
             isStopRecycle = true;
         } 
-        StopCoroutine(WaitForNetWordExit());
+        StopCoroutine("WaitForNetWordExit");
         //关闭已经选择的题目
         for (int i = 0; i < 6; i++) {
             TopicSelectAnimators[i].enabled = false;
@@ -916,8 +918,8 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
         for (int i = 0; i < 6; i++) {
             TopicButtonGbs[i].sprite = DefaultTopicBg;
         }
-        StopCoroutine(WaitForNetWordExit());
         if ((int)TopicAnswerResponseData["errorCode"] == 0) {
+            StopCoroutine("WaitForNetWordExit");
             //这个判断最多也只有错误回合时，符合一次，避免重复使用该问题。
             //增，20150624
             if (ArenaRecord.RoundQuestionList == null) {
