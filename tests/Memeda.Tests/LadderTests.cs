@@ -336,6 +336,28 @@ public class LadderTests : GameFixture
         Assert.Throws<InvalidOperationException>(() => GameHost.Play("onPassClick"));
     }
 
+    // job 23: after a pass, the right answer's prop or an answer, the question takes no other tap until the next one
+    // shows: no prop is paid again, no answer scores (none shows after a pass), and the next question is the round's second
+    [Theory]
+    [InlineData("propBtns0", "propBtns0")]
+    [InlineData("propBtns0", "right")]
+    [InlineData("propBtns2", "propBtns0")]
+    [InlineData("right", "propBtns0")]
+    public void AfterAPassOrAnAnswerTheQuestionTakesNoOtherTap(string first, string then)
+    {
+        Home();
+        Match();
+        ArenaEventController question = Question();
+        string right = "answerBtns" + Shown(question).rightAnswerIndex;
+        GameHost.Play("tap " + (first == "right" ? right : first));
+        GameHost.Play("tap " + (then == "right" ? right : then));
+        question = Question();
+        Assert.Same(ArenaRecord.RoundQuestionList[1], Shown(question));
+        Assert.Equal(500 - (first == "propBtns0" ? 20 : first == "propBtns2" ? 100 : 0), Variables.UserInfo.money);
+        UserInfoManager heads = Top<ArenaGameController>().headAreaObject.GetComponent<UserInfoManager>();
+        Assert.Equal(first == "propBtns0" ? "" : "20", heads.selfScoreText.text);
+    }
+
     // job 24: a won match against a robot: the result, reported to the server (ladder/updateData, ladder/updateRobot,
     // the notebook); adding the opponent as a friend; playing again without stamina, then with it
     [Fact]

@@ -98,6 +98,7 @@ public class ArenaEventController : MonoBehaviour {
     { 
         mParentController.AudioClickSound();
         setAnswerClickable(false);
+        setPropButtonsClickable(false);
         ArenaGameController.questionIndexAnswer = index;
         if (index == mInfo.rightAnswerIndex)
         {
@@ -298,6 +299,8 @@ public class ArenaEventController : MonoBehaviour {
             Variables.UserInfo.money -= passUse;
             my_money.text = Methods.FormatMoneyTextToShort(Variables.UserInfo.money);
         }      
+        setAnswerClickable(false);
+        setPropButtonsClickable(false);
         StartCoroutine(answerOptionDismiss());
         Variables.usePropCount++;
         Umeng.Analytics.Event("passClickButtonTapped");
@@ -334,7 +337,7 @@ public class ArenaEventController : MonoBehaviour {
         int randomRemove = 0;
         while (true)
         {
-            randomRemove = UnityEngine.Random.Range(0, 3);
+            randomRemove = UnityEngine.Random.Range(0, ANSWER_COUNT);
             if (randomRemove != mInfo.rightAnswerIndex)
             {
                 break;
@@ -378,6 +381,7 @@ public class ArenaEventController : MonoBehaviour {
         }
         
         setAnswerClickable(false);
+        setPropButtonsClickable(false);
         arenaController.SendMessageUpwards("updateSelfScore", true);
         showRightAnswer();
         Variables.usePropCount++;
