@@ -28,7 +28,7 @@ public class FaceFadeChange : MonoBehaviour {
         while (fTimer< fadeEndTime) {
             fTimer += Time.deltaTime;
             endAlpha -= Time.deltaTime * 1.5f;
-            endCol.a = 0.8f;
+            endCol.a = endAlpha;
             image.color = endCol;
             yield return null;
         }
