@@ -99,7 +99,7 @@ public class PlayerCenterController : BaseLevelBehaviour
         StaticInfo.isChangedWithCenterEdit = false;
 
         //如果当前无网络则使用之前存储在手机本地的信息（只有自己的信息）
-        if ((Variables.UserInfo != null) && (!DeviceUtils.IsNetworkAvailable()) && (ShowUserId <= 0 || ShowUserId == Variables.UserInfo.userId))
+        if ((Variables.UserInfo != null) && (ShowUserId <= 0 || ShowUserId == Variables.UserInfo.userId))
         {
             SetBasicInfoWithoutNetWork();
         }
