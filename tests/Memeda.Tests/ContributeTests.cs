@@ -77,6 +77,7 @@ public class ContributeTests : GameFixture
         Assert.True(row.Find("NoticeSpot").gameObject.activeSelf);
 
         GameHost.Play("tap Content 1");
+        Host.Frame(0.05f);
         ContributeReviewPageController review = Top<ContributeReviewPageController>();
         Assert.True(RunUntil(() => refused.Reviewed == 1, 1));
         Assert.False(row.Find("NoticeSpot").gameObject.activeSelf);
@@ -87,6 +88,7 @@ public class ContributeTests : GameFixture
 
         GameHost.Play("OnBackClicked");
         GameHost.Play("tap Content 2");
+        Host.Frame(0.05f);
         review = Top<ContributeReviewPageController>();
         Assert.True(RunUntil(() => passed.Reviewed == 1, 1));
         Assert.False(review.refuseReason.gameObject.activeSelf);
