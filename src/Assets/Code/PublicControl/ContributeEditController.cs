@@ -498,8 +498,9 @@ public class ContributeEditController : BaseLevelBehaviour
 		
 		jsonData["contributerName"] = Variables.UserInfo != null ? Variables.UserInfo.name : string.Empty;
 
-		if ( jsonRegist !=  MiniJsonExtensions.toJson(jsonData)  ) {
-			StartCoroutine (ServiceProvider.SubmitContributeSubject (MiniJsonExtensions.toJson(jsonData), TopTopicId, TopTopicName, SecondTopicId, SecondTopicName, response => {
+		string json = MiniJsonExtensions.toJson(jsonData);
+		if ( jsonRegist !=  json  ) {
+			StartCoroutine (ServiceProvider.SubmitContributeSubject (json, TopTopicId, TopTopicName, SecondTopicId, SecondTopicName, response => {
 				int errorCode = int.Parse (response ["errorCode"].ToString ());
 				string errorMessage = response ["errorMsg"].ToString ();
 				if (errorCode == 0) {
@@ -514,7 +515,7 @@ public class ContributeEditController : BaseLevelBehaviour
 				}
 			}));
 		}
-		jsonRegist = MiniJsonExtensions.toJson(jsonData);
+		jsonRegist = json;
         //提交之后，无论成功与否都消除图片
         setNoPicture();
         ImageCloseBtn.SetActive(false);
