@@ -561,10 +561,8 @@ public static class GameHost
         UnityEventBase[] events = part is Button ? new UnityEventBase[] { ((Button)part).onClick }
             : part is Toggle ? new UnityEventBase[] { ((Toggle)part).onValueChanged }
             : part is InputField ? new UnityEventBase[] { ((InputField)part).onEndEdit, ((InputField)part).onValueChanged } : new UnityEventBase[0];
-        return events.Any(e => Enumerable.Range(0, ((System.Collections.IList)Calls.GetValue(e)).Count).Any(i => e.GetPersistentMethodName(i) == handler));
+        return events.Any(e => Enumerable.Range(0, e.calls.Count).Any(i => e.GetPersistentMethodName(i) == handler));
     }
-
-    static readonly FieldInfo Calls = typeof(UnityEventBase).GetField("calls", BindingFlags.Instance | BindingFlags.NonPublic);
 
     static MethodInfo[] Handlers(MonoBehaviour script, string name)
     {

@@ -497,7 +497,6 @@ namespace UnityEngine
                         e.calls.Add(c == null ? call : (UnityAction)new IntCall((UnityAction<int>)call, c.argument).Invoke);
                     }
                 }
-                e.persistent = e.calls.Count;
                 return e;
             }
             Array a = v as Array;

@@ -15,11 +15,8 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> calls = new List<Delegate>();
-        internal int persistent;   // the first calls, copied with the prefab's wiring at Instantiate
 
         public void RemoveAllListeners() { calls.Clear(); }
-
-        public int GetPersistentEventCount() { return persistent; }
 
         public string GetPersistentMethodName(int index)
         {
