@@ -500,7 +500,7 @@ public class ContributeEditController : BaseLevelBehaviour
 
 		string json = MiniJsonExtensions.toJson(jsonData);
 		if ( jsonRegist !=  json  ) {
-			StartCoroutine (ServiceProvider.SubmitContributeSubject (json, TopTopicId, TopTopicName, SecondTopicId, SecondTopicName, response => {
+			StartCoroutine (ServiceProvider.SubmitContributeSubject (MiniJsonExtensions.toJson(jsonData), TopTopicId, TopTopicName, SecondTopicId, SecondTopicName, response => {
 				int errorCode = int.Parse (response ["errorCode"].ToString ());
 				string errorMessage = response ["errorMsg"].ToString ();
 				if (errorCode == 0) {
