@@ -179,20 +179,30 @@ public class ContributeTests : GameFixture
         Assert.Equal("地理", edit.TopTopicNameText.text);
     }
 
-    // job 50: the notebook filled the way a ladder result fills it (ShowResult → ServiceProvider.updateErrorQuestion)
-    [Fact]
-    public void TheNotebookShowsTheWrongAnswersWithTheRightOneMarkedAndRemovesThem()
+    // the notebook filled with two wrong answers the way a ladder result fills it (ShowResult →
+    // ServiceProvider.updateErrorQuestion), then opened from home once it shows both
+    errorQuestionController Notebook(out Player me)
     {
         StartSceneController home = Home();
         FightResult.mWrongQuestionIdArray.Add(1L);
         FightResult.mWrongQuestionIdArray.Add(6L);
         home.StartCoroutine(ServiceProvider.updateErrorQuestion(r => { }));
-        Player me = Server.State.Find(LightDataRefrence.GetUserId());
-        Assert.True(RunUntil(() => me.NoteBook.Count == 2, 1));
+        Player player = Server.State.Find(LightDataRefrence.GetUserId());
+        Assert.True(RunUntil(() => player.NoteBook.Count == 2, 1));
 
         GameHost.Play("onerrorBtnTrapped");
         errorQuestionController page = Top<errorQuestionController>();
         Assert.True(RunUntil(() => page.errorHolderList != null && page.errorHolderList.Count == 2, 2));
+        me = player;
+        return page;
+    }
+
+    // job 50
+    [Fact]
+    public void TheNotebookShowsTheWrongAnswersWithTheRightOneMarkedAndRemovesThem()
+    {
+        Player me;
+        errorQuestionController page = Notebook(out me);
         Assert.Equal("人体最大的器官是？", page.errorHolderList[0].question.text);
         Assert.Same(page.spriteRight, page.errorHolderList[0].QuestionBtn[0].sprite);
         Assert.Equal("三角形的内角和是多少度？", page.errorHolderList[1].question.text);
@@ -217,16 +227,8 @@ public class ContributeTests : GameFixture
     [Fact]
     public void RemovingTheFirstOfTwoWrongAnswersLeavesTheOtherInView()
     {
-        StartSceneController home = Home();
-        FightResult.mWrongQuestionIdArray.Add(1L);
-        FightResult.mWrongQuestionIdArray.Add(6L);
-        home.StartCoroutine(ServiceProvider.updateErrorQuestion(r => { }));
-        Player me = Server.State.Find(LightDataRefrence.GetUserId());
-        Assert.True(RunUntil(() => me.NoteBook.Count == 2, 1));
-
-        GameHost.Play("onerrorBtnTrapped");
-        errorQuestionController page = Top<errorQuestionController>();
-        Assert.True(RunUntil(() => page.errorHolderList != null && page.errorHolderList.Count == 2, 2));
+        Player me;
+        errorQuestionController page = Notebook(out me);
         GameHost.Play("onDelete");
         Assert.True(RunUntil(() => page.deleteButton.interactable, 2));
         Assert.Equal(new long[] { 6 }, me.NoteBook);

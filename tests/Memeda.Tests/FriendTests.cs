@@ -16,6 +16,17 @@ public class FriendTests : GameFixture
 
     static string RowName(Transform row) { return row.Find("Player").GetComponent<Text>().text; }
 
+    // from home, the friend list's search for the name, once it shows one row
+    static void SearchOne(string name)
+    {
+        GameHost.Play("onShowFriend");
+        FriendController friends = Top<FriendController>();
+        Host.Frame(0.05f);
+        GameHost.Play("type Inp_searchKey " + name);
+        GameHost.Play("onViewChangeToSearch");
+        Assert.True(RunUntil(() => Rows(friends).Count == 1, 5));
+    }
+
     // job 35
     [Fact]
     public void FriendListShowsFriendsSearchesAddsChallengesAndOpensAProfile()
@@ -163,12 +174,7 @@ public class FriendTests : GameFixture
         GameHost.Play("back");
         Host.Frame(0.05f);
 
-        GameHost.Play("onShowFriend");
-        FriendController friends = Top<FriendController>();
-        Host.Frame(0.05f);
-        GameHost.Play("type Inp_searchKey 小红");
-        GameHost.Play("onViewChangeToSearch");
-        Assert.True(RunUntil(() => Rows(friends).Count == 1, 5));
+        SearchOne("小红");
         GameHost.Play("tap HeadImage");
         page = Top<PlayerCenterController>();
         info = page.BasicInfoObject.GetComponent<BasicInfoController>();
@@ -198,12 +204,7 @@ public class FriendTests : GameFixture
     {
         NewPlayerAtHome();
         OtherUser("小红");
-        GameHost.Play("onShowFriend");
-        FriendController friends = Top<FriendController>();
-        Host.Frame(0.05f);
-        GameHost.Play("type Inp_searchKey 小红");
-        GameHost.Play("onViewChangeToSearch");
-        Assert.True(RunUntil(() => Rows(friends).Count == 1, 5));
+        SearchOne("小红");
         AndroidDevice.NetworkAvailable = false;
         GameHost.Play("tap HeadImage");
         RunUntil(() => false, 0.5f);
@@ -217,12 +218,7 @@ public class FriendTests : GameFixture
     public void ARobotsProfileShowsItsRecordAndChallengesIt()
     {
         NewPlayerAtHome();
-        GameHost.Play("onShowFriend");
-        FriendController friends = Top<FriendController>();
-        Host.Frame(0.05f);
-        GameHost.Play("type Inp_searchKey 小明");
-        GameHost.Play("onViewChangeToSearch");
-        Assert.True(RunUntil(() => Rows(friends).Count == 1, 5));
+        SearchOne("小明");
         GameHost.Play("tap HeadImage");
         PlayerCenterController page = Top<PlayerCenterController>();
         BasicInfoController info = page.BasicInfoObject.GetComponent<BasicInfoController>();

@@ -536,8 +536,7 @@ public class TeamTests : GameFixture
         RunUntil(() => false, 0.7f);
         GameHost.Play("tap PropBtns0");   // pass, 100 after one prop
         GameHost.Play("tap PropBtns0");
-        GameHost.Play("tap answerBtns" + Server.State.Questions.First(q => q.Title == answers.QuextionText.text).Answer);
-        RunUntil(() => false, 0.7f);
+        Answer(answers, true);
 
         Assert.Equal(4400, Variables.UserInfo.money);
         Assert.Equal("45", battle.HeadObject.GetComponent<TeamBattleAnswerHeadController>().PlayerScoreText.text);   // +20, +20+5
