@@ -28,18 +28,18 @@ public class AreaRankListAdapter : BaseAdapter
 				{
 				case "ListOrder":
 					
-					ItemOrder = (Text)tmpGameObject.GetComponent<Text>();
+					ItemOrder = tmpGameObject.GetComponent<Text>();
 					break;
 				case "AreaFlag":
 					
-					AreaShortName = (Text)tmpGameObject.GetComponentsInChildren<Text>()[0];
+					AreaShortName = tmpGameObject.GetComponentsInChildren<Text>()[0];
 					break;
 				case "EntryButton":
 
-					AreaRankBtn = (Button)tmpGameObject.GetComponent<Button>();
+					AreaRankBtn = tmpGameObject.GetComponent<Button>();
 					break;
 				case "InfoArea":
-					Text[] texts = (Text[])tmpGameObject.GetComponentsInChildren<Text>();
+					Text[] texts = tmpGameObject.GetComponentsInChildren<Text>();
 					AreaName = texts[0];
 					AreaScore = texts[1];
 					break;
