@@ -193,8 +193,8 @@ public class AreaRankDetailController : BaseLevelBehaviour {
 			ThisWeekRankDatas = tmpDatas;
 			for (int i = 0;i<tmpDatas.Count;i++) 
 			{
-				RankItemData data1 = (RankItemData)tmpDatas[i];
-				if (data1.PlayerId == Variables.UserInfo.userId) 
+				RankItemData itemData = (RankItemData)tmpDatas[i];
+				if (itemData.PlayerId == Variables.UserInfo.userId) 
 				{
 					mRank = i+1;
 					break;
