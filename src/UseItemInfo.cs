@@ -67,13 +67,13 @@ public class UseItemInfo
 			times = 0;
 		}
 	}
-	public UseItemInfo(int counttmp , string product_nametmp , long product_idtmp , int product_typetmp ,int statustmp , int timestmp)
+	public UseItemInfo(int count , string product_name , long product_id , int product_type ,int status , int times)
 	{
-		this.count = counttmp;
-		this.product_name = product_nametmp;
-		this.product_id = product_idtmp;
-		this.product_type = product_typetmp;
-		this.status = statustmp;
-		this.times = timestmp;
+		this.count = count;
+		this.product_name = product_name;
+		this.product_id = product_id;
+		this.product_type = product_type;
+		this.status = status;
+		this.times = times;
 	}
 }
