@@ -27,8 +27,8 @@ public class RankItemData
             playerGender = -1;
         }
 
-		JsonData itemData = data["headurl"];
-		if(itemData == null)
+		JsonData headUrlData = data["headurl"];
+		if(headUrlData == null)
 		{
 			PlayerHeadUrl = string.Empty;
 		}
