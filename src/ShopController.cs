@@ -465,7 +465,7 @@ public class ShopController : BaseLevelBehaviour
 						int count = 1;
 						string name = toolType.text+toolTime.text;
 						long product_id = long.Parse(args[0]);
-						int addPhaseValue = product_id == 13 || product_id == 14 || product_id == 15 ? 3 : 5;
+						int itemType = product_id == 13 || product_id == 14 || product_id == 15 ? 3 : 5;
 						int itemStatus = 0;
 						int itemTimes = 0;
 						if(result.Keys.Contains("status")){
@@ -474,7 +474,7 @@ public class ShopController : BaseLevelBehaviour
 						if(result.Keys.Contains("times")){
 							itemTimes = int.Parse(result["times"].ToString());
 						}
-						UseItemInfo usetool =  new UseItemInfo(count,name,product_id,addPhaseValue,itemStatus,itemTimes);
+						UseItemInfo usetool =  new UseItemInfo(count,name,product_id,itemType,itemStatus,itemTimes);
 						Variables.userItemTable.Add (usetool.product_id, usetool);
 					}
 					setMyTotalMoney ();
