@@ -232,7 +232,7 @@ public class ServiceProvider
     {
         Hashtable parameters = getBaseRequestParams();
         parameters["keyword"] = keyword;
-        parameters["token"] = user_type == (int)UserType.OAUTH_2_0 ? MiniJSON.jsonDecode(token) : token;
+        parameters["token"] = user_type == (int)UserType.PHONE_ACCOUNT ? MiniJSON.jsonDecode(token) : token;
         parameters["user_type"] = user_type;
         parameters["search_type"] = search_type;
         parameters["start"] = start;
@@ -358,7 +358,7 @@ public class ServiceProvider
     {
         Hashtable parameters = new Hashtable();
         parameters["platform_id"] = phoneNumber;
-        parameters["user_type"] = (int)UserType.TENCENT_POST_METHODPHONE;
+        parameters["user_type"] = (int)UserType.PHONE_ACCOUNT;
         parameters["password"] = password;
         parameters["user_name"] = phoneNumber;
         string actionUrl = "memeda2-api/user/registPhoneUser";
@@ -725,7 +725,7 @@ public class ServiceProvider
         Hashtable parameters = getBaseRequestParams();
         parameters["platform_id"] = platformId;
         parameters["password"] = password;
-        parameters["user_type"] = (int)UserType.TENCENT_POST_METHODPHONE;
+        parameters["user_type"] = (int)UserType.PHONE_ACCOUNT;
         string actionUrl = "memeda2-api/user/bindUser";
         Dictionary<string, string> requestParameters = new Dictionary<string, string>();
         requestParameters.Add("para", parameters.toJson());

@@ -3,6 +3,5 @@
 /// </summary>
 public enum UserType
 {
-    OAUTH_2_0 = 3,
-    TENCENT_POST_METHODPHONE = 3
+    PHONE_ACCOUNT = 3
 }
