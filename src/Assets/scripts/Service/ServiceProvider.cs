@@ -866,10 +866,10 @@ public class ServiceProvider
         return HttpManager.Get(actionUrl, requestParameters, response);
     }
 
-    public static IEnumerator newPlayerAsk(int questionId, OnReceiveJson response)
+    public static IEnumerator newPlayerAsk(int guideType, OnReceiveJson response)
     {
         Hashtable parameters = getBaseRequestParams();
-        parameters["guideType"] = questionId;
+        parameters["guideType"] = guideType;
         string actionUrl = "memeda2-api/guide/novice";
         Dictionary<string, string> requestParameters = new Dictionary<string, string>();
         requestParameters.Add("para", parameters.toJson());
