@@ -267,7 +267,7 @@ public class MatchSceneFromChallengeController : BaseLevelBehaviour {
 		}		
 
 		if(isRobort){
-			robotCoroutine = StartCoroutine(WaitTenSecondToSendRobot());
+			robotCoroutine = StartCoroutine(WaitFiveSecondToSendRobot());
 			isRobort = false;
 		}
 
@@ -504,7 +504,7 @@ public class MatchSceneFromChallengeController : BaseLevelBehaviour {
 		}
 	}
 
-	private IEnumerator WaitTenSecondToSendRobot(){
+	private IEnumerator WaitFiveSecondToSendRobot(){
 		yield return new WaitForSeconds( 5 );
 		string param = LongConnectionParamsUtils.BuildRobotModeParam(Variables.UserInfo.userId);
 		ConnectManager.Send(param);
