@@ -48,7 +48,7 @@ public class TmplUserInfoController : MonoBehaviour
 	}
 	
 	public static TmplUserInfoController createUserInfoInsidePanel(Transform parent) {
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate (tmpl_UserInfo) as GameObject;
+		GameObject gameObject = UnityEngine.Object.Instantiate (tmpl_UserInfo) as GameObject;
 		gameObject.transform.SetParent(parent);
 		RectTransform trans = gameObject.GetComponent<RectTransform> ();
 		trans.localScale = new Vector3 (1f, 1f, 1f);
