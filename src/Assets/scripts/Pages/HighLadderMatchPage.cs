@@ -140,11 +140,11 @@ public class MatchSceneFromChallengeController : BaseLevelBehaviour {
 			if (Variables.userItemTable.ContainsKey(ItemHolder.radarIdArray[i])) {
 				UseItemInfo useItemInfo = (UseItemInfo)Variables.userItemTable [ItemHolder.radarIdArray [i]];
 				if (useItemInfo.status == 1) {
-					if (ItemHolder.radarIdArray [i] == 16) {
+					if (ItemHolder.radarIdArray [i] == PublicDataType.radarWith1p2_Id) {
 						Variables.radarRatio = 1.2f;
-					} else if(ItemHolder.radarIdArray [i] == 17) {
+					} else if(ItemHolder.radarIdArray [i] == PublicDataType.radarWith1p5_Id) {
 						Variables.radarRatio = 1.5f;
-					} else if(ItemHolder.radarIdArray [i] == 18) {
+					} else if(ItemHolder.radarIdArray [i] == PublicDataType.radarWith2_Id) {
 						Variables.radarRatio = 2f;
 					}
 					break;
@@ -252,7 +252,7 @@ public class MatchSceneFromChallengeController : BaseLevelBehaviour {
 			}
 			IsReadyToPK = false;
 			if (!isBeenChallenged && !isFromChallenge) {
-				StartCoroutine(ServiceProvider.LabberCostPower(1, onPowerResponse));
+				StartCoroutine(ServiceProvider.LabberCostPower(PublicDataType.LABBER_COST, onPowerResponse));
 			} else {
 				StartCoroutine (GotoSelectTopic());
 			}

@@ -591,7 +591,7 @@ public class ServiceProvider
         parameters["topic_info"] = topicInfo;
         parameters["isWinStatus"] = isWinStatus;
         parameters["EXP"] = EXP;
-        if (Variables.UserInfo.level < 20)
+        if (Variables.UserInfo.level < PublicDataType.MaxLevel)
         {
             parameters["isUpLevel"] = isUpLevel;
         }
