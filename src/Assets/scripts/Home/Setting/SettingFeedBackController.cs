@@ -30,8 +30,8 @@ public class SettingFeedBackController : BaseLevelBehaviour
 		}
 		
 		StartCoroutine(ServiceProvider.FeedBack(FeedBackContent, (result) => {
-			int courseId = int.Parse(result["errorCode"].ToString());
-			if(courseId == 0)
+			int errorCode = int.Parse(result["errorCode"].ToString());
+			if(errorCode == 0)
 			{
 				Toast.Show("反馈成功");
 				
