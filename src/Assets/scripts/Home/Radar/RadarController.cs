@@ -120,7 +120,7 @@ public class RadarController:MonoBehaviour
 	
 	void Awake()
 	{
-		radarAnimator = ((Transform)this.transform).GetComponent<Animator>();
+		radarAnimator = this.transform.GetComponent<Animator>();
 	}
 	
 	void Start () 
