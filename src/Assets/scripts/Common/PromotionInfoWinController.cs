@@ -49,7 +49,7 @@ public class PromotionInfoWinController : MonoBehaviour
 		curLevelDescript.text = user.levelDescription;
 		curLevelImage.sprite = SpriteLevel [user.level];
 
-		if (user.level < 20) {
+		if (user.level < PublicDataType.MaxLevel) {
 			nextLevelDescript.text = PublicDataType.getLevelById [user.level + 1];
 			if (changedLevel.Contains ((user.level))) {
 				nextLevelImage.sprite = SpriteNextLevel [Methods.GetNextLevelImgIndex (user.level)];
