@@ -104,7 +104,7 @@ public class ScoreAreaController : MonoBehaviour {
 
         for (int i = topCount; i < 3; i++)
         {
-            SetSubjectIcon(SubjectIcon[i], 0);
+            SetSubjectIcon(SubjectIcon[i], PublicDataType.TopicNogame);
             SubjectDesc[i].text = "???";
             SubejctScore[i].text = 0.ToString();
         }
@@ -116,26 +116,26 @@ public class ScoreAreaController : MonoBehaviour {
         Debug.Log("type :" + type);
         switch (type)
         {
-            case 5:
+            case PublicDataType.TopicArt:
                 topicSprite = SubjectArtSprite;
                 break;
-            case 2:
+            case PublicDataType.TopicEntertainment:
                 topicSprite = SubjectEntertainmentSprite;
                 break;
-            case 4:
+            case PublicDataType.TopicGeography:
                 topicSprite = SubjectGeographySprite;
                 break;
-            case 3:
+            case PublicDataType.TopicHistory:
                 topicSprite = SubjectHistorySprite;
                 break;
-            case 1:
+            case PublicDataType.TopicScience:
                 topicSprite = SubjectScienceSprite;
                 break;
-            case 6:
+            case PublicDataType.TopicSport:
                 topicSprite = SubjectSportSprite;
                
                 break;
-            case 0:
+            case PublicDataType.TopicNogame:
                 topicSprite = SubjectNogameSprite;
                 break;
         }
