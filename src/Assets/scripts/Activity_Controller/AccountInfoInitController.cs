@@ -214,14 +214,14 @@ public class AccountInfoInitController : BaseLevelBehaviour {
 	public void setPlayerMen(bool isSelect){
 		if(isSelect){
 			AudioClickSound();
-			gender = 1;
+			gender = PublicDataType.Man;
 		}
 	}
 
 	public void setPlayerWomen(bool isSelect){
 		if(isSelect){
 			AudioClickSound();
-			gender = 0;
+			gender = PublicDataType.Woman;
 		}
 	}
 

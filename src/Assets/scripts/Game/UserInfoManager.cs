@@ -39,12 +39,12 @@ public class UserInfoManager : MonoBehaviour {
 		mStartPosY = selfScoreAdded.GetComponent<RectTransform> ().position.y - 40;
 
 
-		if (Variables.UserInfo.gender == 1)
+		if (Variables.UserInfo.gender == PublicDataType.Man)
 			mySex.sprite = manSprite;
 		else
 			mySex.sprite = womanSprite;
 
-		if (ArenaRecord.OpponentInfo.gender == 1)
+		if (ArenaRecord.OpponentInfo.gender == PublicDataType.Man)
 			opponentSex.sprite = manSprite;
 		else
 			opponentSex.sprite = womanSprite;
