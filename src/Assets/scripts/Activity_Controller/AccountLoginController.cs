@@ -38,10 +38,10 @@ public class AccountLoginController : BaseLevelBehaviour {
 	public void OnGuestLoginSure(){
 		AudioClickSound ();
 		GuestIntroduceArea.SetActive (false);
-		CurrentLoginType = 0;
+		CurrentLoginType = CommonType.DEVICE_ID;
 
 		string userName = null;
-		StartCoroutine(ServiceProvider.Login(SystemInfo.deviceUniqueIdentifier, 0, userName,new OnReceiveJson(
+		StartCoroutine(ServiceProvider.Login(SystemInfo.deviceUniqueIdentifier, CommonType.DEVICE_ID, userName,new OnReceiveJson(
 			onResponse)
 		));
 		Umeng.Analytics.Event ("guestSureBtnTapped");

@@ -31,12 +31,12 @@ public class AccountPhoneLoginController : BaseLevelBehaviour {
 		}
       
       	string extra = null;
-		StartCoroutine (ServiceProvider.Login (UserName, 3, Password, extra, new OnReceiveJson (delegate(JsonData result) {
+		StartCoroutine (ServiceProvider.Login (UserName, CommonType.PHONE_ACCOUNT, Password, extra, new OnReceiveJson (delegate(JsonData result) {
 			int errorCode = int.Parse (result ["errorCode"].ToString ());
 			if (errorCode == 0) {
 				isGotoInitPage = int.Parse (result ["change_flag"].ToString ()) == 0;
 				LightDataRefrence.SaveUserId (long.Parse (result ["user_id"].ToString ()));
-				LightDataRefrence.SaveLoginType (3);
+				LightDataRefrence.SaveLoginType (CommonType.PHONE_ACCOUNT);
 				LightDataRefrence.SavePhoneNumber (UserName);
 				LightDataRefrence.SavePassword (Password);
 				Variables.SessionId = result["session_id"].ToString ();
