@@ -40,8 +40,8 @@ public class AccountLoginController : BaseLevelBehaviour {
 		GuestIntroduceArea.SetActive (false);
 		CurrentLoginType = CommonType.DEVICE_ID;
 
-		string userName = null;
-		StartCoroutine(ServiceProvider.Login(SystemInfo.deviceUniqueIdentifier, CommonType.DEVICE_ID, userName,new OnReceiveJson(
+		string extra = null;
+		StartCoroutine(ServiceProvider.Login(SystemInfo.deviceUniqueIdentifier, CommonType.DEVICE_ID, extra,new OnReceiveJson(
 			onResponse)
 		));
 		Umeng.Analytics.Event ("guestSureBtnTapped");
