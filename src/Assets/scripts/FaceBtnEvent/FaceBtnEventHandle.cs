@@ -18,22 +18,22 @@ public class FaceBtnEventHandle : BaseLevelBehaviour {
 	
 	public void OnClick(GameObject gameObject) {
         AudioClickSound();
-		int tagNum = int.Parse(gameObject.tag) - 1000;
-        FacePannel.SendMessage("SelectSpriteToShow", tagNum);
+		int btnIndex = int.Parse(gameObject.tag) - 1000;
+        FacePannel.SendMessage("SelectSpriteToShow", btnIndex);
 	}
 
     public void OnClickGuild(GameObject gameObject)
     {
         AudioClickSound();
-		int tagNum = int.Parse(gameObject.tag) - 1000;
-        FacePannel.SendMessage("SelectSpriteToShowGuider", tagNum);
+		int btnIndex = int.Parse(gameObject.tag) - 1000;
+        FacePannel.SendMessage("SelectSpriteToShowGuider", btnIndex);
     }
 
     public void OnClickGuildDark(GameObject gameObject)
     {
         AudioClickSound();
-		int tagNum = int.Parse(gameObject.tag) - 1000;
-        FacePannel.SendMessage("SelectSpriteToShowGuider", tagNum);
+		int btnIndex = int.Parse(gameObject.tag) - 1000;
+        FacePannel.SendMessage("SelectSpriteToShowGuider", btnIndex);
         selectPannel.SendMessage("disableMask_2");
     }
 
