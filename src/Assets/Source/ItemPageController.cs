@@ -72,7 +72,7 @@ public class ItemHolder
         {
             if (PublicDataType.getTextureSelPathWithId.ContainsKey(itemData.itemId))
             {
-                itemImage.texture = (Texture)AssetsManager.LoadTexture2D(PublicDataType.getTextureSelPathWithId[itemData.itemId]);
+                itemImage.texture = AssetsManager.LoadTexture2D(PublicDataType.getTextureSelPathWithId[itemData.itemId]);
             }
             else
             {
@@ -150,7 +150,7 @@ public class ItemHolder
                         });
                         if (PublicDataType.getTexturePathWithId.ContainsKey(itemData.itemId))
                         {
-                            itemImage.texture = (Texture)AssetsManager.LoadTexture2D(PublicDataType.getTexturePathWithId[itemData.itemId]);
+                            itemImage.texture = AssetsManager.LoadTexture2D(PublicDataType.getTexturePathWithId[itemData.itemId]);
                         }
                         else
                         {
@@ -168,7 +168,7 @@ public class ItemHolder
 
                     if (PublicDataType.getTexturePathWithId.ContainsKey(itemData.itemId))
                     {
-                        itemImage.texture = (Texture)AssetsManager.LoadTexture2D(PublicDataType.getTexturePathWithId[itemData.itemId]);
+                        itemImage.texture = AssetsManager.LoadTexture2D(PublicDataType.getTexturePathWithId[itemData.itemId]);
                     }
                     else
                     {
@@ -234,7 +234,7 @@ public class ItemHolder
                         thisBtn.interactable = false;
                         if (PublicDataType.getTextureSelPathWithId.ContainsKey(ItemId))
                         {
-                            itemImage.texture = (Texture)AssetsManager.LoadTexture2D(PublicDataType.getTextureSelPathWithId[ItemId]);
+                            itemImage.texture = AssetsManager.LoadTexture2D(PublicDataType.getTextureSelPathWithId[ItemId]);
                         }
                         havingObject.SetActive(false);
                     }
@@ -272,7 +272,7 @@ public class ItemHolder
                                     itemHolderReferenceCurrently.thisBtn.interactable = false;
                                     if (PublicDataType.getTextureSelPathWithId.ContainsKey(ItemHolder.experIdArray[index]))
                                     {
-                                        itemHolderReferenceCurrently.itemImage.texture = (Texture)AssetsManager.LoadTexture2D(PublicDataType.getTextureSelPathWithId[ItemHolder.experIdArray[index]]);
+                                        itemHolderReferenceCurrently.itemImage.texture = AssetsManager.LoadTexture2D(PublicDataType.getTextureSelPathWithId[ItemHolder.experIdArray[index]]);
                                     }
                                     else
                                     {
@@ -297,7 +297,7 @@ public class ItemHolder
                                     itemHolderReferenceCurrently.thisBtn.interactable = false;
                                     if (PublicDataType.getTextureSelPathWithId.ContainsKey(ItemHolder.radarIdArray[index]))
                                     {
-                                        itemHolderReferenceCurrently.itemImage.texture = (Texture)AssetsManager.LoadTexture2D(PublicDataType.getTextureSelPathWithId[ItemHolder.radarIdArray[index]]);
+                                        itemHolderReferenceCurrently.itemImage.texture = AssetsManager.LoadTexture2D(PublicDataType.getTextureSelPathWithId[ItemHolder.radarIdArray[index]]);
                                     }
                                     else
                                     {
