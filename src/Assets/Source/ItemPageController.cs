@@ -90,8 +90,8 @@ public class ItemHolder
         }
         else
         {
-            bool raddarIndex = (showName.IndexOf("+") != -1);
-            if (!raddarIndex)
+            bool hasPlusSign = (showName.IndexOf("+") != -1);
+            if (!hasPlusSign)
             {
                 int length = showName.Length;
                 if (length > 0)
@@ -100,7 +100,7 @@ public class ItemHolder
                 }
                 itemNameTime.text = "倍";
             }
-            int index = raddarIndex ? showName.IndexOf("+") : showName.IndexOf("x");
+            int index = hasPlusSign ? showName.IndexOf("+") : showName.IndexOf("x");
             itemNameTmp.text = showName.Substring(0, index);
             itemNameAmount.text = showName.Substring(index);
             if (showName.IndexOf("经验") != -1)
