@@ -55,14 +55,14 @@ public class ItemHolder
 
     static ItemHolder(){
         List<long> expList = new List<long>();
-        expList.Add(13);
-        expList.Add(14);
-        expList.Add(15);
+        expList.Add(PublicDataType.expWith1p2_Id);
+        expList.Add(PublicDataType.expWith1p5_Id);
+        expList.Add(PublicDataType.expWith2_Id);
         experIdArray = expList;
         List<long> radarList = new List<long>();
-        radarList.Add(16);
-        radarList.Add(17);
-        radarList.Add(18);
+        radarList.Add(PublicDataType.radarWith1p2_Id);
+        radarList.Add(PublicDataType.radarWith1p5_Id);
+        radarList.Add(PublicDataType.radarWith2_Id);
         radarIdArray = radarList;
     }
 
