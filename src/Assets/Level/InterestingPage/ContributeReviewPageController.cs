@@ -32,20 +32,20 @@ public class ContributeReviewPageController : BaseLevelBehaviour {
         PageTitle.text = mStartIntent.GetParams("pageTitle") as string;
         ContributeData = mStartIntent.GetParams("detailObject") as ContributeDetailObject;
        int pageAduit = (int)mStartIntent.GetParams("pageAduit");
-       if (pageAduit == 2)
+       if (pageAduit == PublicDataType.AuditFail)
        {
            refuseReason.gameObject.SetActive(true);
            refuseReason.text = "未通过原因：" + (string)mStartIntent.GetParams("pageContent");
        }
         if(ContributeData != null)
         {
-            if(ContributeData.AuditState == 0 || ContributeData.AuditState == 2)
+            if(ContributeData.AuditState == PublicDataType.Auditing || ContributeData.AuditState == PublicDataType.AuditFail)
             {
                 shareBtn.gameObject.SetActive(false);
             }
             ContributeQuestion.text = ContributeData.Question;                
             GameObject answerOptionObject = null;
-            if(ContributeData.QuestionType == 1)
+            if(ContributeData.QuestionType == PublicDataType.ImageQuestion)
             {
                 CommonAnswerObject.SetActive(false);
                 ImageAnswerObject.SetActive(true);
@@ -64,7 +64,7 @@ public class ContributeReviewPageController : BaseLevelBehaviour {
 
     private void GetQuestionControlls(GameObject answerObject)
     {
-        if(ContributeData.QuestionType == 1)
+        if(ContributeData.QuestionType == PublicDataType.ImageQuestion)
         {
             QuestionImage = answerObject.transform.FindChild("QuestionImageBg/QuestionImage").GetComponent<RawImage>();
         }
@@ -82,7 +82,7 @@ public class ContributeReviewPageController : BaseLevelBehaviour {
 
     private void SetContributeContent()
     {
-        if(ContributeData.QuestionType == 1)
+        if(ContributeData.QuestionType == PublicDataType.ImageQuestion)
         {
             Debug.Log(ContributeData.ImageUrl);
             StartCoroutine(AsyncImageDownload.SetAsyncImageWithRawImage(ContributeData.ImageUrl, QuestionImage));
