@@ -409,7 +409,7 @@ public class ArenaGameController : BaseLevelBehaviour {
 
 			intent.NewPageName = "HighLadderResultPage";
 			intent.AddParams("isFinishBattle", true);
-			intent.AddParams("CurrentRound", 3);
+			intent.AddParams("CurrentRound", RoundRecord.ROUND_TOTAL_COUNT);
 			StartPageAndFinishSelf(intent);
 			return;
 		}
@@ -456,7 +456,7 @@ public class ArenaGameController : BaseLevelBehaviour {
 			if (currentAnswer.RightWrong == 1) {
 				//===================机器人连赢提高分数
 				if (isWinnerFirst) {
-					ConWinnerAward += 5;
+					ConWinnerAward += SCORE_CONTINUE_RIGHT;
 				} else {
 					ConWinnerAward = 0;
 				}
