@@ -9,23 +9,19 @@ public class DeviceUtils {
 	private static extern bool RRIosUtil_isNetworkAvailable();
 	
 	public static string GetImei() {
-		string res = PlatformCallManager.CallObject.Call<string>("unityGetImei");
-		return res;
+		return PlatformCallManager.CallObject.Call<string>("unityGetImei");
 	}
 	
 	public static string GetAndroidId() {
-		string res = PlatformCallManager.CallObject.Call<string>("unityGetAndroidId");		
-		return res;
+		return PlatformCallManager.CallObject.Call<string>("unityGetAndroidId");		
 	}
 	
 	public static string GetSerialNumber() {
-		string res = PlatformCallManager.CallObject.Call<string>("unityGetSerialNumber");		
-		return res;
+		return PlatformCallManager.CallObject.Call<string>("unityGetSerialNumber");		
 	}
 
 	public static string GetModel() {
-		string res = PlatformCallManager.CallObject.Call<string>("unityGetModel");		
-		return res;
+		return PlatformCallManager.CallObject.Call<string>("unityGetModel");		
 	}
 
 	public static void GetPhotoFormPicker(string objectName, string methodName) {		
@@ -56,8 +52,7 @@ public class DeviceUtils {
 	}
 	public  static  string getVersions()
 	{
-		string versionCode = PlatformCallManager.CallObject.Call<string>("getVersionName");
-		return versionCode;
+		return PlatformCallManager.CallObject.Call<string>("getVersionName");
 	}
 
     public  static float getDeviceDensity()
