@@ -54,20 +54,20 @@ public class AddFriendAdapter : BaseAdapter
     public override FentevanGameObject getView(int index, FentevanGameObject itemObject)
     {
         PlatformFriendsData data = (PlatformFriendsData)dataList[index];
-        FriendListHolder Res;
+        FriendListHolder holder;
         if (itemObject == null)
         {
             itemObject = new FentevanGameObject();
             GameObject viewObject = UnityEngine.Object.Instantiate(friendItemObject) as GameObject;
             itemObject.setGameObject(viewObject);
-            Res = new FriendListHolder(itemObject.getGameObject());
-            itemObject.setTag(Res);
+            holder = new FriendListHolder(itemObject.getGameObject());
+            itemObject.setTag(holder);
         }
         else
         {
-            Res = (FriendListHolder)itemObject.getTag();
+            holder = (FriendListHolder)itemObject.getTag();
         }
-        setViewContent(data,Res);
+        setViewContent(data,holder);
         return itemObject;
     }
 
