@@ -2,5 +2,5 @@ using LitJson;
 
 public interface OnScrollListener
 {
-	void onScroll (int firstVisibleItem, int BottomInvisibleCount);
+	void onScroll (int firstVisibleItem, int lastVisibleItem);
 }
