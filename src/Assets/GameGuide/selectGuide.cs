@@ -103,12 +103,12 @@ public class selectGuide : BaseLevelBehaviour {
 		int timeSpanLength = roundCount*3;
 		timeSpan = new double[timeSpanLength];
 
-		timeSpan[0] = Math.Sqrt(1f/(float)AnimationOneTimeSpan);
+		timeSpan[0] = Math.Sqrt(1f/AnimationOneTimeSpan);
 		for(int i=1;i<timeSpanLength-1;++i)
 		{
-			timeSpan[i] = Math.Sqrt((float)(i+1f)/(float)AnimationOneTimeSpan)-Math.Sqrt((float)(i*1f)/(float)AnimationOneTimeSpan);
+			timeSpan[i] = Math.Sqrt((i+1f)/AnimationOneTimeSpan)-Math.Sqrt((i*1f)/AnimationOneTimeSpan);
 		}
-		timeSpan[timeSpanLength-1] = (2.5f-Math.Sqrt((float)(timeSpanLength-1f)/(float)AnimationOneTimeSpan));
+		timeSpan[timeSpanLength-1] = (2.5f-Math.Sqrt((timeSpanLength-1f)/AnimationOneTimeSpan));
 	}
 	private void Awake()
 	{

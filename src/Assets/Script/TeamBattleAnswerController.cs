@@ -390,7 +390,7 @@ public class TeamBattleAnswerController : MonoBehaviour
 		int rightIndex = 0;
 		while (true)
 		{
-            rightIndex = (int)UnityEngine.Random.Range(0, 4);
+            rightIndex = UnityEngine.Random.Range(0, 4);
 			if (rightIndex != CurrentQuestion.AnswerIndex)
                 break;            
         }

@@ -427,7 +427,7 @@ public class BattleFinishAdapter : BaseAdapter
         {
             itemObject = new FentevanGameObject();
             itemObject.setGameObject(UnityEngine.Object.Instantiate(BattleItemPrefab) as GameObject);
-            holder = new BattleItemHolder((GameObject)itemObject.getGameObject());
+            holder = new BattleItemHolder(itemObject.getGameObject());
             itemObject.setTag(holder);
         }
         else
