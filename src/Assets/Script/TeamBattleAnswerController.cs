@@ -387,16 +387,16 @@ public class TeamBattleAnswerController : MonoBehaviour
 			Variables.RemoveTwoWrongAnswerCount -= (int)needToPay(1);
 		}
 		setPropButtonsClickable(false);
-		int rightIndex = 0;
+		int keptWrongIndex = 0;
 		while (true)
 		{
-            rightIndex = UnityEngine.Random.Range(0, 4);
-			if (rightIndex != CurrentQuestion.AnswerIndex)
+            keptWrongIndex = UnityEngine.Random.Range(0, 4);
+			if (keptWrongIndex != CurrentQuestion.AnswerIndex)
                 break;            
         }
 		for (int i = 0; i < 4; i++)
 		{
-			if (i != rightIndex && i != CurrentQuestion.AnswerIndex)
+			if (i != keptWrongIndex && i != CurrentQuestion.AnswerIndex)
 			{
 				AnswerOptionsBtn [i].gameObject.SetActive (false);
 			}
