@@ -161,8 +161,8 @@ public class TeamBattleAnswerController : MonoBehaviour
 
 			if (ImageOptionsBtn == null) {
 				ImageOptionsBtn = ImageQuestionAreaObject.GetComponentsInChildren<Button> ();
-				ImageOptionText = new Text[4];
-				for (int i = 0; i < 4; i++) {
+				ImageOptionText = new Text[ANSWER_COUNT];
+				for (int i = 0; i < ANSWER_COUNT; i++) {
 					ImageOptionText [i] = ImageOptionsBtn [i].GetComponentsInChildren<Text> () [0];
 				}
 			}
@@ -177,8 +177,8 @@ public class TeamBattleAnswerController : MonoBehaviour
 			
 			if (CommonOptionsBtn == null) {
                 CommonOptionsBtn = QuestionAreaObject.GetComponentsInChildren<Button>();
-                CommonOptionText = new Text[4];
-				for (int i = 0; i < 4; i++) {
+                CommonOptionText = new Text[ANSWER_COUNT];
+				for (int i = 0; i < ANSWER_COUNT; i++) {
                     CommonOptionText[i] = CommonOptionsBtn[i].GetComponentsInChildren<Text>() [0];
                 }
                 AnswerOptionsBtn = CommonOptionsBtn;
@@ -390,11 +390,11 @@ public class TeamBattleAnswerController : MonoBehaviour
 		int keptWrongIndex = 0;
 		while (true)
 		{
-            keptWrongIndex = UnityEngine.Random.Range(0, 4);
+            keptWrongIndex = UnityEngine.Random.Range(0, ANSWER_COUNT);
 			if (keptWrongIndex != CurrentQuestion.AnswerIndex)
                 break;            
         }
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < ANSWER_COUNT; i++)
 		{
 			if (i != keptWrongIndex && i != CurrentQuestion.AnswerIndex)
 			{
