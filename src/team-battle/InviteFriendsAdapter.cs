@@ -107,7 +107,7 @@ public class InviteFriendsAdapter : BaseAdapter
     {
         ChallengeFriendHolder holder;
 
-        FriendItemData battleData = (FriendItemData)this.ChallengeFriendList[index];
+        FriendItemData friendData = (FriendItemData)this.ChallengeFriendList[index];
 
         if (itemObject == null)
         {
@@ -128,7 +128,7 @@ public class InviteFriendsAdapter : BaseAdapter
             holder.PlayerMaskIcon.gameObject.SetActive(false);
         }
 
-        this.setViewContent(battleData, holder, index);
+        this.setViewContent(friendData, holder, index);
         return itemObject;
     }
 
