@@ -164,12 +164,12 @@ public class InviteFriendsAdapter : BaseAdapter
             ItemClicked(this, args);
             int NewCount = controller.InviteFriendIdList.Count;
 
-            if (NewCount == 11 && lastcount < 11)
+            if (NewCount == PublicDataType.iMaxChallengFriend && lastcount < PublicDataType.iMaxChallengFriend)
             {
                 //change the state of all of the player which chosen.
                 this.setActiveAllHolder(false);
             }
-            else if (NewCount < 11 && lastcount == 11)
+            else if (NewCount < PublicDataType.iMaxChallengFriend && lastcount == PublicDataType.iMaxChallengFriend)
             {
                 this.setActiveAllHolder(true);
             }
@@ -189,18 +189,18 @@ public class InviteFriendsAdapter : BaseAdapter
             int NewCount = controller.InviteFriendIdList.Count;
             UnityEngine.Debug.Log(controller.InviteFriendIdList.Count);
 
-            if (NewCount == 11 && lastcount < 11)
+            if (NewCount == PublicDataType.iMaxChallengFriend && lastcount < PublicDataType.iMaxChallengFriend)
             {
                 //change the state of all of the player which chosen.
                 this.setActiveAllHolder(false);
             }
-            else if (NewCount < 11 && lastcount == 11)
+            else if (NewCount < PublicDataType.iMaxChallengFriend && lastcount == PublicDataType.iMaxChallengFriend)
             {
                 this.setActiveAllHolder(true);
             }
         });
 
-        if (controller.InviteFriendIdList.Count >= 11 && !controller.InviteFriendIdList.Contains(holder.registID))
+        if (controller.InviteFriendIdList.Count >= PublicDataType.iMaxChallengFriend && !controller.InviteFriendIdList.Contains(holder.registID))
         {
             holder.ClickArea.interactable = false;
             holder.FriendStateBtn.interactable = false;
