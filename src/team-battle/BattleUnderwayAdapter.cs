@@ -103,21 +103,21 @@ public class BattleUnderwayAdapter : BaseAdapter {
 		string battleName = string.Empty;
 		switch(data.ExamineType) {
 
-		case 0:
+		case PublicDataType.SUPER_SCHOLAR_TYPE:
 			holder.BattleHeadImage.sprite = SuperScholarIcon;
 			battleName = "学霸场";
 			break;
 			
-		case 1:
+		case PublicDataType.LEARN_GOD_TYPE:
 			holder.BattleHeadImage.sprite = LearnGodIcon;
 			battleName = "学神场";
 			break;
 
-		case 2:
+		case PublicDataType.PROFESSOR_TYPE:
 			holder.BattleHeadImage.sprite = ProfessorIcon;
 			battleName = "叫兽场";
 			break;
-		case 3:
+		case PublicDataType.FRIEND_CHALLENGE_TYPE:
 			holder.BattleHeadImage.sprite = FriendChallengeIcon;
 			battleName = "挑战好友";
 			break;

@@ -164,7 +164,7 @@ public class ExpertChallengeController : BaseLevelBehaviour {
 			}else {
 				AudioPageChange();
 
-				this.StartBattle(0,"学霸场");
+				this.StartBattle(PublicDataType.SUPER_SCHOLAR_TYPE,"学霸场");
 			}
 		}
 	}
@@ -187,7 +187,7 @@ public class ExpertChallengeController : BaseLevelBehaviour {
 			}else {
 				AudioPageChange();
 				
-				this.StartBattle(1,"学神场");
+				this.StartBattle(PublicDataType.LEARN_GOD_TYPE,"学神场");
 			}
 		}
 	}
@@ -212,7 +212,7 @@ public class ExpertChallengeController : BaseLevelBehaviour {
 			}else {
 				AudioPageChange();
 				
-				this.StartBattle(2,"教授场");
+				this.StartBattle(PublicDataType.PROFESSOR_TYPE,"教授场");
 			}
 		}
 	}

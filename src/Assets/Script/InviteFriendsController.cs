@@ -126,8 +126,8 @@ public class InviteFriendsController : BaseLevelBehaviour
 		}).ToArray());
 		LevelIntent intent = new LevelIntent ();
 		intent.NewPageName = "TeamBattleMatchPage";
-        intent.AddParams("examine_status", 3);
-        TeamBattleRecord.CurrentExamId = 3;
+        intent.AddParams("examine_status", PublicDataType.FRIEND_CHALLENGE_TYPE);
+        TeamBattleRecord.CurrentExamId = PublicDataType.FRIEND_CHALLENGE_TYPE;
         
         intent.AddParams("examine_name", "好友挑战");
         intent.AddParams("friendId_list", InviteFriendIdList.ToArray());

@@ -80,7 +80,7 @@ public class BattleDetailPageController : BaseLevelBehaviour
         else
         {
             this.BattleIcon.sprite = AssetsManager.LoadSprite("TeamBattle_FinishedIcon");
-            if (this.ExamineType == 3)
+            if (this.ExamineType == PublicDataType.FRIEND_CHALLENGE_TYPE)
             {
                 this.DetailPageTitle.text = "已完成";
                 this.ChallengeFriendBattleState.gameObject.SetActive(true);
@@ -162,7 +162,7 @@ public class BattleDetailPageController : BaseLevelBehaviour
                 StopAllCoroutines();
                 this.CurrentRank.gameObject.SetActive(false);
                 this.BattleWaitOpponent.gameObject.SetActive(false);
-                if (ExamineType == 3)
+                if (ExamineType == PublicDataType.FRIEND_CHALLENGE_TYPE)
                 {
                     this.DetailPageTitle.text = "已结束";
                     this.ChallengeFriendBattleState.gameObject.SetActive(true);
@@ -230,7 +230,7 @@ public class BattleDetailPageController : BaseLevelBehaviour
                 }
 
                 //only challenge-friend mode shows the current rank
-                if (ExamineType == 3)
+                if (ExamineType == PublicDataType.FRIEND_CHALLENGE_TYPE)
                 {
                     int totalNum = int.Parse(data["totalNum"].ToString());
                     int currentRank = int.Parse(data["rank"].ToString());
@@ -241,7 +241,7 @@ public class BattleDetailPageController : BaseLevelBehaviour
             }
             else
             {
-                if (ExamineType != 3)
+                if (ExamineType != PublicDataType.FRIEND_CHALLENGE_TYPE)
                 {
                     AwardGoldCount = int.Parse(data["user_gold"].ToString());
                     AwardStatus = int.Parse(data["bonus_status"].ToString());
@@ -452,16 +452,16 @@ public class BattleFinishAdapter : BaseAdapter
         }
         switch (data.ExamineType)
         {
-            case 0:
+            case PublicDataType.SUPER_SCHOLAR_TYPE:
                 holder.BattleName.text = "学霸场";
                 break;
-            case 1:
+            case PublicDataType.LEARN_GOD_TYPE:
                 holder.BattleName.text = "学神场";
                 break;
-            case 2:
+            case PublicDataType.PROFESSOR_TYPE:
                 holder.BattleName.text = "叫兽场";
                 break;
-            case 3:
+            case PublicDataType.FRIEND_CHALLENGE_TYPE:
                 holder.BattleName.text = "挑战好友";
                 break;
         }

@@ -124,7 +124,7 @@ public class BattleMatchController : BaseLevelBehaviour
     {
         ConnectManager.AddHandler(201, onConnectResponse);
         ConnectManager.AddHandler(211, onBattleFinishResponse);
-        if (exam_type == 3)
+        if (exam_type == PublicDataType.FRIEND_CHALLENGE_TYPE)
         {
             ConnectManager.AddHandler(433, onRequestRoomIdResponse);
         }
@@ -158,7 +158,7 @@ public class BattleMatchController : BaseLevelBehaviour
 
         initHandler();
 
-        if (exam_type == 3)
+        if (exam_type == PublicDataType.FRIEND_CHALLENGE_TYPE)
         {
             btnCancel.gameObject.SetActive(false);
             MatchInfo.text = "正在创建房间";
@@ -261,7 +261,7 @@ public class BattleMatchController : BaseLevelBehaviour
         Cid = data["cid"].ToString();
 
         //挑战好友的房主多发送了一个Requestroom
-        if (exam_type == 3)
+        if (exam_type == PublicDataType.FRIEND_CHALLENGE_TYPE)
         {
 
             string param = LongConnectionParamsUtils.BuildRequestRoomIdPramas(Cid,
@@ -408,7 +408,7 @@ public class BattleMatchController : BaseLevelBehaviour
         MatchingAnimation.SetActive(false);
         MatchOverAnimation.SetActive(true);
 
-        if (exam_type == 3)
+        if (exam_type == PublicDataType.FRIEND_CHALLENGE_TYPE)
         {
             MatchInfo.text = "创建成功!"; 
         }
@@ -441,15 +441,15 @@ public class BattleMatchController : BaseLevelBehaviour
     {
         switch (exam_type)
         {
-            case 0:
+            case PublicDataType.SUPER_SCHOLAR_TYPE:
                 Variables.UserInfo.physical--;
                 StartCoroutine(ServiceProvider.TeamBattleCostPower(1, onResponse));
                 break;
-            case 2:
+            case PublicDataType.PROFESSOR_TYPE:
                 Variables.UserInfo.physical -= 3;
                 StartCoroutine(ServiceProvider.TeamBattleCostPower(3, onResponse));
                 break;
-            case 1:
+            case PublicDataType.LEARN_GOD_TYPE:
                 Variables.UserInfo.physical -= 2;
                 StartCoroutine(ServiceProvider.TeamBattleCostPower(2, onResponse));
                 break;
