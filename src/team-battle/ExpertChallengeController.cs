@@ -158,7 +158,7 @@ public class ExpertChallengeController : BaseLevelBehaviour {
 		int ErrorCode = int.Parse(resultData["errorCode"].ToString());
 
 		if(ErrorCode == 0) {
-			if(Variables.UserInfo.physical < 1) {
+			if(Variables.UserInfo.physical < PublicDataType.SUPER_SCHOLAR_COST) {
 				//弹对话框
 				this.ShowPowerBuyDialog();
 			}else {
@@ -181,7 +181,7 @@ public class ExpertChallengeController : BaseLevelBehaviour {
 		int ErrorCode = int.Parse(resultData["errorCode"].ToString());
 		
 		if(ErrorCode == 0) {
-			if(Variables.UserInfo.physical < 2) {
+			if(Variables.UserInfo.physical < PublicDataType.LEARN_GOD_COST) {
 				//弹对话框
 				this.ShowPowerBuyDialog();
 			}else {
@@ -206,7 +206,7 @@ public class ExpertChallengeController : BaseLevelBehaviour {
 		int ErrorCode = int.Parse(resultData["errorCode"].ToString());
 		
 		if(ErrorCode == 0) {
-			if(Variables.UserInfo.physical < 3) {
+			if(Variables.UserInfo.physical < PublicDataType.PROFESSOR_COST) {
 				//弹对话框
 				this.ShowPowerBuyDialog();
 			}else {

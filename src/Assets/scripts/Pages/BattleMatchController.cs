@@ -443,15 +443,15 @@ public class BattleMatchController : BaseLevelBehaviour
         {
             case PublicDataType.SUPER_SCHOLAR_TYPE:
                 Variables.UserInfo.physical--;
-                StartCoroutine(ServiceProvider.TeamBattleCostPower(1, onResponse));
+                StartCoroutine(ServiceProvider.TeamBattleCostPower(PublicDataType.SUPER_SCHOLAR_COST, onResponse));
                 break;
             case PublicDataType.PROFESSOR_TYPE:
-                Variables.UserInfo.physical -= 3;
-                StartCoroutine(ServiceProvider.TeamBattleCostPower(3, onResponse));
+                Variables.UserInfo.physical -= PublicDataType.PROFESSOR_COST;
+                StartCoroutine(ServiceProvider.TeamBattleCostPower(PublicDataType.PROFESSOR_COST, onResponse));
                 break;
             case PublicDataType.LEARN_GOD_TYPE:
-                Variables.UserInfo.physical -= 2;
-                StartCoroutine(ServiceProvider.TeamBattleCostPower(2, onResponse));
+                Variables.UserInfo.physical -= PublicDataType.LEARN_GOD_COST;
+                StartCoroutine(ServiceProvider.TeamBattleCostPower(PublicDataType.LEARN_GOD_COST, onResponse));
                 break;
             default:
                 break;
