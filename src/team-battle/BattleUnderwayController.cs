@@ -85,7 +85,7 @@ public class BattleUnderwayController : BaseLevelBehaviour {
 		intent.NewPageName = "TeamBattleDetailPage";
 		intent.AddParams("examine_id",args.ExamineId);
 		intent.AddParams("examine_status",args.Battletype);
-		intent.AddParams("record_type",0);
+		intent.AddParams("record_type",PublicDataType.BATTLE_RUNNING);
 		intent.AddParams("battle_name",args.BattleName);
 		intent.AddParams("is_waitting",args.IsWaitOpponent);
 		this.StartPage(intent);

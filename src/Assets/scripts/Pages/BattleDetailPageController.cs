@@ -72,7 +72,7 @@ public class BattleDetailPageController : BaseLevelBehaviour
 
         GetExtral();
 
-        if (this.ExamineStatus == 0)
+        if (this.ExamineStatus == PublicDataType.BATTLE_RUNNING)
         {
             this.DetailPageTitle.text = "正在进行";
             iconImage.sprite = pkSprite;
@@ -95,7 +95,7 @@ public class BattleDetailPageController : BaseLevelBehaviour
 
         }
         this.BattleName.text = this.ExamineName;
-        if (this.ExamineStatus == 0 && this.IsWaittingOpponent)
+        if (this.ExamineStatus == PublicDataType.BATTLE_RUNNING && this.IsWaittingOpponent)
         {
             this.BattleWaitOpponent.SetActive(true);  
             mTimerThread.Start();
@@ -190,7 +190,7 @@ public class BattleDetailPageController : BaseLevelBehaviour
         ExamineStatus = (int)mStartIntent.GetParams("record_type");
         ExamineName = (string)mStartIntent.GetParams("battle_name");
 
-        if (ExamineStatus == 0)
+        if (ExamineStatus == PublicDataType.BATTLE_RUNNING)
         {
             IsWaittingOpponent = (bool)mStartIntent.GetParams("is_waitting");
 
@@ -208,7 +208,7 @@ public class BattleDetailPageController : BaseLevelBehaviour
         string errorMsg = data["errorMsg"].ToString();
         if (errorCode == 0)
         {
-            if (ExamineStatus == 0)
+            if (ExamineStatus == PublicDataType.BATTLE_RUNNING)
             {
                 if (!IsWaittingOpponent)
                 {
