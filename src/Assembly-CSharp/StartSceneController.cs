@@ -901,7 +901,7 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
                 if (isGettingPowerInfo)
                 {
                     isGettingPowerInfo = false;
-                    if (data["user"]["countDownTime"] != null && data["user"]["endTime"] != null && Variables.UserInfo.physical < 5)
+                    if (data["user"]["countDownTime"] != null && data["user"]["endTime"] != null && Variables.UserInfo.physical < PublicDataType.iTotalPhysicalCount)
                     {
                         if (long.Parse(data["user"]["endTime"].ToString()) > 0) {
                             Methods.PowerAreaInfo reswtTimeInfo = Methods.getPowerAreaInfo(long.Parse(data["user"]["endTime"].ToString()), int.Parse(data["user"]["countDownTime"].ToString()), Variables.UserInfo.physical);
@@ -913,7 +913,7 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
                             mPowerController.StartTimer(Variables.UserInfo.physical, reswtTimeInfo.reswtTime);
                         } else {
                             txtPhysicalCounterClock.text = "00:00";
-                            mPowerController.StartTimer(Variables.UserInfo.physical, 10 * 60 - 1);
+                            mPowerController.StartTimer(Variables.UserInfo.physical, iMinutesOnePhysicalPower * 60 - 1);
                         }
                     }
                     else
@@ -923,7 +923,7 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
                             radarController = RadarController.createRadarChartInsidePanel(oRadarPanel, true, base.transform);
                         }
                         txtPhysicalCounterClock.text = "00:00";
-                        mPowerController.StartTimer(Variables.UserInfo.physical, 10 * 60 - 1);
+                        mPowerController.StartTimer(Variables.UserInfo.physical, iMinutesOnePhysicalPower * 60 - 1);
                     }
                 }
                 else
@@ -1021,7 +1021,7 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
         LightDataRefrence.SavePowerCount(user.physical);
         txtLevelName.text = user.levelDescription;
         levelIcon.sprite = SpriteLevel[user.level];
-        int segementCode = PublicDataType.getSegementCodeById.ContainsKey(user.rank) ? PublicDataType.getSegementCodeById[user.rank] : 5;
+        int segementCode = PublicDataType.getSegementCodeById.ContainsKey(user.rank) ? PublicDataType.getSegementCodeById[user.rank] : PublicDataType.RANK_D;
         segementIcon.sprite = SegementLevel[segementCode - 1];
         if (user.upperEXP == 0) {
             user.upperEXP = 1000;
