@@ -1220,10 +1220,10 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
                 else
                 {
                     Variables.isNormalToLabberResult = true;
-                    LevelIntent currentPhysicalNotEnoughIntent = new LevelIntent();
-                    currentPhysicalNotEnoughIntent.NewPageName = "HighLadderMatchPage";
-                    currentPhysicalNotEnoughIntent.AddParams("opponent_id", -1L);
-                    StartPage(currentPhysicalNotEnoughIntent);
+                    LevelIntent highLadderMatchIntent = new LevelIntent();
+                    highLadderMatchIntent.NewPageName = "HighLadderMatchPage";
+                    highLadderMatchIntent.AddParams("opponent_id", -1L);
+                    StartPage(highLadderMatchIntent);
                 }
             }
             else
@@ -1317,9 +1317,9 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
         AudioClickSound();//音乐响
         AudioPageChange();//滑动效果
         StartCoroutine(ServiceProvider.EmptyShortConnection(PublicDataType.emptyDealFunc));
-        LevelIntent RankSettingMainPage = new LevelIntent();
-        RankSettingMainPage.NewPageName = "SettingMainPage";
-        StartPage(RankSettingMainPage);
+        LevelIntent settingMainIntent = new LevelIntent();
+        settingMainIntent.NewPageName = "SettingMainPage";
+        StartPage(settingMainIntent);
 
         hideMoreMenuPanel();
         bMoreMenuPanelShown = false;
