@@ -221,24 +221,24 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
     }
 
     public void setladarAnimationPosition(RadarParagme radarParagme) {
-        float temp = defaultRadarY - RadarAnimationButton.gameObject.transform.position.y;
-        lightPointPositionArray[radarParagme.index] = new Vector3(radarParagme.coordinate.x, radarParagme.coordinate.y + temp, TopBar.transform.position.z);
+        float offsetY = defaultRadarY - RadarAnimationButton.gameObject.transform.position.y;
+        lightPointPositionArray[radarParagme.index] = new Vector3(radarParagme.coordinate.x, radarParagme.coordinate.y + offsetY, TopBar.transform.position.z);
         float distance;
         if (!bMoreMenuPanelShown) {
-            distance = (float)Math.Sqrt((radarCenter.x - radarParagme.coordinate.x) * (radarCenter.x - radarParagme.coordinate.x) + (radarCenter.y - temp - radarParagme.coordinate.y) * (radarCenter.y - temp - radarParagme.coordinate.y));
+            distance = (float)Math.Sqrt((radarCenter.x - radarParagme.coordinate.x) * (radarCenter.x - radarParagme.coordinate.x) + (radarCenter.y - offsetY - radarParagme.coordinate.y) * (radarCenter.y - offsetY - radarParagme.coordinate.y));
         } else {
-            distance = (float)Math.Sqrt((radarCenter.x - radarParagme.coordinate.x)*(radarCenter.x - radarParagme.coordinate.x) + (radarCenter.y - temp - radarParagme.coordinate.y) * (radarCenter.y - temp - radarParagme.coordinate.y));
+            distance = (float)Math.Sqrt((radarCenter.x - radarParagme.coordinate.x)*(radarCenter.x - radarParagme.coordinate.x) + (radarCenter.y - offsetY - radarParagme.coordinate.y) * (radarCenter.y - offsetY - radarParagme.coordinate.y));
         }
         if (distance < MaxExpandDistance[radarParagme.index] - expandValue) {
-            RadarAnimationObject[radarParagme.index].transform.position = new Vector3(radarParagme.coordinate.x + expandCoordinate[radarParagme.index].x, radarParagme.coordinate.y + temp + expandCoordinate[radarParagme.index].y, TopBar.transform.position.z);
-            if (radarParagme.index == 0) { lightRadarPoint.gameObject.transform.position = new Vector3(radarParagme.coordinate.x, radarParagme.coordinate.y + temp, TopBar.transform.position.z); }
+            RadarAnimationObject[radarParagme.index].transform.position = new Vector3(radarParagme.coordinate.x + expandCoordinate[radarParagme.index].x, radarParagme.coordinate.y + offsetY + expandCoordinate[radarParagme.index].y, TopBar.transform.position.z);
+            if (radarParagme.index == 0) { lightRadarPoint.gameObject.transform.position = new Vector3(radarParagme.coordinate.x, radarParagme.coordinate.y + offsetY, TopBar.transform.position.z); }
         } else if (distance < MaxExpandDistance[radarParagme.index]) {
-            RadarAnimationObject[radarParagme.index].transform.position = new Vector3(radarParagme.coordinate.x, radarParagme.coordinate.y + temp, TopBar.transform.position.z);
-            if (radarParagme.index == 0) { lightRadarPoint.gameObject.transform.position = new Vector3(radarParagme.coordinate.x, radarParagme.coordinate.y + temp, TopBar.transform.position.z); }
+            RadarAnimationObject[radarParagme.index].transform.position = new Vector3(radarParagme.coordinate.x, radarParagme.coordinate.y + offsetY, TopBar.transform.position.z);
+            if (radarParagme.index == 0) { lightRadarPoint.gameObject.transform.position = new Vector3(radarParagme.coordinate.x, radarParagme.coordinate.y + offsetY, TopBar.transform.position.z); }
         } else {
             Vector2 coordinate = calculateCoordinateByIndex(radarParagme.index, distance - MaxExpandDistance[radarParagme.index]);
-            RadarAnimationObject[radarParagme.index].transform.position = new Vector3(radarParagme.coordinate.x - coordinate.x, radarParagme.coordinate.y + temp - coordinate.y, TopBar.transform.position.z);
-            if (radarParagme.index == 0) { lightRadarPoint.gameObject.transform.position = new Vector3(radarParagme.coordinate.x, radarParagme.coordinate.y + temp, TopBar.transform.position.z);}
+            RadarAnimationObject[radarParagme.index].transform.position = new Vector3(radarParagme.coordinate.x - coordinate.x, radarParagme.coordinate.y + offsetY - coordinate.y, TopBar.transform.position.z);
+            if (radarParagme.index == 0) { lightRadarPoint.gameObject.transform.position = new Vector3(radarParagme.coordinate.x, radarParagme.coordinate.y + offsetY, TopBar.transform.position.z);}
         }
     }
 
@@ -555,10 +555,10 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
             int errorCode = int.Parse(data["errorCode"].ToString());
             //获取道具列表
             if (errorCode == 0 && data.Keys.Contains("packageList") && (data["packageList"] != null)) {
-                JsonData data1 = data["packageList"];
-                int itemCount = data1.Count;
+                JsonData packageList = data["packageList"];
+                int itemCount = packageList.Count;
                 for (int i = 0; i < itemCount; i++) {
-                    UseItemInfo toolItem = new UseItemInfo(data1[i]);
+                    UseItemInfo toolItem = new UseItemInfo(packageList[i]);
                     if (Variables.userItemTable != null && Variables.userItemTable.ContainsKey(toolItem.product_id)) {
                         Variables.userItemTable[toolItem.product_id] = toolItem;
                     } else {
@@ -984,8 +984,8 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
         int[] scores = new int[topicInfoList.Count];
         for (int i = 0; i < topicInfoList.Count; i++)
         {
-            PromotionTopicInfo temp = (PromotionTopicInfo)topicInfoList[i];
-            scores[i] = temp.topicGrade;
+            PromotionTopicInfo topic = (PromotionTopicInfo)topicInfoList[i];
+            scores[i] = topic.topicGrade;
         }
         return scores;
     }
@@ -996,11 +996,11 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
         JsonData jsonArray = JsonMapper.ToObject(topicInfo);
         for (int i = 0; i < jsonArray.Count; i++)
         {
-            PromotionTopicInfo temp = new PromotionTopicInfo();
-            temp.topicName = jsonArray[i]["topic_name"].ToString();
-            temp.topicId = int.Parse(jsonArray[i]["topic_id"].ToString());
-            temp.topicGrade = int.Parse(jsonArray[i]["topic_grade"].ToString());
-            arrayList.Add(temp);
+            PromotionTopicInfo topic = new PromotionTopicInfo();
+            topic.topicName = jsonArray[i]["topic_name"].ToString();
+            topic.topicId = int.Parse(jsonArray[i]["topic_id"].ToString());
+            topic.topicGrade = int.Parse(jsonArray[i]["topic_grade"].ToString());
+            arrayList.Add(topic);
         }
         return arrayList;
     }
@@ -1540,10 +1540,10 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
             int errorCode = int.Parse(data["errorCode"].ToString());
             //获取道具列表
             if (errorCode == 0 && data.Keys.Contains("packageList") && (data["packageList"] != null)) {
-                JsonData data1 = data["packageList"];
-                int itemCount = data1.Count;
+                JsonData packageList = data["packageList"];
+                int itemCount = packageList.Count;
                 for (int i = 0; i < itemCount; i++) {
-                    UseItemInfo toolItem = new UseItemInfo(data1[i]);
+                    UseItemInfo toolItem = new UseItemInfo(packageList[i]);
                     if (Variables.userItemTable != null && Variables.userItemTable.ContainsKey(toolItem.product_id)) {
                         Variables.userItemTable[toolItem.product_id] = toolItem;
                     } else {
@@ -1578,13 +1578,13 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
         {
             long serverTime = long.Parse(jsonData["now"].ToString());
             JsonData usersignin = jsonData["usersignin"];
-            int isSin = int.Parse(usersignin["signin_date"].ToString());
+            int signDay = int.Parse(usersignin["signin_date"].ToString());
             string time = Methods.FormatTimeByMillisecond(serverTime);
             DateTime datetime = DateTime.Parse(time);
             int day = datetime.Day;
             for (int i = 1; i <= 31; i++) {
                 if (i == day) {
-                    if (isSin % 2 == 1) {
+                    if (signDay % 2 == 1) {
                         ani_SignButton.enabled = false;
                         ani_SignButton.SetBool("isStart", false);
                         Variables.isExitWithSign = false;
@@ -1595,7 +1595,7 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
                     }
                     break;
                 }
-                isSin = isSin / 2;
+                signDay = signDay / 2;
             }
         }
     }
