@@ -791,8 +791,7 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
                 int curLevel = LightDataRefrence.GetCurrentLevel();
                 if (data.Keys.Contains("result"))
                 {
-                    JsonData data1 = data["result"];
-                    setAnimator(data1);
+                    setAnimator(data["result"]);
                 }
 
                 UserBean userBean = JsonMapper.ToObject<InitInfo>(stringData).user;
@@ -882,7 +881,7 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
                         UpgradeAwardAnimationController controller = new UpgradeAwardAnimationController(curLevel + i, false);
                         animationStack.Push(controller);
                     }
-                    UpgradeAwardAnimationController temp = new UpgradeAwardAnimationController(curLevel + 1, true);
+                    new UpgradeAwardAnimationController(curLevel + 1, true);
                 }
                 else if (Variables.isLadderAdDelay && mAdvertController != null)
                 {
