@@ -268,8 +268,8 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 			long tmpSignDay = signDay;
 			rectTrans.offsetMax = new Vector2(rectTrans.offsetMax.x,0f);
 			int addCount = signDaysCount==28 ? 7 : 8;
-			float a = addCount*(signPrebHeight + signPrebSpacing)+10;
-			rectTrans.offsetMin = new Vector2(rectTrans.offsetMin.x,-a);
+			float contentHeight = addCount*(signPrebHeight + signPrebSpacing)+10;
+			rectTrans.offsetMin = new Vector2(rectTrans.offsetMin.x,-contentHeight);
 			scrollRectChangeHeight = rectTrans.rect.height;
 			scrollRectchangeWidth = rectTrans.rect.width;
 
@@ -281,8 +281,8 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 				signItem.transform.SetParent(ScrollRect.transform);
 				getPosition(signItem.GetComponent<RectTransform>(),i);
 				SignItemHolder signItemHolder=new SignItemHolder(signItem,this);
-				bool bl1 = i+1 == day;
-				bool bl2 = i+1 < day && (tmpSignDay % 2 == 0) && resignDayCount > 0;
+				bool btnActive = i+1 == day;
+				bool resignActive = i+1 < day && (tmpSignDay % 2 == 0) && resignDayCount > 0;
 				if((tmpSignDay % 2) == 1)
 				{
 					sumSignDay++;
@@ -294,13 +294,13 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 				}
 				tmpSignDay /= 2;
 				signItemHolderList.Add(i+1,signItemHolder);
-				signItemHolder.setData(i+1,bl1,bl2);
+				signItemHolder.setData(i+1,btnActive,resignActive);
 			}
 			setSignPageInfo();
 			if(day>12)
 			{
 				signScroll.vertical = true;
-				signScroll.verticalNormalizedPosition = 1 - (day - 9) / 4 * 1.95f * (signPrebHeight + signPrebSpacing) / a;
+				signScroll.verticalNormalizedPosition = 1 - (day - 9) / 4 * 1.95f * (signPrebHeight + signPrebSpacing) / contentHeight;
 			}
 		}
 
@@ -339,14 +339,14 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 		isResgin = resignActive;
 
 		List<GameObject> list = Methods.getChildGameObject(ensureToSign);
-		RawImage temp;
+		RawImage giftImage;
 		if(list[0].tag == "GiftRawImage")
 		{
-			temp = list[0].GetComponent<RawImage>();
+			giftImage = list[0].GetComponent<RawImage>();
 		}
 		else
 		{
-			temp = list[1].GetComponent<RawImage>();
+			giftImage = list[1].GetComponent<RawImage>();
 		}
 
 		BtnImg = sureBtn.GetComponent<RawImage>();
@@ -355,7 +355,7 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 			long key = PublicDataType.giftOfSignDay [daytmp];
 			
 			if (PublicDataType.getTexturePathWithId.ContainsKey (key)) {
-				temp.texture = AssetsManager.LoadTexture2D (PublicDataType.getTexturePathWithId [key]);
+				giftImage.texture = AssetsManager.LoadTexture2D (PublicDataType.getTexturePathWithId [key]);
 			}
 
 			if(PublicDataType.giftCountOfSignDay.ContainsKey(daytmp))
@@ -363,7 +363,7 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 				giftTimes.text = "x"+PublicDataType.giftCountOfSignDay[daytmp].ToString();
 			}
 		} else {
-			temp.texture = AssetsManager.LoadTexture2D ("Goldx100");
+			giftImage.texture = AssetsManager.LoadTexture2D ("Goldx100");
 			giftTimes.text = "x100";	
 		}
 
