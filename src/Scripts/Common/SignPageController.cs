@@ -462,8 +462,7 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 	public void hideThreeDayGiftPnl()
 	{
 		AudioClickSound ();
-		int tmpStrIndex = totalGiftIndex.Length;
-		totalGiftIndex = totalGiftIndex.Substring (0, tmpStrIndex-1);
+		totalGiftIndex = totalGiftIndex.Substring (0, totalGiftIndex.Length-1);
 
 		ThreeDayGiftPnl.SetActive(false);
 	}
@@ -471,8 +470,7 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 	public void hideSevenDayGiftPnl()
 	{
 		AudioClickSound ();
-		int tmpStrIndex = totalGiftIndex.Length;
-		totalGiftIndex = totalGiftIndex.Substring (0, tmpStrIndex-1);
+		totalGiftIndex = totalGiftIndex.Substring (0, totalGiftIndex.Length-1);
 		
 		SevenDayGiftPnl.SetActive(false);
 	}
@@ -480,8 +478,7 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 	public void hideFifteenDayGiftPnl()
 	{
 		AudioClickSound ();
-		int tmpStrIndex = totalGiftIndex.Length;
-		totalGiftIndex = totalGiftIndex.Substring (0, tmpStrIndex-1);
+		totalGiftIndex = totalGiftIndex.Substring (0, totalGiftIndex.Length-1);
 		
 		FifteenDayGiftPnl.SetActive(false);
 	}
@@ -489,8 +486,7 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 	public void hideTwentyEightDayGiftPnl()
 	{
 		AudioClickSound ();
-		int tmpStrIndex = totalGiftIndex.Length;
-		totalGiftIndex = totalGiftIndex.Substring (0, tmpStrIndex-1);
+		totalGiftIndex = totalGiftIndex.Substring (0, totalGiftIndex.Length-1);
 		
 		TwentyEightDayGiftPnl.SetActive(false);
 	}
@@ -517,8 +513,7 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 	{
 		AudioClickSound ();
 		int totalType = 0;
-		int tmpStrIndex = totalGiftIndex.Length;
-		char bonus_index = totalGiftIndex[tmpStrIndex-1];
+		char bonus_index = totalGiftIndex[totalGiftIndex.Length-1];
 		if(bonus_index == '1')
 		{
 			totalType = 103;
@@ -570,8 +565,7 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 		{
 			GameObject gameObjectG, gameObjectButton;
 			int total_days = 0;
-			int tmpStrIndex = totalGiftIndex.Length;
-			char bonus_index = totalGiftIndex[tmpStrIndex-1];
+			char bonus_index = totalGiftIndex[totalGiftIndex.Length-1];
 			if(bonus_index == '1')
 			{
 				gameObjectG = threeDayGift;
@@ -796,9 +790,7 @@ public class SignPageController : BaseLevelBehaviour,OnScrollListener
 
 		tmpActive.SetActive(gotton);
 
-		bool tmp = gotton || sumSignDay < TotalDayRequired;
-
-		imageDis.SetActive(tmp);
+		imageDis.SetActive(gotton || sumSignDay < TotalDayRequired);
 
 		if(TotalDayRequired == 3 && sumSignDay >= 3 && !gotton)
 		{
