@@ -205,8 +205,8 @@ public class ListView : MonoBehaviour,IDataSetObserver {
 	}
 	
 	private float getItemBottomHeight(int position)	{
-		float itemTopHeight = ListItemHeight * (position + 1) + HeaderHeight;
-		return itemTopHeight;
+		float itemBottomHeight = ListItemHeight * (position + 1) + HeaderHeight;
+		return itemBottomHeight;
 	}
 
 	public void setOnScrollListener(OnScrollListener listener)	{
