@@ -308,33 +308,33 @@ public class resultAnimation : MonoBehaviour {
 		setScoreValue(scoreIndex, leftScore, rightScore, quesType);
 		Slider leftSlider = GetComponentsInChildren<Slider>()[scoreIndex*2];
 		Slider rightSlider = GetComponentsInChildren<Slider>()[scoreIndex*2 + 1];
-		Animator _left1_animator;
-		Animator _right1_animator;
+		Animator leftAnimator;
+		Animator rightAnimator;
 		switch (scoreIndex) {
 		case 0:
-			_left1_animator = scoreSlideLeft1_Animator;
-			_right1_animator = scoreSlideRight1_Animator;
+			leftAnimator = scoreSlideLeft1_Animator;
+			rightAnimator = scoreSlideRight1_Animator;
 			break;
 		case 1:
-			_left1_animator = scoreSlideLeft2_Animator;
-			_right1_animator = scoreSlideRight2_Animator;
+			leftAnimator = scoreSlideLeft2_Animator;
+			rightAnimator = scoreSlideRight2_Animator;
 			break;
 		case 2:
-			_left1_animator = scoreSlideLeft3_Animator;
-			_right1_animator = scoreSlideRight3_Animator;
+			leftAnimator = scoreSlideLeft3_Animator;
+			rightAnimator = scoreSlideRight3_Animator;
 			break;
 		case 3:
-			_left1_animator = scoreSlideLeft4_Animator;
-			_right1_animator = scoreSlideRight4_Animator;
+			leftAnimator = scoreSlideLeft4_Animator;
+			rightAnimator = scoreSlideRight4_Animator;
 			break;
 		default:
-			_left1_animator = null;
-			_right1_animator = null;
+			leftAnimator = null;
+			rightAnimator = null;
 			break;
 		}
-		if (_left1_animator != null && _right1_animator != null) {
-			_left1_animator.SetBool("startAnimate", true);
-			_right1_animator.SetBool("startAnimate", true);
+		if (leftAnimator != null && rightAnimator != null) {
+			leftAnimator.SetBool("startAnimate", true);
+			rightAnimator.SetBool("startAnimate", true);
 			setSliderWidth(leftSlider, rightSlider, leftScore, rightScore);
 		}
 	}
