@@ -63,7 +63,7 @@ public class PowerController : MonoBehaviour
 			Debug.Log ("newPower :" + newPower + " mPowerCount:" + mPowerCount);
 		}
 		if (newPower == mPowerCount) {
-			if (newPower >= 5) {
+			if (newPower >= PublicDataType.iTotalPhysicalCount) {
 				foreach (UpdateTimer timer in mTimerDelegateList) {
 					timer (seconds2Minite (0));
 				}
@@ -72,7 +72,7 @@ public class PowerController : MonoBehaviour
 		}
 
 		//新添加的生命值都 》=5或者都小于5
-		if ((mPowerCount >= 5 && newPower >= 5) || (mPowerCount < 5 && newPower < 5)) {
+		if ((mPowerCount >= PublicDataType.iTotalPhysicalCount && newPower >= PublicDataType.iTotalPhysicalCount) || (mPowerCount < PublicDataType.iTotalPhysicalCount && newPower < PublicDataType.iTotalPhysicalCount)) {
 			mPowerCount = newPower;
 			if (mPowerDelegateList.Count > 0) {
 				foreach (UpdatePower power in mPowerDelegateList) {
@@ -82,11 +82,11 @@ public class PowerController : MonoBehaviour
 
 		}
 		//之前生命值大于5，新添加生命值小于5
-		else if (mPowerCount >= 5 && newPower < 5) {
+		else if (mPowerCount >= PublicDataType.iTotalPhysicalCount && newPower < PublicDataType.iTotalPhysicalCount) {
 			StartTimer (newPower, 599);
 		}
 			//之前生命值小于5, 新添加生命值大于等于5
-		else if (mPowerCount < 5 && newPower >= 5) {
+		else if (mPowerCount < PublicDataType.iTotalPhysicalCount && newPower >= PublicDataType.iTotalPhysicalCount) {
 			mPowerCount = newPower;
 			if (mPowerDelegateList.Count > 0) {
 				foreach (UpdatePower power in mPowerDelegateList) {
@@ -120,7 +120,7 @@ public class PowerController : MonoBehaviour
 		mPowerCount = powerCount;
 		isTimerNeedUpdate = true;
 		isPowerNeedUpdate = true;
-		if (powerCount < 5) {
+		if (powerCount < PublicDataType.iTotalPhysicalCount) {
 			mRestTimeInSecond = restTimeInSecond;
 			try{
 				if (mTimerThread.IsAlive) {
@@ -156,7 +156,7 @@ public class PowerController : MonoBehaviour
 				mRestTimeInSecond = 599;
 				mPowerCount++;
 				isPowerNeedUpdate = true;
-				if (mPowerCount >= 5) {
+				if (mPowerCount >= PublicDataType.iTotalPhysicalCount) {
 					mRestTimeInSecond = 0;
 					mTimerThread.Abort();
 				}
@@ -188,7 +188,7 @@ public class PowerController : MonoBehaviour
 	public void LogOutMessage()
 	{
 		if (Variables.UserInfo!=null) {
-			if(Variables.UserInfo.physical >= 5){
+			if(Variables.UserInfo.physical >= PublicDataType.iTotalPhysicalCount){
 				StartCoroutine(ServiceProvider.Logoutgame(0,(JsonData data) => {
 				}));
 			}
