@@ -135,7 +135,7 @@ public class ContributeEditController : BaseLevelBehaviour
 	{
 		if (value) {
 			AudioClickSound ();
-			iOptionType = 0;
+			iOptionType = PublicDataType.CommonQuestion;
 			HideImageArea();
 			SetTextActive(CommonToggleText, true);
 			SetTextActive(ImageToggleText, false);
@@ -164,7 +164,7 @@ public class ContributeEditController : BaseLevelBehaviour
 	{
 		if (value) {
 			AudioClickSound ();
-			iOptionType = 1;
+			iOptionType = PublicDataType.ImageQuestion;
 			ShowImageArea();
 			SetTextActive(ImageToggleText, true);
 			SetTextActive(CommonToggleText, false);
@@ -254,7 +254,7 @@ public class ContributeEditController : BaseLevelBehaviour
 			QuestionInputField.text = QuestionContent;
 		} else {
 			QuestionContent = value;
-			if (iOptionType == 0) {
+			if (iOptionType == PublicDataType.CommonQuestion) {
 				txtPlaceHolders [0].text = (50 - QuestionContent.Length).ToString () + "字";
 			} else {
 				txtPlaceHolders [0].text = (19 - QuestionContent.Length).ToString () + "字";
@@ -420,7 +420,7 @@ public class ContributeEditController : BaseLevelBehaviour
 	{
 		AudioClickSound ();
 		Debug.Log("iOptionType:" + iOptionType + "questionimagedata:" + QuestionImageData);
-		if (iOptionType == 1) {
+		if (iOptionType == PublicDataType.ImageQuestion) {
 			if (QuestionImageData == null || QuestionImageData.Length == 0) {
 				AudioShowDialog();
 				Dialog.Create(this).SetContent("请添加图片")
@@ -432,7 +432,7 @@ public class ContributeEditController : BaseLevelBehaviour
 			} 
 		}
 		
-		if (iOptionType == 0 || !string.IsNullOrEmpty(sImageUrl)) {
+		if (iOptionType == PublicDataType.CommonQuestion || !string.IsNullOrEmpty(sImageUrl)) {
 			validateAndSubmitContribute();
 			return;
 		} else {
@@ -483,7 +483,7 @@ public class ContributeEditController : BaseLevelBehaviour
 		
 		jsonData["answer"] = "1";
 		
-		jsonData["imageUrl"] = iOptionType == 1 ? sImageUrl : string.Empty;
+		jsonData["imageUrl"] = iOptionType == PublicDataType.ImageQuestion ? sImageUrl : string.Empty;
 		
 		ArrayList options =new ArrayList();
 		for (int i = 0; i < 4; i++)
@@ -545,7 +545,7 @@ public class ContributeEditController : BaseLevelBehaviour
 			buttonInput [j].gameObject.SetActive (true);
 			buttonInput [j].interactable = true;
 		}
-		if (iOptionType == 1) {
+		if (iOptionType == PublicDataType.ImageQuestion) {
 			setConstrains (19, 7, 19);
 		} else {
 			setConstrains (50, 12, 50);
