@@ -50,12 +50,12 @@ public class ContributeItemsAdapter : BaseAdapter {
 		holder.noticeSpot.gameObject.SetActive (0 == data.ViewState);
 		
 		switch ( data.AuditState ){
-			case 0: holder.audit.text = "审核中";
+			case PublicDataType.Auditing: holder.audit.text = "审核中";
 				holder.noticeSpot.gameObject.SetActive (false);
 				break;
-			case 1: holder.audit.text = "已通过";
+			case PublicDataType.AuditSuccess: holder.audit.text = "已通过";
 				break;
-			case 2: holder.audit.text = "未通过";
+			case PublicDataType.AuditFail: holder.audit.text = "未通过";
 				break;
 			default: holder.audit.text = "error";
 				break;
@@ -70,7 +70,7 @@ public class ContributeItemsAdapter : BaseAdapter {
 		holder.responseArea.onClick.RemoveAllListeners();
 		holder.responseArea.onClick.AddListener( () => {
 			holder.noticeSpot.gameObject.SetActive(false);
-			if (data.AuditState != 0) {
+			if (data.AuditState != PublicDataType.Auditing) {
 				mBehaviour.StartCoroutine(ServiceProvider.ModifyContributionQuestion (data.QuestionId, (JsonData result) => {
 					int errorCode = int.Parse(result["errorCode"].ToString());
 					string errorMessage = result["errorMsg"].ToString();
