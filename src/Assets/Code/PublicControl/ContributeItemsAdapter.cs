@@ -46,7 +46,7 @@ public class ContributeItemsAdapter : BaseAdapter {
 	{
 		holder.submitTime.text = data.CreateTime;
 		holder.subjectDescribe.text = Methods.GetCompressString (data.QuestionDetailInfo.Question);
-		SetSubjectIcon (holder.TopicImage, PublicDataType.getIdByTheme.ContainsKey (data.TopTopic) ? PublicDataType.getIdByTheme [data.TopTopic] : 0);
+		SetSubjectIcon (holder.TopicImage, PublicDataType.getIdByTheme.ContainsKey (data.TopTopic) ? PublicDataType.getIdByTheme [data.TopTopic] : PublicDataType.TopicNogame);
 		holder.noticeSpot.gameObject.SetActive (0 == data.ViewState);
 		
 		switch ( data.AuditState ){
@@ -88,25 +88,25 @@ public class ContributeItemsAdapter : BaseAdapter {
 		Sprite sprite = null;
 		switch (type)
 		{
-		case 5:
+		case PublicDataType.TopicArt:
 			sprite = mBehaviour.SubjectArtSprite;
 			break;
-		case 2:
+		case PublicDataType.TopicEntertainment:
 			sprite = mBehaviour.SubjectEntertainmentSprite;
 			break;
-		case 4:
+		case PublicDataType.TopicGeography:
 			sprite = mBehaviour.SubjectGeographySprite;
 			break;
-		case 3:
+		case PublicDataType.TopicHistory:
 			sprite = mBehaviour.SubjectHistorySprite;
 			break;
-		case 1:
+		case PublicDataType.TopicScience:
 			sprite = mBehaviour.SubjectScienceSprite;
 			break;
-		case 6:
+		case PublicDataType.TopicSport:
 			sprite = mBehaviour.SubjectSportSprite;
 			break;
-		case 0:
+		case PublicDataType.TopicNogame:
 			sprite = mBehaviour.SubjectNogameSprite;
 			break;
 		}
