@@ -34,7 +34,7 @@ public class TeamBattleQuestionController : BaseLevelBehaviour {
     }
 
     public override void onBackKeyDown() {
-        TeamBattleRecord.AddBattleFakeRecord(6-this.RoundCount);
+        TeamBattleRecord.AddBattleFakeRecord(TeamBattlePreviewController.SUBJECT_COUNT-this.RoundCount);
         StartCoroutine(ServiceProvider.RecordBattleResult(TeamBattleRecord.CurrentRoomId, TeamBattleRecord.totalRecord, onEscResponse));
         TeamBattleRecord.ClearBattle();
         AudioPageChange();
@@ -136,7 +136,7 @@ public class TeamBattleQuestionController : BaseLevelBehaviour {
 
     public void TimeOver() {
 
-        if (this.RoundCount < 6) {
+        if (this.RoundCount < TeamBattlePreviewController.SUBJECT_COUNT) {
             ++this.RoundCount;
 
             Variables.usePropCount = 0;
