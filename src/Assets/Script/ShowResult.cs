@@ -401,11 +401,11 @@ public class ShowResult : BaseLevelBehaviour
 
 		if(nSumScore < nSumOpponentScore || !isFinishBattle)
 		{
-			newScore = nRankScore + (nSumScore - nSumOpponentScore)*(1.0f+(float)diff/1000);
+			newScore = nRankScore + (nSumScore - nSumOpponentScore)*(1.0f+diff/1000);
 		}
 		else if(nSumScore >= nSumOpponentScore)
 		{
-			newScore = nRankScore + 100 + (nSumScore - nSumOpponentScore)*(1.0f-(float)diff/1000);;
+			newScore = nRankScore + 100 + (nSumScore - nSumOpponentScore)*(1.0f-diff/1000);;
 		}
 
 		diffScorce = newScore - nRankScore;
@@ -416,11 +416,11 @@ public class ShowResult : BaseLevelBehaviour
 			float robotdiff = 0 - diff;
 			if(nSumScore < nSumOpponentScore || !isFinishBattle)
 			{
-				nRobotGradeScores = nRobotScore + 100 + (nSumOpponentScore - nSumScore)*(1.0f-(float)robotdiff/1000);
+				nRobotGradeScores = nRobotScore + 100 + (nSumOpponentScore - nSumScore)*(1.0f-robotdiff/1000);
 			}
 			else if(nSumScore >= nSumOpponentScore)
 			{
-				nRobotGradeScores = nRobotScore + (nSumOpponentScore - nSumScore)*(1.0f+(float)robotdiff / 1000);;
+				nRobotGradeScores = nRobotScore + (nSumOpponentScore - nSumScore)*(1.0f+robotdiff / 1000);;
 			}
 		}
 

@@ -234,7 +234,7 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
 
     private void timeSpanGeneration(int roundCount){
         MaxCount = roundCount;
-        float a = ((float)(1.0F * roundCount * 6 / 12.5f));
+        float a = 1.0F * roundCount * 6 / 12.5f;
         int b = roundCount * 3;
         timeSpan = new double[b];
         timeSpan[0] = System.Math.Sqrt(1.0F / a);
