@@ -442,9 +442,9 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
             TopicButtonGbs[i] = TopicButtons[i].GetComponent<Image>();
 
             //初始化相关函数
-            var tmp = TopicButtons[i].GetComponentsInChildren<Text>();  
-            TopicButtonText[i] = tmp[0];
-            TopTopicButtonText[i] = tmp[1];
+            var buttonTexts = TopicButtons[i].GetComponentsInChildren<Text>();  
+            TopicButtonText[i] = buttonTexts[0];
+            TopTopicButtonText[i] = buttonTexts[1];
         }
 
 
@@ -875,8 +875,8 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
                     if (i == TopicIndexChoosed) {
                         TopicButtons[i].enabled = true;
                     } else {
-                        TopicInfo Ex = (TopicInfo)CurrentRoundTopicList[i];
-                        if (Ex.TopicId == topicId) {
+                        TopicInfo topicInfo = (TopicInfo)CurrentRoundTopicList[i];
+                        if (topicInfo.TopicId == topicId) {
                             TopicIndexChoosed = i;
                             TopicSelectAnimators[i].enabled = true;
                             TopicSelectAnimators[i].SetBool("hasSelected", true);
@@ -947,27 +947,27 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
             Variables.topicRecord.Add(currentTopicInfo);
             for (int j = 0; j < topicArrayCount; j++) {
                 QuestionInfo questioninfo = new QuestionInfo();
-                JsonData tmp = TopicAnswerResponseData["subjectGroup"][j];
+                JsonData questionData = TopicAnswerResponseData["subjectGroup"][j];
                 questioninfo.type = PublicDataType.getThemeById.ContainsKey(parentId) ? PublicDataType.getThemeById[parentId] : "test";
                 questioninfo.sub_type = topicName;
-                questioninfo.question = (string)tmp["title"];
-                questioninfo.rightAnswerIndex = (int)tmp["answer"];
+                questioninfo.question = (string)questionData["title"];
+                questioninfo.rightAnswerIndex = (int)questionData["answer"];
 
-                if (tmp.Keys.Contains("contributerName") && tmp["contributerName"] != null) {
-                    questioninfo.questionProvider = (string)tmp["contributerName"];
+                if (questionData.Keys.Contains("contributerName") && questionData["contributerName"] != null) {
+                    questioninfo.questionProvider = (string)questionData["contributerName"];
                 } else {
                     questioninfo.questionProvider = null;
                 }
 
                 //由于判断图形是否会将题目类型设置为Image; 故增加imageUrl进行判断增加此行
-                if (tmp.Keys.Contains("imageUrl") && tmp["imageUrl"] != null) {
-                    questioninfo.imageUrl = (string)tmp["imageUrl"];
+                if (questionData.Keys.Contains("imageUrl") && questionData["imageUrl"] != null) {
+                    questioninfo.imageUrl = (string)questionData["imageUrl"];
                 } else {
                     questioninfo.imageUrl = null;
                 }
                 //海选赛举报需要题目ID。故增相关信息
-                if (tmp.Keys.Contains("question_id") && tmp["question_id"] != null) {
-                    questioninfo.questionId = Int64.Parse(tmp["question_id"].ToString());
+                if (questionData.Keys.Contains("question_id") && questionData["question_id"] != null) {
+                    questioninfo.questionId = Int64.Parse(questionData["question_id"].ToString());
                 } else {
                     questioninfo.questionId = -1;
                 }
@@ -976,7 +976,7 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
                 } else {
                     questioninfo.isImageType = true;
                 }
-                JsonData optionArray = tmp["options"];
+                JsonData optionArray = questionData["options"];
                 if (optionArray.Count > 0) {
                     questioninfo.answers = new string[optionArray.Count];
                 } else {
