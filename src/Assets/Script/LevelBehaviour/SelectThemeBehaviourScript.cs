@@ -1016,8 +1016,8 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
     }
 
     public void UseCard() {
-        long createMoney = ArenaRecord.CardSelectCount + 1;
-        StartCoroutine(ServiceProvider.usePackgeItem(25,(int)createMoney, new OnReceiveJson(onResponse)));
+        long cardCount = ArenaRecord.CardSelectCount + 1;
+        StartCoroutine(ServiceProvider.usePackgeItem(25,(int)cardCount, new OnReceiveJson(onResponse)));
     }
 
 }
