@@ -234,14 +234,14 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
 
     private void timeSpanGeneration(int roundCount){
         MaxCount = roundCount;
-        float a = 1.0F * roundCount * 6 / 12.5f;
-        int b = roundCount * 3;
-        timeSpan = new double[b];
-        timeSpan[0] = System.Math.Sqrt(1.0F / a);
-        for (int i = 1; i < b - 1; i++){
-            timeSpan[i] = (System.Math.Sqrt((double)(1.0F * (i + 1) / a)) - System.Math.Sqrt((double)(1.0F * i / a)));
+        float acceleration = 1.0F * roundCount * 6 / 12.5f;
+        int spanCount = roundCount * 3;
+        timeSpan = new double[spanCount];
+        timeSpan[0] = System.Math.Sqrt(1.0F / acceleration);
+        for (int i = 1; i < spanCount - 1; i++){
+            timeSpan[i] = (System.Math.Sqrt((double)(1.0F * (i + 1) / acceleration)) - System.Math.Sqrt((double)(1.0F * i / acceleration)));
         }
-        timeSpan[b - 1] = 2.5 - System.Math.Sqrt((double)(1.0F * (b-1) / a));
+        timeSpan[spanCount - 1] = 2.5 - System.Math.Sqrt((double)(1.0F * (spanCount-1) / acceleration));
     }
 
     //home键的处理 
