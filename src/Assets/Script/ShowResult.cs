@@ -204,9 +204,9 @@ public class ShowResult : BaseLevelBehaviour
 	}
 
 	//计算单项得分变化
-	int		CalculateNewScore(int[] a, int index, int scores)
+	int		CalculateNewScore(int[] topicScores, int index, int scores)
 	{
-		return	(int)( a[index]*0.7 + scores*0.3);
+		return	(int)( topicScores[index]*0.7 + scores*0.3);
 	}
 
 
