@@ -34,7 +34,7 @@ public class TeamBattleAnswerHeadController : MonoBehaviour {
 
     private DateTime exitTime;
 
-    private int registerRestTime;
+    private int pausedSeconds;
 
     private bool outTimeFlag;
 
@@ -46,12 +46,12 @@ public class TeamBattleAnswerHeadController : MonoBehaviour {
         if (paused) {
             exitTime = System.DateTime.Now;
         } else {
-            registerRestTime = (int)(System.DateTime.Now-exitTime).TotalSeconds;
-            if (this.RestTime <= registerRestTime) {
+            pausedSeconds = (int)(System.DateTime.Now-exitTime).TotalSeconds;
+            if (this.RestTime <= pausedSeconds) {
                 this.CancelInvoke("UpdateRestTime");
                 QuestionAreaController.ExitDialogDisPlayForTimeSpan();
             } else {
-                this.RestTime -= registerRestTime;
+                this.RestTime -= pausedSeconds;
             }
         }
     }
