@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
-using System.Collections.Generic;
 
 public class errorQuestionController : BaseLevelBehaviour,OnScrollListener {
 
