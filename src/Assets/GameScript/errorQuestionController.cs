@@ -242,9 +242,9 @@ public class errorQuestionController : BaseLevelBehaviour,OnScrollListener {
     public void onScroll(Vector2 position)
     {
         if (errorDataList.Count > 2)
-            currentIndex = (int)((float)((sRect.horizontalNormalizedPosition + anItemOffax) * (LastLength - 1)));
+            currentIndex = (int)((sRect.horizontalNormalizedPosition + anItemOffax) * (LastLength - 1));
 		else
-			currentIndex = (int)((float)(sRect.horizontalNormalizedPosition * (LastLength - 1)));
+			currentIndex = (int)(sRect.horizontalNormalizedPosition * (LastLength - 1));
 
         if (currentIndex < 0)
         {
