@@ -336,15 +336,15 @@ public class errorQuestionController : BaseLevelBehaviour,OnScrollListener {
                 }
             }
 
-            Hashtable imageaa = new Hashtable();
-            imageaa.Add("oncomplete", "objectDelete");
-            imageaa.Add("oncompleteparams", cObject);
-            imageaa.Add("oncompletetarget", this.gameObject);
-            imageaa.Add("scale", new Vector3(0.0f, 0, 0.0f));
-            imageaa.Add("time", 1.5f);
+            Hashtable args = new Hashtable();
+            args.Add("oncomplete", "objectDelete");
+            args.Add("oncompleteparams", cObject);
+            args.Add("oncompletetarget", this.gameObject);
+            args.Add("scale", new Vector3(0.0f, 0, 0.0f));
+            args.Add("time", 1.5f);
 
             iTween.MoveTo(cObject, new Vector3(pos.x - 50, pos.y - 250, 10), 1.5f);
-            iTween.ScaleTo(cObject, imageaa);
+            iTween.ScaleTo(cObject, args);
             if (rObject != null && !isLast)
             {
                 iTween.MoveTo(rObject, pos, 1.5f);
@@ -739,15 +739,15 @@ public class errorQuestionController : BaseLevelBehaviour,OnScrollListener {
 
             sRect.horizontalNormalizedPosition = (1.0f * (currentIndex + 1) / (LastLength - 1)) >1 ? 1:(1.0f * (currentIndex + 1) / (LastLength - 1));
             
-            Hashtable imageaa = new Hashtable();
-            imageaa.Add("oncomplete", "NextQuestionEnable");
-            imageaa.Add("oncompletetarget", this.gameObject);
-            imageaa.Add("position", nPos);
-            imageaa.Add("time", 1.0f);
+            Hashtable args = new Hashtable();
+            args.Add("oncomplete", "NextQuestionEnable");
+            args.Add("oncompletetarget", this.gameObject);
+            args.Add("position", nPos);
+            args.Add("time", 1.0f);
 
             if (nObject != null)
             {
-                iTween.MoveFrom(nObject, imageaa );
+                iTween.MoveFrom(nObject, args );
             }
 
             if (cObject != null)
