@@ -195,8 +195,7 @@ public class errorQuestionController : BaseLevelBehaviour,OnScrollListener {
         calculateTopAndButton();
         calculateLeftAndRight();
 
-        IEnumerator response = ServiceProvider.getErrorQuestion(new OnReceiveJson(onResponse));
-        StartCoroutine(response);
+        StartCoroutine(ServiceProvider.getErrorQuestion(new OnReceiveJson(onResponse)));
         StartCoroutine("DisMissProssBar"); 
     }
 
@@ -321,10 +320,9 @@ public class errorQuestionController : BaseLevelBehaviour,OnScrollListener {
 			 */
 			 
 			if (questionId!= -1){
-				IEnumerator response = ServiceProvider.removeErrorQuestion(questionId, new OnReceiveJson(onResponse => {
+				StartCoroutine(ServiceProvider.removeErrorQuestion(questionId, new OnReceiveJson(onResponse => {
 					return;
-				}));
-			    StartCoroutine(response);
+				})));
 			}
 			
             List<GameObject> acObjectList = Methods.getChildGameObject(ItemScrollRect);
