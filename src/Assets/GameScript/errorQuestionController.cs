@@ -320,7 +320,7 @@ public class errorQuestionController : BaseLevelBehaviour,OnScrollListener {
 			 */
 			 
 			if (questionId!= -1){
-				StartCoroutine(ServiceProvider.removeErrorQuestion(questionId, new OnReceiveJson(onResponse => {
+				StartCoroutine(ServiceProvider.removeErrorQuestion(questionId, new OnReceiveJson(jsonData => {
 					return;
 				})));
 			}
