@@ -360,8 +360,8 @@ public class RankFriendController : BaseLevelBehaviour
 {
     public GameObject ItemPrefab;
     public RankMainController MainController;
-    private ListView AreaListView;
-    private RankListAdapter AreaAdapter;
+    private ListView FriendListView;
+    private RankListAdapter FriendAdapter;
 
     private ArrayList ThisWeekRankDatas;
     private ArrayList LastWeekRankDatas;
@@ -399,20 +399,20 @@ public class RankFriendController : BaseLevelBehaviour
     void Start()
     {
         mParentController = GetComponentInParent<RankMainController>();
-        this.AreaListView = this.GetComponent<ListView>();
-        this.AreaAdapter = new RankListAdapter(this,this.ItemPrefab);
-        this.MainController.currentAdapt = this.AreaAdapter;
+        this.FriendListView = this.GetComponent<ListView>();
+        this.FriendAdapter = new RankListAdapter(this,this.ItemPrefab);
+        this.MainController.currentAdapt = this.FriendAdapter;
        
-        this.AreaListView.setAdapter(this.AreaAdapter);
+        this.FriendListView.setAdapter(this.FriendAdapter);
 
         // Get the header object of the listview
-        this.HeadObjectController = AreaListView.GetListViewHeadObject().GetComponent<TimeNoticeController>();
+        this.HeadObjectController = FriendListView.GetListViewHeadObject().GetComponent<TimeNoticeController>();
         this.HeadObjectController.WeekTimeChange += OnWeekTimeChanged;
 
-        this.AddFriendController = AreaListView.GetFooterObject().GetComponent<RankFooterController>();
+        this.AddFriendController = FriendListView.GetFooterObject().GetComponent<RankFooterController>();
         this.AddFriendController.AddFriendsAction = this.OnAddFriendsClicked;
 
-        AreaAdapter.PlayerCenterClickAction = OnFriendCenterClicked;
+        FriendAdapter.PlayerCenterClickAction = OnFriendCenterClicked;
         this.ShowRankList(CurrentTimeCode);
 
        
@@ -456,7 +456,7 @@ public class RankFriendController : BaseLevelBehaviour
             {
                 this.MainController.DismissErrorNotice();
                 this.AddFriendController.gameObject.SetActive(true);
-                this.AreaAdapter.setData(ThisWeekRankDatas);
+                this.FriendAdapter.setData(ThisWeekRankDatas);
             }
             else
             {
@@ -469,7 +469,7 @@ public class RankFriendController : BaseLevelBehaviour
             {
                 this.MainController.DismissErrorNotice();
                 this.AddFriendController.gameObject.SetActive(true);
-                this.AreaAdapter.setData(this.LastWeekRankDatas);
+                this.FriendAdapter.setData(this.LastWeekRankDatas);
             }
             else
             {
@@ -519,7 +519,7 @@ public class RankFriendController : BaseLevelBehaviour
         else
         {
             ArrayList newData = new ArrayList();
-            this.AreaAdapter.setData(newData);
+            this.FriendAdapter.setData(newData);
             this.AddFriendController.gameObject.SetActive(false);
             this.MainController.ShowErrorNotice();
         }
@@ -542,7 +542,7 @@ public class RankFriendController : BaseLevelBehaviour
 
          if (timeCode == this.CurrentTimeCode)
          {
-             this.AreaAdapter.setData(RankList);
+             this.FriendAdapter.setData(RankList);
          }
     }
 
