@@ -224,9 +224,9 @@ public class RankCountryController : BaseLevelBehaviour
 
 
 
-    void ParseRankData(int timeCode, int segmentCode, JsonData rankList)
+    void ParseRankData(int timeCode, int segmentCode, JsonData data)
     {
-        ArrayList RankList = ParseItemList(rankList);    
+        ArrayList RankList = ParseItemList(data);    
         
         if(RankList.Count == 0)
         {
