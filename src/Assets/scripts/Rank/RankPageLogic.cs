@@ -107,8 +107,7 @@ public class RankCountryController : BaseLevelBehaviour
     {
         this.MainController.DismissErrorNotice();
         this.mParentController.AudioClickSound();
-        int arg = args.SegmentCode;
-        this.ShowRankListBySegment(arg);
+        this.ShowRankListBySegment(args.SegmentCode);
     }
 
 
