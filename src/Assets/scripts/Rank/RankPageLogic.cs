@@ -185,7 +185,7 @@ public class RankCountryController : BaseLevelBehaviour
     void RequestCountryRankData(int timeCode)
     {
         MainController.ShowProgressBar();
-        StartCoroutine(ServiceProvider.GetRankList(timeCode, 1, CurrentSegmentCode, this.onResponse));
+        StartCoroutine(ServiceProvider.GetRankList(timeCode, PublicDataType.COUNTRY, CurrentSegmentCode, this.onResponse));
     }
 
     public void onResponse(JsonData jsonData)
@@ -481,7 +481,7 @@ public class RankFriendController : BaseLevelBehaviour
     void RequestFriendRankData()
     {
         this.ShowProgressBar();
-        StartCoroutine(ServiceProvider.GetRankList(CurrentTimeCode,0, this.onResponse));
+        StartCoroutine(ServiceProvider.GetRankList(CurrentTimeCode,PublicDataType.FRIEND, this.onResponse));
     }
 
 
