@@ -45,11 +45,11 @@ public class RankCountryController : BaseLevelBehaviour
         this.LastWeekRankDatas = new Dictionary<int, ArrayList>();
         this.ThisWeekRankDatas = new Dictionary<int, ArrayList>();
         SegmentTimeRecord = new Dictionary<int, int>();
-        SegmentTimeRecord.Add(1, 0);
-        SegmentTimeRecord.Add(2, 0);
-        SegmentTimeRecord.Add(3, 0);
-        SegmentTimeRecord.Add(4, 0);
-        SegmentTimeRecord.Add(5, 0);        
+        SegmentTimeRecord.Add(1, PublicDataType.THIS_WEEK);
+        SegmentTimeRecord.Add(2, PublicDataType.THIS_WEEK);
+        SegmentTimeRecord.Add(3, PublicDataType.THIS_WEEK);
+        SegmentTimeRecord.Add(4, PublicDataType.THIS_WEEK);
+        SegmentTimeRecord.Add(5, PublicDataType.THIS_WEEK);        
     }
 
     void OnEnable()
@@ -73,7 +73,7 @@ public class RankCountryController : BaseLevelBehaviour
         this.mDefaultSegmentCode = this.CurrentSegmentCode;
         this.HeadNoticeController.SetDefaultSegment(CurrentSegmentCode);
 
-        this.RequestCountryRankData(0);
+        this.RequestCountryRankData(PublicDataType.THIS_WEEK);
 
         this.CountryAdapter.PlayerCenterClickAction = OnFriendCenterClicked;
 
@@ -115,7 +115,7 @@ public class RankCountryController : BaseLevelBehaviour
     {
         if (this.CurrentSegmentCode == segmentCode) return;
         this.CurrentSegmentCode = segmentCode;
-        if (SegmentTimeRecord[CurrentSegmentCode] == 0)
+        if (SegmentTimeRecord[CurrentSegmentCode] == PublicDataType.THIS_WEEK)
         {
             if (this.ThisWeekRankDatas.ContainsKey(CurrentSegmentCode))
             {
@@ -126,7 +126,7 @@ public class RankCountryController : BaseLevelBehaviour
                 this.RequestCountryRankData(SegmentTimeRecord[CurrentSegmentCode]);
             }
         }
-        else if (SegmentTimeRecord[CurrentSegmentCode] == -1)
+        else if (SegmentTimeRecord[CurrentSegmentCode] == PublicDataType.LAST_WEEK)
         {
             if (this.LastWeekRankDatas.ContainsKey(CurrentSegmentCode))
             {
@@ -146,7 +146,7 @@ public class RankCountryController : BaseLevelBehaviour
         int arg = args.Time;
         this.ShowRankListByTime(arg);
 
-        if (arg == -1)
+        if (arg == PublicDataType.LAST_WEEK)
         {
             Umeng.Analytics.Event("lastweekInCountyList");
         }
@@ -156,7 +156,7 @@ public class RankCountryController : BaseLevelBehaviour
     public void ShowRankListByTime(int timeCode)
     {
         this.SegmentTimeRecord[CurrentSegmentCode] = timeCode;
-        if (timeCode == 0)
+        if (timeCode == PublicDataType.THIS_WEEK)
         {
             if (this.ThisWeekRankDatas.ContainsKey(CurrentSegmentCode))
             {
@@ -168,7 +168,7 @@ public class RankCountryController : BaseLevelBehaviour
                 this.RequestCountryRankData(timeCode);
             }
         }
-        else if (timeCode == -1)
+        else if (timeCode == PublicDataType.LAST_WEEK)
         {
             if (this.LastWeekRankDatas.ContainsKey(CurrentSegmentCode))
             {
@@ -236,11 +236,11 @@ public class RankCountryController : BaseLevelBehaviour
             NoDataAttention.SetActive(false);
         }
 
-        if (timeCode == -1)
+        if (timeCode == PublicDataType.LAST_WEEK)
         {
             LastWeekRankDatas[segmentCode] = RankList;
         }
-        else if (timeCode == 0)
+        else if (timeCode == PublicDataType.THIS_WEEK)
         {
             ThisWeekRankDatas[segmentCode] = RankList;
             if (segmentCode == mDefaultSegmentCode)
@@ -390,7 +390,7 @@ public class RankFriendController : BaseLevelBehaviour
     // Use this for initialization
     void Awake()
     {
-        this.CurrentTimeCode = 0;
+        this.CurrentTimeCode = PublicDataType.THIS_WEEK;
     }
 
 
@@ -440,7 +440,7 @@ public class RankFriendController : BaseLevelBehaviour
         mParentController.AudioClickSound();
         int arg = args.Time;
         this.ShowRankList(arg);
-        if (arg == -1)
+        if (arg == PublicDataType.LAST_WEEK)
         {
             Umeng.Analytics.Event("lastweekInfoInfriendPage");
         }
@@ -449,7 +449,7 @@ public class RankFriendController : BaseLevelBehaviour
     void ShowRankList(int timeCode)
     {
         this.CurrentTimeCode = timeCode;
-        if (this.CurrentTimeCode == 0)
+        if (this.CurrentTimeCode == PublicDataType.THIS_WEEK)
         {
             if (this.ThisWeekRankDatas != null && this.ThisWeekRankDatas.Count > 0)
             {
@@ -462,7 +462,7 @@ public class RankFriendController : BaseLevelBehaviour
                 this.RequestFriendRankData();
             }
         }
-        else if (CurrentTimeCode == -1)
+        else if (CurrentTimeCode == PublicDataType.LAST_WEEK)
         {
             if (this.LastWeekRankDatas != null && this.LastWeekRankDatas.Count > 0)
             {
@@ -506,7 +506,7 @@ public class RankFriendController : BaseLevelBehaviour
                     break;
                 }
             }
-            if (jsonData.Keys.Contains("weekDay") && jsonData["weekDay"] != null && CurrentTimeCode!=-1)
+            if (jsonData.Keys.Contains("weekDay") && jsonData["weekDay"] != null && CurrentTimeCode!=PublicDataType.LAST_WEEK)
             {
                 int weekDay = int.Parse(jsonData["weekDay"].ToString());
                 HeadObjectController.SendMessage("setRestTimeText", weekDay);
@@ -529,12 +529,12 @@ public class RankFriendController : BaseLevelBehaviour
     {
         ArrayList RankList = ParseItemList(data);
 
-         if (timeCode == 0)
+         if (timeCode == PublicDataType.THIS_WEEK)
          {
              this.ThisWeekRankDatas = RankList;
              getRankInFriend(this.ThisWeekRankDatas);
          }
-         else if (timeCode == -1)
+         else if (timeCode == PublicDataType.LAST_WEEK)
          {
              this.LastWeekRankDatas = RankList;
          }
