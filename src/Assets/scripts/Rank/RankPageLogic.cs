@@ -24,7 +24,7 @@ public class RankCountryController : BaseLevelBehaviour
     private Dictionary<int, int> SegmentTimeRecord;
     private TimeSegmentController HeadNoticeController;
     private RankMainController mParentController;
-    private int CurrentSegmentCode = 1;
+    private int CurrentSegmentCode = PublicDataType.RANK_S;
     private int mRank;
     public static int mCountryRank;
     private int mDefaultSegmentCode;
@@ -45,11 +45,11 @@ public class RankCountryController : BaseLevelBehaviour
         this.LastWeekRankDatas = new Dictionary<int, ArrayList>();
         this.ThisWeekRankDatas = new Dictionary<int, ArrayList>();
         SegmentTimeRecord = new Dictionary<int, int>();
-        SegmentTimeRecord.Add(1, PublicDataType.THIS_WEEK);
-        SegmentTimeRecord.Add(2, PublicDataType.THIS_WEEK);
-        SegmentTimeRecord.Add(3, PublicDataType.THIS_WEEK);
-        SegmentTimeRecord.Add(4, PublicDataType.THIS_WEEK);
-        SegmentTimeRecord.Add(5, PublicDataType.THIS_WEEK);        
+        SegmentTimeRecord.Add(PublicDataType.RANK_S, PublicDataType.THIS_WEEK);
+        SegmentTimeRecord.Add(PublicDataType.RANK_A, PublicDataType.THIS_WEEK);
+        SegmentTimeRecord.Add(PublicDataType.RANK_B, PublicDataType.THIS_WEEK);
+        SegmentTimeRecord.Add(PublicDataType.RANK_C, PublicDataType.THIS_WEEK);
+        SegmentTimeRecord.Add(PublicDataType.RANK_D, PublicDataType.THIS_WEEK);        
     }
 
     void OnEnable()
@@ -69,7 +69,7 @@ public class RankCountryController : BaseLevelBehaviour
         this.HeadNoticeController.WeekTimeChange += OnWeekTimeChanged;
         this.HeadNoticeController.RankSegmentChange += OnSegmentChanged;
 
-        CurrentSegmentCode = PublicDataType.getSegementCodeById.ContainsKey(Variables.UserInfo.rank) ? PublicDataType.getSegementCodeById[Variables.UserInfo.rank] : 5;
+        CurrentSegmentCode = PublicDataType.getSegementCodeById.ContainsKey(Variables.UserInfo.rank) ? PublicDataType.getSegementCodeById[Variables.UserInfo.rank] : PublicDataType.RANK_D;
         this.mDefaultSegmentCode = this.CurrentSegmentCode;
         this.HeadNoticeController.SetDefaultSegment(CurrentSegmentCode);
 
