@@ -679,12 +679,12 @@ public class RankListAdapter : BaseAdapter
             holder.ItemOrder.text = "<color=#fca22a>" + data.PlayerRank.ToString() + "</color>";
             holder.Name.text = "<color=#fca22a>" + data.PlayerName + "</color>";
             holder.Level.text = "<color=#fca22a>" + data.PlayerLevel + "</color>";
-            if (CurrentDataType.CurrentType == 0)
+            if (CurrentDataType.CurrentType == (int)RankTabController.RankType.Friend)
             {
                 holder.HighestScore.text = "<color=#fca22a>最高分：" + data.PlayerScore.ToString() + "</color>";
                 RankFriendController.mFriendRank = data.PlayerRank;
             }
-            else if (CurrentDataType.CurrentType == 1)
+            else if (CurrentDataType.CurrentType == (int)RankTabController.RankType.Country)
             {
                 holder.HighestScore.text = "<color=#fca22a>综合分：" + data.PlayerScore.ToString() + "</color>";
                 RankCountryController.mCountryRank = data.PlayerRank;
@@ -701,7 +701,7 @@ public class RankListAdapter : BaseAdapter
             holder.ItemOrder.text = data.PlayerRank.ToString();
             holder.Name.text = data.PlayerName;
             holder.Level.text = data.PlayerLevel;
-            if (CurrentDataType.CurrentType == 0)
+            if (CurrentDataType.CurrentType == (int)RankTabController.RankType.Friend)
             {
                 holder.HighestScore.text = "最高分：" + data.PlayerScore.ToString();
             }
@@ -881,7 +881,7 @@ public class RankMainController : BaseLevelBehaviour
     // Use this for initialization
     void Awake()
     {
-        CurrentDataType.CurrentType = 0;
+        CurrentDataType.CurrentType = (int)RankTabController.RankType.Friend;
     }
 
 
@@ -899,12 +899,12 @@ public class RankMainController : BaseLevelBehaviour
         this.TabNoticeShowRecord.Add((int)RankTabController.RankType.Friend, false);
         this.TabNoticeShowRecord.Add((int)RankTabController.RankType.Country, false);
 
-        CurrentTab = 0;
+        CurrentTab = (int)RankTabController.RankType.Friend;
     }
     void OnEnable()
     {
         GlobalMessageBridge.isInQuiz = false;
-        if (CurrentTab == 1)
+        if (CurrentTab == (int)RankTabController.RankType.Country)
         {
             //注釈获取
             btnIncution.gameObject.SetActive(true);
