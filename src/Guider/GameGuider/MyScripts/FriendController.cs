@@ -367,15 +367,15 @@ public class FriendController : BaseLevelBehaviour, OnScrollListener
         string errorMsg = jsonData["errorMsg"].ToString();
         if (errorCode == 0)
         {
-            ArrayList rankItemDate = ParseItemList(jsonData);
-            if (rankItemDate != null && rankItemDate.Count > 0)
+            ArrayList friendItems = ParseItemList(jsonData);
+            if (friendItems != null && friendItems.Count > 0)
             {
                 noFriendInfo.SetActive(false);
-                SetData(rankItemDate);
+                SetData(friendItems);
             }
             else
             {
-                SetData(rankItemDate);//返回空
+                SetData(friendItems);//返回空
                 noFriendInfo.SetActive(true);
             }
 
