@@ -202,7 +202,7 @@ public class PlayerTopicData
         {
             TopicId = UnityEngine.Random.Range(1, 7);
             Score = UnityEngine.Random.Range(0, MaxScore);
-            TopicName = PublicDataType.getThemeById.ContainsKey((int) TopicId) ? fn[TopicId - 1, UnityEngine.Random.Range(0, 3)] : "???";
+            TopicName = PublicDataType.getThemeById.ContainsKey((int) TopicId) ? TopicNamesByTheme[TopicId - 1, UnityEngine.Random.Range(0, 3)] : "???";
             
         }
         else
@@ -213,7 +213,7 @@ public class PlayerTopicData
         }
     }
 
-    public static string[,] fn = new string[,]
+    public static string[,] TopicNamesByTheme = new string[,]
     {
         {
             "冷知识", "数学", "化学"
