@@ -51,9 +51,9 @@ public class TimeNoticeController : MonoBehaviour {
 
     public void onTimeBtnClick()
     {
-        if(ShowingWeek == -1)
+        if(ShowingWeek == PublicDataType.LAST_WEEK)
         {
-            ShowingWeek = 0;
+            ShowingWeek = PublicDataType.THIS_WEEK;
             BtnBackground.sprite = LastWeekIcon;
 
             if (CurrentDataType.DayCountFromService == -1)
@@ -76,17 +76,17 @@ public class TimeNoticeController : MonoBehaviour {
             }
 
             TimeEventArgs TimeArgs = new TimeEventArgs();
-            TimeArgs.Time = 0;
+            TimeArgs.Time = PublicDataType.THIS_WEEK;
             WeekTimeChange.Invoke(this, TimeArgs);
         }
         else
         {
-            ShowingWeek = -1;
+            ShowingWeek = PublicDataType.LAST_WEEK;
             BtnBackground.sprite = ThisWeekIcon;
             RestTime.text = string.Format("<color=#434A5C>剩余时间：0天</color>");
 
             TimeEventArgs TimeArgs = new TimeEventArgs();
-            TimeArgs.Time = -1;
+            TimeArgs.Time = PublicDataType.LAST_WEEK;
             WeekTimeChange.Invoke(this, TimeArgs);
         }
     }

@@ -31,11 +31,11 @@ public class TimeSegmentController : MonoBehaviour {
     {
          SegmentTimeRecord = new Dictionary<int, int>();
 
-        SegmentTimeRecord.Add(1, 0);
-        SegmentTimeRecord.Add(2, 0);
-        SegmentTimeRecord.Add(3, 0);
-        SegmentTimeRecord.Add(4, 0);
-        SegmentTimeRecord.Add(5, 0);
+        SegmentTimeRecord.Add(PublicDataType.RANK_S, PublicDataType.THIS_WEEK);
+        SegmentTimeRecord.Add(PublicDataType.RANK_A, PublicDataType.THIS_WEEK);
+        SegmentTimeRecord.Add(PublicDataType.RANK_B, PublicDataType.THIS_WEEK);
+        SegmentTimeRecord.Add(PublicDataType.RANK_C, PublicDataType.THIS_WEEK);
+        SegmentTimeRecord.Add(PublicDataType.RANK_D, PublicDataType.THIS_WEEK);
 
     }
     // Use this for initialization
@@ -68,19 +68,19 @@ public class TimeSegmentController : MonoBehaviour {
         int onSelect = 0;
         switch (CurrentSegmentCode)
         {
-            case 1:
+            case PublicDataType.RANK_S:
                 onSelect = 0;
                 break;
-            case 2:
+            case PublicDataType.RANK_A:
                 onSelect = 1;
                 break;
-            case 3:
+            case PublicDataType.RANK_B:
                 onSelect = 2;
                 break;
-            case 4:
+            case PublicDataType.RANK_C:
                 onSelect = 3;
                 break;
-            case 5:
+            case PublicDataType.RANK_D:
                 onSelect = 4;
                 break;
         }
@@ -89,10 +89,10 @@ public class TimeSegmentController : MonoBehaviour {
 
     public void onTimeBtnClick()
     {
-        if (ShowingWeek == -1)
+        if (ShowingWeek == PublicDataType.LAST_WEEK)
         {
-            ShowingWeek = 0;
-            SegmentTimeRecord[CurrentSegmentCode] = 0;
+            ShowingWeek = PublicDataType.THIS_WEEK;
+            SegmentTimeRecord[CurrentSegmentCode] = PublicDataType.THIS_WEEK;
             BtnBackground.sprite = LastWeekIcon;
             if (CurrentDataType.DayCountFromService == -1)
             {
@@ -116,27 +116,27 @@ public class TimeSegmentController : MonoBehaviour {
             }
 
             TimeNoticeController.TimeEventArgs TimeArgs = new TimeNoticeController.TimeEventArgs();
-            TimeArgs.Time = 0;
+            TimeArgs.Time = PublicDataType.THIS_WEEK;
             WeekTimeChange(this, TimeArgs);
         }
         else
         {
-            ShowingWeek = -1;
-            SegmentTimeRecord[CurrentSegmentCode] = -1;
+            ShowingWeek = PublicDataType.LAST_WEEK;
+            SegmentTimeRecord[CurrentSegmentCode] = PublicDataType.LAST_WEEK;
             BtnBackground.sprite = ThisWeekIcon;
             RestTime.text = string.Format("<color=#434A5C>剩余时间：0天</color>");
 
             TimeNoticeController.TimeEventArgs TimeArgs = new TimeNoticeController.TimeEventArgs();
-            TimeArgs.Time = -1;
+            TimeArgs.Time = PublicDataType.LAST_WEEK;
             WeekTimeChange(this, TimeArgs);
         }
     }
 
     public void setTimeTopBarTittle(int timeCode)
     {
-        if(timeCode == 0)
+        if(timeCode == PublicDataType.THIS_WEEK)
         {
-            ShowingWeek = 0;
+            ShowingWeek = PublicDataType.THIS_WEEK;
             BtnBackground.sprite = LastWeekIcon;
             if (CurrentDataType.DayCountFromService == -1)
             {
@@ -161,7 +161,7 @@ public class TimeSegmentController : MonoBehaviour {
         }
         else
         {
-            ShowingWeek = -1;
+            ShowingWeek = PublicDataType.LAST_WEEK;
             BtnBackground.sprite = ThisWeekIcon;
             RestTime.text = string.Format("<color=#434A5C>剩余时间：0天</color>");
         }
@@ -171,7 +171,7 @@ public class TimeSegmentController : MonoBehaviour {
     {
         if(isChoosed)
         {
-            onSegmentTigger(1);
+            onSegmentTigger(PublicDataType.RANK_S);
         }
     }
 
@@ -179,28 +179,28 @@ public class TimeSegmentController : MonoBehaviour {
     {
         if (isChoosed)
         {
-            onSegmentTigger(2);
+            onSegmentTigger(PublicDataType.RANK_A);
         }
     }
     public void onBTrigger(bool isChoosed)
     {
         if (isChoosed)
         {
-            onSegmentTigger(3);
+            onSegmentTigger(PublicDataType.RANK_B);
         }
     }
     public void onCTrigger(bool isChoosed)
     {
         if (isChoosed)
         {
-            onSegmentTigger(4);
+            onSegmentTigger(PublicDataType.RANK_C);
         }
     }
     public void onDTrigger(bool isChoosed)
     {
         if (isChoosed)
         {
-            onSegmentTigger(5);
+            onSegmentTigger(PublicDataType.RANK_D);
         }
     }
 
@@ -220,14 +220,14 @@ public class TimeSegmentController : MonoBehaviour {
 
     void ChangeTimeCode()
     {
-        if(SegmentTimeRecord[CurrentSegmentCode] == -1)
+        if(SegmentTimeRecord[CurrentSegmentCode] == PublicDataType.LAST_WEEK)
         {
-            ShowingWeek = -1;
+            ShowingWeek = PublicDataType.LAST_WEEK;
             BtnBackground.sprite = ThisWeekIcon;
         }
         else
         {
-            ShowingWeek = 0;
+            ShowingWeek = PublicDataType.THIS_WEEK;
             BtnBackground.sprite = LastWeekIcon;
         }
     }
