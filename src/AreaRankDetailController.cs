@@ -134,7 +134,7 @@ public class AreaRankDetailController : BaseLevelBehaviour {
 		ThisWeekRankDatas = new ArrayList ();
 		LastWeekRankDatas = new ArrayList ();
 
-		TimeType = 0;
+		TimeType = PublicDataType.THIS_WEEK;
 
 		GetParams ();
 
@@ -188,7 +188,7 @@ public class AreaRankDetailController : BaseLevelBehaviour {
 			return;
 		}
 		
-		if (timeType == 0) 
+		if (timeType == PublicDataType.THIS_WEEK) 
 		{
 			ThisWeekRankDatas = tmpDatas;
 			for (int i = 0;i<tmpDatas.Count;i++) 
@@ -201,7 +201,7 @@ public class AreaRankDetailController : BaseLevelBehaviour {
 				}
 			}
 		}
-		else if(timeType == -1)
+		else if(timeType == PublicDataType.LAST_WEEK)
 		{
 			LastWeekRankDatas = tmpDatas;
 		}
@@ -232,13 +232,13 @@ public class AreaRankDetailController : BaseLevelBehaviour {
     private void RequestAreaDetailRank()
     {
         ProgressBar.SetActive(true);
-        StartCoroutine(ServiceProvider.GetRankList(TimeType, 3, RegionId, onResponse));
+        StartCoroutine(ServiceProvider.GetRankList(TimeType, PublicDataType.AREA_DETAIL, RegionId, onResponse));
     }
 
 	public void ChangeTime(int timeType)
 	{
 		TimeType = timeType;
-		if (timeType == 0) 
+		if (timeType == PublicDataType.THIS_WEEK) 
 		{
 			if(ThisWeekRankDatas.Count > 0)
 			{
@@ -250,7 +250,7 @@ public class AreaRankDetailController : BaseLevelBehaviour {
 			}
 			
 		}
-		else if(timeType == -1)
+		else if(timeType == PublicDataType.LAST_WEEK)
 		{
 			if(LastWeekRankDatas.Count > 0)
 			{
@@ -295,7 +295,7 @@ public class AreaRankDetailController : BaseLevelBehaviour {
 	{
 		TimeType = args.Time;
 		ChangeTime (TimeType);
-		if (TimeType == -1) 
+		if (TimeType == PublicDataType.LAST_WEEK) 
 		{
 			Umeng.Analytics.Event("lastweekInAreaDetail");
 		}

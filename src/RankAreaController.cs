@@ -77,7 +77,7 @@ public class RankAreaController : MonoBehaviour {
 
     void Awake()
     {
-        CurrentTimeCode = 0;
+        CurrentTimeCode = PublicDataType.THIS_WEEK;
     }
 
 
@@ -113,7 +113,7 @@ public class RankAreaController : MonoBehaviour {
 		MainController.AudioClickSound ();
 		int type = args.Time;
 		ShowRankList (type);
-		if (type == -1) 
+		if (type == PublicDataType.LAST_WEEK) 
 		{
 			Umeng.Analytics.Event("lastweekInAreaList");
 		}
@@ -122,7 +122,7 @@ public class RankAreaController : MonoBehaviour {
 	public void ShowRankList(int timeCode)
 	{
 		CurrentTimeCode = timeCode;
-		if (CurrentTimeCode == 0) 
+		if (CurrentTimeCode == PublicDataType.THIS_WEEK) 
 		{
 			if(ThisWeekRankData!=null && ThisWeekRankData.Count > 0)
 			{
@@ -134,7 +134,7 @@ public class RankAreaController : MonoBehaviour {
 				RequestRankData();
 			}
 		}
-		else if(CurrentTimeCode == -1)
+		else if(CurrentTimeCode == PublicDataType.LAST_WEEK)
 		{
 			if(LastWeekRankData!=null && LastWeekRankData.Count > 0)
 			{
@@ -153,7 +153,7 @@ public class RankAreaController : MonoBehaviour {
 	private void RequestRankData()
 	{
 		MainController.ShowProgressBar ();
-        StartCoroutine(ServiceProvider.GetRankList(CurrentTimeCode, 2, onResponse));
+        StartCoroutine(ServiceProvider.GetRankList(CurrentTimeCode, PublicDataType.AREA, onResponse));
 	}
 
 	public void onResponse(JsonData jsonData)
@@ -182,11 +182,11 @@ public class RankAreaController : MonoBehaviour {
 	{
 		ArrayList tmpData = ParseItemList (rankList);
 
-		if (timeCode == -1) 
+		if (timeCode == PublicDataType.LAST_WEEK) 
 		{
 			LastWeekRankData = tmpData;
 		}
-		else if (timeCode == 0) 
+		else if (timeCode == PublicDataType.THIS_WEEK) 
 		{
 			ThisWeekRankData = tmpData;
 			mRank = 0;
