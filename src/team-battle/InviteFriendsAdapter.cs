@@ -143,7 +143,7 @@ public class InviteFriendsAdapter : BaseAdapter
 
         holder.setIsClicked(this.controller.chooseArrayList[position]);
 
-        if (data.friendGender == 1.ToString())
+        if (data.friendGender == PublicDataType.Man.ToString())
         {
             holder.FriendSexIcon.sprite = this.controller.manSprite;
         }

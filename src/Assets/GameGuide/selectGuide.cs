@@ -240,7 +240,7 @@ public class selectGuide : BaseLevelBehaviour {
 	private void SetUserAndRoundInfo()
 	{
 		//左边头像信息
-		if(Variables.UserInfo.gender == 1)
+		if(Variables.UserInfo.gender == PublicDataType.Man)
 		{
 			mySex.sprite = manSprite;
 		}

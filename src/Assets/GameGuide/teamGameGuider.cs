@@ -162,7 +162,7 @@ public class teamGameGuider : BaseLevelBehaviour {
 
 		Txt_myMoneyNum.text = Methods.FormatMoneyTextToShort (varialmoney);
 
-		if (Variables.UserInfo.gender == 1) {
+		if (Variables.UserInfo.gender == PublicDataType.Man) {
 			//男
 			mySex.sprite = manSprite;
 		} else {

@@ -156,7 +156,7 @@ public class DetailFriendRankAdapter : BaseAdapter {
 		
 
 
-		if(data.PlayerGender == 1) {
+		if(data.PlayerGender == PublicDataType.Man) {
 			holder.PlayerSexIcon.sprite = this.controller.manSprite;
 		}else {
 			holder.PlayerSexIcon.sprite = this.controller.womanSprite;
