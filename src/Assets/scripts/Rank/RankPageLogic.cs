@@ -720,12 +720,12 @@ public class RankListAdapter : BaseAdapter
             holder.HeadIcon.texture = default_Image;
         }
         holder.AreaShortName.text = data.PlayerAreaShortName;
-        if (data.playerGender == 1)
+        if (data.playerGender == PublicDataType.Man)
         {
             holder.SexIcon.gameObject.SetActive(true);
             holder.SexIcon.sprite = manSprite;
         }
-        else if (data.playerGender == 0)
+        else if (data.playerGender == PublicDataType.Woman)
         {
             holder.SexIcon.gameObject.SetActive(true);
             holder.SexIcon.sprite = womanSprite;

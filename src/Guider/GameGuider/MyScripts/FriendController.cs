@@ -127,7 +127,7 @@ public class FriendListAdapter : BaseAdapter
         }
            holder.name.text = data.friendName;
 		   holder.id.text = data.friendId;
-           holder.gender.sprite = data.friendGender.Equals(1.ToString()) ? controller.maleSprite : controller.femaleSprite;
+           holder.gender.sprite = data.friendGender.Equals(PublicDataType.Man.ToString()) ? controller.maleSprite : controller.femaleSprite;
            holder.friendBtn.onClick.RemoveAllListeners();
 
 
@@ -428,7 +428,7 @@ public class FriendController : BaseLevelBehaviour, OnScrollListener
             }
             else
             {
-                friend.friendGender = 1.ToString();
+                friend.friendGender = PublicDataType.Man.ToString();
             }
 
             if (datas[i].Keys.Contains("head_url") && datas[i]["head_url"] != null)

@@ -43,7 +43,7 @@ public class MatchGuider : BaseLevelBehaviour
         userScroe.text = "综合分:<color='#FFEF01'>"+Variables.UserInfo.rankscore+"</color>";
         userLocation.text = Variables.UserInfo.region;
         
-        if (Variables.UserInfo.gender == 1) 
+        if (Variables.UserInfo.gender == PublicDataType.Man) 
         {
             userSex.sprite = manSprite; 
         } 

@@ -178,7 +178,7 @@ public class gameGuider : BaseLevelBehaviour
 		mCanvas.renderMode = RenderMode.ScreenSpaceOverlay;
 		Txt_myMoneyNum.text = Methods.FormatMoneyTextToShort(varialmoney);
 		
-        if (Variables.UserInfo.gender == 1)
+        if (Variables.UserInfo.gender == PublicDataType.Man)
         {
             mySex.sprite = manSprite;
         }

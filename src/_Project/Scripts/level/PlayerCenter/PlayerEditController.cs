@@ -65,7 +65,7 @@ public class PlayerEditController : BaseLevelBehaviour
         {
             MaskImage.gameObject.SetActive(false);
         }
-        if (Variables.UserInfo.gender == 1)
+        if (Variables.UserInfo.gender == PublicDataType.Man)
         {
             manTog.isOn = true;
             womanTog.isOn = false;
@@ -151,7 +151,7 @@ public class PlayerEditController : BaseLevelBehaviour
 
         NameHintText.text = PlayerName;
         RegionHintText.text = SelectProvince;
-        if (Variables.UserInfo.gender == 1)
+        if (Variables.UserInfo.gender == PublicDataType.Man)
         {
             manTog.isOn = true;
             womanTog.isOn = false;
@@ -354,7 +354,7 @@ public class PlayerEditController : BaseLevelBehaviour
         if (isSelect)
         {
             AudioClickSound();
-            gender = 1;
+            gender = PublicDataType.Man;
         }
     }
 
@@ -363,7 +363,7 @@ public class PlayerEditController : BaseLevelBehaviour
         if (isSelect)
         {
             AudioClickSound();
-            gender = 0;
+            gender = PublicDataType.Woman;
         }
     }
 
