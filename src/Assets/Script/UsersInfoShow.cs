@@ -19,14 +19,14 @@ public class UsersInfoShow : MonoBehaviour {
 	void Start () {
         
 
-        if (Variables.UserInfo.gender == 1)
+        if (Variables.UserInfo.gender == PublicDataType.Man)
         {
             mySex.sprite = manSprite;
         }
         else {
             mySex.sprite = womanSprite;
         }
-		if(ArenaRecord.OpponentInfo.gender == 1)
+		if(ArenaRecord.OpponentInfo.gender == PublicDataType.Man)
         {
             opponentSex.sprite = manSprite;
         }

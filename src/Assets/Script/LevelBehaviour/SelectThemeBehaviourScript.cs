@@ -469,13 +469,13 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
         txtRoundInfo.text = RoundRecord.getRoundCount().ToString();
 
 
-        if (Variables.UserInfo.gender == 1) {
+        if (Variables.UserInfo.gender == PublicDataType.Man) {
             mySex.sprite = manSprite;
         } else {
             mySex.sprite = womanSprite;
         }
 
-        if (ArenaRecord.OpponentInfo.gender == 1) {
+        if (ArenaRecord.OpponentInfo.gender == PublicDataType.Man) {
             opponentSex.sprite = manSprite;
         } else {
             opponentSex.sprite = womanSprite;

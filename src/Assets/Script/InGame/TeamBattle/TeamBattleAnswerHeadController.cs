@@ -66,7 +66,7 @@ public class TeamBattleAnswerHeadController : MonoBehaviour {
         if(Variables.UserInfo != null) {
             StartCoroutine(AsyncImageDownload.SetAsyncImageWithPlaceHoldImage(Variables.UserInfo.headerURL, PlayerHeadImage, "heart.png"));
             PlayerHeadImage.transform.parent.GetComponentInParent<RectTransform>().localScale = new Vector3(0.9f, 0.9f, 1.0f);
-            PlayerSexImage.sprite = Variables.UserInfo.gender == 1 ? MaleSprite : WomenSprite;
+            PlayerSexImage.sprite = Variables.UserInfo.gender == PublicDataType.Man ? MaleSprite : WomenSprite;
         }
     }
 
