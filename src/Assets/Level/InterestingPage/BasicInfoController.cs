@@ -74,7 +74,7 @@ public class BasicInfoController : MonoBehaviour {
             HeadRawImage.transform.parent.GetComponentInParent<RectTransform>().localScale = new Vector3(0.9f, 0.9f, 1);
         }
 
-        if (info.PlayerSex == 0)
+        if (info.PlayerSex == PublicDataType.Woman)
         {
             PlayerSexIcon.sprite = FemaleIcon;
         }
@@ -153,7 +153,7 @@ public class BasicInfoController : MonoBehaviour {
 
     public void SetPlayerBasicInfoWithoutNetWork(UserBean user)
     {
-        if (user.gender == 0)
+        if (user.gender == PublicDataType.Woman)
         {
             PlayerSexIcon.sprite = FemaleIcon;
         }
