@@ -87,12 +87,12 @@ public class RegionDetailRankAdapter : BaseAdapter
         holder.Level.text = data.PlayerLevel;
         }
 
-        if(data.playerGender == 1)
+        if(data.playerGender == PublicDataType.Man)
         {
             holder.SexIcon.gameObject.SetActive(true);
             holder.SexIcon.sprite = manSprite;
         }
-        else if (data.playerGender == 0)
+        else if (data.playerGender == PublicDataType.Woman)
         {
             holder.SexIcon.gameObject.SetActive(true);
             holder.SexIcon.sprite = womanSprite;
