@@ -564,19 +564,19 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
                     } else {
                         Variables.userItemTable.Add(toolItem.product_id,toolItem);
                     }
-                    if (toolItem.product_id == 25)
+                    if (toolItem.product_id == PublicDataType.chooseTopicId)
                     {
                         Variables.chooseCardCount = toolItem.count;
                     }
-                    else if (toolItem.product_id == 22)
+                    else if (toolItem.product_id == PublicDataType.PassId)
                     {
                         Variables.PassCardCount = toolItem.count;
                     }
-                    else if (toolItem.product_id == 23)
+                    else if (toolItem.product_id == PublicDataType.RemoveTwoWrongAnswerId)
                     {
                         Variables.RemoveTwoWrongAnswerCount = toolItem.count;
                     }
-                    else if (toolItem.product_id == 24)
+                    else if (toolItem.product_id == PublicDataType.SelectRightAnswerId)
                     {
                         Variables.SelectRightAnswerCount = toolItem.count;
                     }
@@ -1548,19 +1548,19 @@ public class StartSceneController : BaseLevelBehaviour, IAdViewEventHandler {
                     } else {
                         Variables.userItemTable.Add(toolItem.product_id, toolItem);
                     }
-                    if (toolItem.product_id == 25)
+                    if (toolItem.product_id == PublicDataType.chooseTopicId)
                     {
                         Variables.chooseCardCount = toolItem.count;
                     }
-                    else if (toolItem.product_id == 22)
+                    else if (toolItem.product_id == PublicDataType.PassId)
                     {
                         Variables.PassCardCount = toolItem.count;
                     }
-                    else if (toolItem.product_id == 23)
+                    else if (toolItem.product_id == PublicDataType.RemoveTwoWrongAnswerId)
                     {
                         Variables.RemoveTwoWrongAnswerCount = toolItem.count;
                     }
-                    else if (toolItem.product_id == 24)
+                    else if (toolItem.product_id == PublicDataType.SelectRightAnswerId)
                     {
                         Variables.SelectRightAnswerCount = toolItem.count;
                     }
