@@ -353,7 +353,7 @@ public class TeamBattleAnswerController : MonoBehaviour
 		}else{
 			passPlane.gameObject.SetActive(true);
 			propTexts[0].gameObject.SetActive(false);
-			StartCoroutine (ServiceProvider.usePackgeItem (22, (int)needToPay(1), onResponse));
+			StartCoroutine (ServiceProvider.usePackgeItem (PublicDataType.PassId, (int)needToPay(1), onResponse));
 			Variables.PassCardCount -= (int)needToPay(1);
 		}
 		setAnswerClickable(false);
@@ -383,7 +383,7 @@ public class TeamBattleAnswerController : MonoBehaviour
 		}else{
 			filterPlane.gameObject.SetActive(true);
 			propTexts[1].gameObject.SetActive(false);
-			StartCoroutine (ServiceProvider.usePackgeItem (23, (int)needToPay(1), onResponse));
+			StartCoroutine (ServiceProvider.usePackgeItem (PublicDataType.RemoveTwoWrongAnswerId, (int)needToPay(1), onResponse));
 			Variables.RemoveTwoWrongAnswerCount -= (int)needToPay(1);
 		}
 		setPropButtonsClickable(false);
@@ -426,7 +426,7 @@ public class TeamBattleAnswerController : MonoBehaviour
 		}else{
 			selectPlane.gameObject.SetActive(true);
 			propTexts[2].gameObject.SetActive(false);
-			StartCoroutine (ServiceProvider.usePackgeItem (24, (int)needToPay(1), onResponse));
+			StartCoroutine (ServiceProvider.usePackgeItem (PublicDataType.SelectRightAnswerId, (int)needToPay(1), onResponse));
 			Variables.SelectRightAnswerCount -= (int)needToPay(1);
 		}
 		setAnswerClickable(false);

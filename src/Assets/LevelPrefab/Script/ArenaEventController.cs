@@ -282,7 +282,7 @@ public class ArenaEventController : MonoBehaviour {
         {
             passPlane.gameObject.SetActive(true);
             propTexts[0].gameObject.SetActive(false);
-            StartCoroutine(ServiceProvider.usePackgeItem(22, (int)needToPay(1), new OnReceiveJson(onResponse)));
+            StartCoroutine(ServiceProvider.usePackgeItem(PublicDataType.PassId, (int)needToPay(1), new OnReceiveJson(onResponse)));
             Variables.PassCardCount -= ((int)needToPay(1));
         }
         else {
@@ -313,7 +313,7 @@ public class ArenaEventController : MonoBehaviour {
         {
             filterPlane.gameObject.SetActive(true);
             propTexts[1].gameObject.SetActive(false);
-            StartCoroutine(ServiceProvider.usePackgeItem(23, (int)needToPay(1), new OnReceiveJson(onResponse)));
+            StartCoroutine(ServiceProvider.usePackgeItem(PublicDataType.RemoveTwoWrongAnswerId, (int)needToPay(1), new OnReceiveJson(onResponse)));
             Variables.RemoveTwoWrongAnswerCount -= ((int)needToPay(1));
         }
         else
@@ -361,7 +361,7 @@ public class ArenaEventController : MonoBehaviour {
         {
             selectPlane.gameObject.SetActive(true);
             propTexts[2].gameObject.SetActive(false);
-            StartCoroutine(ServiceProvider.usePackgeItem(24, (int)needToPay(1), new OnReceiveJson(onResponse)));
+            StartCoroutine(ServiceProvider.usePackgeItem(PublicDataType.SelectRightAnswerId, (int)needToPay(1), new OnReceiveJson(onResponse)));
             Variables.SelectRightAnswerCount -= ((int)needToPay(1));
         }
         else
