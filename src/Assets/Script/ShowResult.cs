@@ -105,19 +105,19 @@ public class ShowResult : BaseLevelBehaviour
 						Variables.userItemTable.Add(p.product_id, p);
 					}
 
-					if (p.product_id == 25)
+					if (p.product_id == PublicDataType.chooseTopicId)
 					{
 						Variables.chooseCardCount = p.count;
 					}
-					else if (p.product_id == 22)
+					else if (p.product_id == PublicDataType.PassId)
 					{
 						Variables.PassCardCount = p.count;
 					}
-					else if (p.product_id == 23)
+					else if (p.product_id == PublicDataType.RemoveTwoWrongAnswerId)
 					{
 						Variables.RemoveTwoWrongAnswerCount = p.count;
 					}
-					else if (p.product_id == 24)
+					else if (p.product_id == PublicDataType.SelectRightAnswerId)
 					{
 						Variables.SelectRightAnswerCount = p.count;
 					}

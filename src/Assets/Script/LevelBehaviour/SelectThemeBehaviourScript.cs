@@ -1017,7 +1017,7 @@ public class SelectThemeBehaviourScript : BaseLevelBehaviour {
 
     public void UseCard() {
         long cardCount = ArenaRecord.CardSelectCount + 1;
-        StartCoroutine(ServiceProvider.usePackgeItem(25,(int)cardCount, new OnReceiveJson(onResponse)));
+        StartCoroutine(ServiceProvider.usePackgeItem(PublicDataType.chooseTopicId,(int)cardCount, new OnReceiveJson(onResponse)));
     }
 
 }
