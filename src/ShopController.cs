@@ -465,7 +465,7 @@ public class ShopController : BaseLevelBehaviour
 						int count = 1;
 						string name = toolType.text+toolTime.text;
 						long product_id = long.Parse(args[0]);
-						int itemType = product_id == 13 || product_id == 14 || product_id == 15 ? PublicDataType.type_experience : PublicDataType.type_radar;
+						int itemType = product_id == PublicDataType.expWith1p2_Id || product_id == PublicDataType.expWith1p5_Id || product_id == PublicDataType.expWith2_Id ? PublicDataType.type_experience : PublicDataType.type_radar;
 						int itemStatus = 0;
 						int itemTimes = 0;
 						if(result.Keys.Contains("status")){
