@@ -155,7 +155,7 @@ public class AccountInfoInitController : BaseLevelBehaviour {
 		byte[] headData = null;
 		PlayerHeadUrl = null;
 		string path = "file://" + Application.persistentDataPath + "/" + name;
-		Debug.Log ("weldania load Text " + path);
+		Debug.Log ("tester load Text " + path);
 		WWW www = new WWW(path);
 		do{
 		}while(!www.isDone);

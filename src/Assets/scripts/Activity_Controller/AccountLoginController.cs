@@ -180,7 +180,7 @@ public class AccountLoginController : BaseLevelBehaviour {
                  	CurrentLoginType = 2;
                  	break;
              	default: 
-					Debug.Log("weldania default");
+					Debug.Log("tester default");
 					return;
          	}
 
